@@ -1,0 +1,230 @@
+using UnityEngine;
+using System.Collections;
+using System;
+
+public class Fader : MonoBehaviour
+{
+	System.Action onFadeFinishHandler;
+
+	public enum EaseType
+	{
+		None,
+		In,
+		Out,
+		InOut
+	}
+
+	public IEnumerator AlphaFade(object objectToFade, float startAlpha, float endAlpha, float fadeDuration, Action onFadeFinish = null, TimeLayer timeScale = TimeLayer.GameTime)
+	{
+		yield return StartCoroutine(AlphaFade(objectToFade, startAlpha, endAlpha, fadeDuration, EaseType.None, onFadeFinish, timeScale));
+	}
+
+	public IEnumerator AlphaFade(object objectToFade, float startAlpha, float endAlpha, float timer, EaseType easeType, Action onFadeFinish = null, TimeLayer timeScale = TimeLayer.GameTime)
+	{
+		if (CheckType(objectToFade))
+		{
+			float t = 0;
+
+			Type objectType = objectToFade.GetType();
+
+			if (onFadeFinish != null)
+			{
+				onFadeFinishHandler = onFadeFinish;
+			}
+
+			while(t < 1)
+			{
+				t += timeScale.GetDeltaTime() * (1f / timer);
+
+				if (objectType == typeof(GUITexture))
+				{
+					GUITexture guiTextureObject = objectToFade as GUITexture;
+					Color newColor = new Color(guiTextureObject.color.r, guiTextureObject.color.g, guiTextureObject.color.b, guiTextureObject.color.a);
+					newColor.a = Mathf.Lerp(startAlpha, endAlpha, Ease(t, easeType));
+					guiTextureObject.color = newColor;
+				}
+				else if (objectType == typeof(UISprite))
+				{
+					UISprite guiTextureObject = objectToFade as UISprite;
+					Color newColor = new Color(guiTextureObject.color.r, guiTextureObject.color.g, guiTextureObject.color.b, guiTextureObject.color.a);
+					newColor.a = Mathf.Lerp(startAlpha, endAlpha, Ease(t, easeType));
+					guiTextureObject.color = newColor;
+				}
+				else if (objectType == typeof(UITexture))
+				{
+					UITexture guiTextureObject = objectToFade as UITexture;
+					Color newColor = new Color(guiTextureObject.color.r, guiTextureObject.color.g, guiTextureObject.color.b, guiTextureObject.color.a);
+					newColor.a = Mathf.Lerp(startAlpha, endAlpha, Ease(t, easeType)); 
+					guiTextureObject.color = newColor;
+				}
+				else
+				{
+					Material materialObject = objectToFade as Material;
+					Color newColor = materialObject.color;
+					newColor.a = Mathf.Lerp(startAlpha, endAlpha, Ease(t, easeType));
+					materialObject.color = newColor;
+				}
+
+				yield return null;
+			}
+
+            if (onFadeFinishHandler != null)
+			{
+				onFadeFinishHandler();
+			}
+		}
+	}
+
+	public IEnumerator ColorFade(object objectToFade, Color startColor, Color endcolor, float timer, Action onFadeFinish = null)
+	{
+		yield return StartCoroutine(ColorFade(objectToFade, startColor, endcolor, timer, EaseType.None, onFadeFinish));
+	}
+
+	public IEnumerator ColorFade(object objectToFade, Color startColor, Color endColor, float timer, EaseType easeType, Action onFadeFinish = null)
+	{
+		if (CheckType(objectToFade))
+		{
+			float t = 0;
+
+			Type objectType = objectToFade.GetType();
+
+			if (onFadeFinish != null)
+			{
+				onFadeFinishHandler = onFadeFinish;
+			}
+
+			while(t < 1)
+			{
+				t += Time.deltaTime * (1f / timer);
+
+				if (objectType == typeof(GUITexture))
+				{
+					GUITexture guiTextureObject = objectToFade as GUITexture;
+					Color newColor = Color.Lerp(startColor, endColor, Ease(t, easeType));
+					guiTextureObject.color = newColor;
+				}
+				else if (objectType == typeof(SpriteRenderer))
+				{
+					SpriteRenderer materialObject = objectToFade as SpriteRenderer;
+					Color newColor = Color.Lerp(startColor, endColor, Ease(t, easeType));
+					materialObject.color = newColor;					
+				}
+				else if (objectType == typeof(GUIText))
+				{
+					GUIText materialObject = objectToFade as GUIText;
+					Color newColor = Color.Lerp(startColor, endColor, Ease(t, easeType));
+					materialObject.color = newColor;
+				}
+				else if (objectType == typeof(TextMesh))
+				{
+					TextMesh materialObject = objectToFade as TextMesh;
+					Color newColor = Color.Lerp(startColor, endColor, Ease(t, easeType));
+					materialObject.color = newColor;
+				}
+				else
+				{
+					Material materialObject = objectToFade as Material;
+					Color newColor = Color.Lerp(startColor, endColor, Ease(t, easeType));
+					materialObject.color = newColor;
+				}
+				
+				yield return null;
+			}
+
+            if (onFadeFinishHandler != null)
+			{
+				onFadeFinishHandler();
+			}
+		}
+	}
+
+	public IEnumerator ColorFade(object objectToFade, Color[] colorRange, float timer, bool repeat)
+	{
+		if (colorRange.Length < 2)
+		{
+			Debug.LogError("Error: color array must have at least 2 entries");
+		}
+		else if (CheckType(objectToFade))
+		{
+			timer /= colorRange.Length;
+
+			int i = 0;
+
+			Type objectType = objectToFade.GetType();
+
+			while(true)
+			{
+				float t = 0;
+				
+				while(t < 1)
+				{
+					t += Time.deltaTime * (1f / timer);
+					
+					if (objectType == typeof(GUITexture))
+					{
+						GUITexture guiTextureObject = objectToFade as GUITexture;
+						Color newColor = Color.Lerp(colorRange[i], colorRange[(i+1)%colorRange.Length], t);
+						guiTextureObject.color = newColor;
+					}
+					else
+					{
+						Material materialObject = objectToFade as Material;
+						Color newColor = Color.Lerp(colorRange[i], colorRange[(i+1)%colorRange.Length], t);
+						materialObject.color = newColor;
+					}
+					
+					yield return null;
+				}
+
+				i = (i+1)%colorRange.Length;
+
+				if (!repeat)
+				{
+					if (i == 0)
+					{
+						break;
+					}
+				}
+			}
+		}
+	}
+
+	bool CheckType(object objectToCheck)
+	{
+		bool isNotValidType = objectToCheck.GetType() != typeof(GUITexture) 
+				&& objectToCheck.GetType() != typeof(Material) 
+				&& objectToCheck.GetType() != typeof(UISprite)
+				&& objectToCheck.GetType() != typeof(UITexture)
+				&& objectToCheck.GetType() != typeof(SpriteRenderer)
+				&& objectToCheck.GetType() != typeof(GUIText)
+				&& objectToCheck.GetType() != typeof(TextMesh);
+
+		if (isNotValidType)
+		{
+			Debug.LogError("Object is a " + objectToCheck.GetType() + ". It must be a GUITexture, Material, UISprite or UITexture.");
+			return false;
+		}
+
+		return true;
+	}
+
+	float Ease(float t, EaseType easeType)
+	{
+		if (easeType.Equals(EaseType.None))
+		{
+			return t;
+		}
+		else if (easeType.Equals(EaseType.In))
+		{
+			return Mathf.Lerp(0, 1, 1f - Mathf.Cos(t * Mathf.PI * 0.5f));
+		}
+		else if (easeType.Equals(EaseType.Out))
+		{
+			return Mathf.Lerp(0, 1, Mathf.Sin(t * Mathf.PI * 0.5f));
+		}
+		else
+		{
+			return Mathf.SmoothStep(0, 1, t);
+		}
+	}
+}

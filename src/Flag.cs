@@ -1,0 +1,16 @@
+using UnityEngine;
+
+public class Flag : MonoBehaviour {
+	[SerializeField] private FlagLanguage flagLanguage;
+	
+	public FlagLanguage FlagLanguage {
+		get {
+			return flagLanguage;
+		}
+	}
+	
+	public void OnLanguagePressed() {
+		IntroSceneController introSceneController = IntroSceneController.Instance;
+		introSceneController.LanguagePanel.SetLanguage(flagLanguage);
+	}
+}

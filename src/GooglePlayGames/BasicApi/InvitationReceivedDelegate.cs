@@ -1,0 +1,9 @@
+/*
+ * Invitation callback carrying the invitation and an auto-accept flag.
+ */
+using GooglePlayGames.BasicApi.Multiplayer;
+
+namespace GooglePlayGames.BasicApi
+{
+	public delegate void InvitationReceivedDelegate(Invitation invitation, bool shouldAutoAccept);
+}

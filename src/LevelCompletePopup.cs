@@ -1,0 +1,42 @@
+using UnityEngine;
+
+public class LevelCompletePopup : Panel
+{
+    [SerializeField]
+    private UILabel label;
+
+    [SerializeField]
+    private Transform iconPivot;
+
+    [SerializeField]
+    private Animation iconAnimation;
+
+    [SerializeField]
+    private AnimationClip jumpAnimationMobile;
+
+    [SerializeField]
+    private AnimationClip jumpAnimationWeb;
+
+    public LevelCompletePopup()
+    {
+    }
+
+    protected override void OnActivate()
+    {
+        base.OnActivate();
+        this.iconAnimation.clip = this.jumpAnimationMobile;
+        this.iconAnimation.Play();
+        Singleton<SoundManager>.Instance.Play(AudioType.BabyBuddyLevelComplete, 1f, -1, 0, 1f);
+    }
+
+    private void Start()
+    {
+        this.Initialize();
+        Vector3 vector3 = base.transform.localScale;
+        Transform transforms = base.transform;
+        float relativeAspectRatio = Settings.RelativeAspectRatio * vector3.x * 0.6f;
+        vector3 = base.transform.localScale;
+        transforms.SetLocalScale(relativeAspectRatio, Settings.RelativeAspectRatio * vector3.y * 0.6f, 1f);
+        this.label.fontSize = 100;
+    }
+}

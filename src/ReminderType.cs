@@ -1,0 +1,9 @@
+/// <summary>
+/// Reminder kinds: early, late and hearts refill, numbered 0 to 2.
+/// </summary>
+public enum ReminderType
+{
+    Early,
+    Late,
+    HeartsRefill
+}

@@ -1,0 +1,67 @@
+using UnityEngine;
+
+public class RewardWord : MonoBehaviour
+{
+	[SerializeField]
+	private RewardWordIdentifier identifier;
+
+	[SerializeField]
+	private AudioType audioType;
+
+	[SerializeField]
+	private int comboCount;
+
+	[SerializeField]
+	private Vector3 glowScale;
+
+	private UISprite[] letters;
+
+	public RewardWordIdentifier Identifier
+	{
+		get
+		{
+			return this.identifier;
+		}
+	}
+
+	public AudioType AudioType
+	{
+		get
+		{
+			return this.audioType;
+		}
+	}
+
+	public int ComboCount
+	{
+		get
+		{
+			return this.comboCount;
+		}
+	}
+
+	public Vector3 GlowScale
+	{
+		get
+		{
+			return this.glowScale;
+		}
+	}
+
+	public void Initialize()
+	{
+		this.letters = base.transform.GetComponentsInChildren<UISprite>(true);
+	}
+
+	public void SetOpacity(float opacity)
+	{
+		UISprite[] array = this.letters;
+		for (int i = 0; i < array.Length; i++)
+		{
+			UISprite uISprite = array[i];
+			Color color = uISprite.color;
+			color.a = opacity;
+			uISprite.color = color;
+		}
+	}
+}

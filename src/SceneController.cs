@@ -1,0 +1,5 @@
+using UnityEngine;
+
+public class SceneController<T> : Singleton<T> where T : SceneController<T>
+{
+}

@@ -1,0 +1,95 @@
+using ExtensionHelpers;
+using System;
+using UnityEngine;
+
+public class ShopPanel : Panel
+{
+	private UserManager userManager;
+
+	[SerializeField]
+	private UILabel gold;
+
+	[SerializeField]
+	private ShopPanelItem itemPrefab;
+
+	[SerializeField]
+	private UIGrid grid;
+
+	[SerializeField]
+	private UIScrollView scrollView;
+
+	[SerializeField]
+	private ParsePurchasableItem[] purchasableItems;
+
+	protected override void Initialize()
+	{
+		if (base.Initialized)
+		{
+			return;
+		}
+		base.Initialize();
+		this.userManager = Singleton<GlobalController>.Instance.UserManager;
+		this.userManager.RegisterCurrentUserChangedListener(new UserManager.CurrentUserChangedHandler(this.OnCurrentUserChanged));
+		this.userManager.CurrentUser.RegisterUserChangedListener(new UserData.UserDataChangedHandler(this.OnUserDataChanged));
+		Array.Sort<ParsePurchasableItem>(this.purchasableItems, (ParsePurchasableItem x, ParsePurchasableItem y) => x.Price.CompareTo(y.Price));
+	}
+
+	protected override void OnActivate()
+	{
+		this.grid.Reposition();
+	}
+
+	protected override void OnBeforeHide()
+	{
+		base.OnBeforeHide();
+		Singleton<SoundManager>.Instance.Play(AudioType.PanelClose, 1f, -1, 0.0, 1f);
+	}
+
+	protected override void OnBeforeShow()
+	{
+		this.Initialize();
+		base.SetScrollbar(this.scrollView);
+		this.UpdateGold();
+		this.UpdateItems();
+		Singleton<SoundManager>.Instance.Play(AudioType.PanelOpen, 1f, -1, 0.0, 1f);
+	}
+
+	private void OnCurrentUserChanged(object sender, UserDataChangedArgs args)
+	{
+		this.OnUserDataChanged(sender, args);
+		args.User.RegisterUserChangedListener(new UserData.UserDataChangedHandler(this.OnUserDataChanged));
+	}
+
+	private void OnUserDataChanged(object sender, UserDataChangedArgs args)
+	{
+		if (this == null)
+		{
+			args.User.UnregisterUserChangedListener(new UserData.UserDataChangedHandler(this.OnUserDataChanged));
+			return;
+		}
+		this.UpdateGold();
+	}
+
+	private void UpdateGold()
+	{
+		this.gold.text = string.Format("{0} {1}", Localization.Get("ShopPanel.YouHave", true), this.userManager.CurrentUser.Inventory.Gold);
+	}
+
+	private void UpdateItems()
+	{
+		this.grid.transform.DestroyChildren(true);
+		ParsePurchasableItem[] array = this.purchasableItems;
+		for (int i = 0; i < array.Length; i++)
+		{
+			ParsePurchasableItem parsePurchasableItem = array[i];
+			if (parsePurchasableItem.UnlockedAtLevel <= this.userManager.CurrentUser.CurrentLevel)
+			{
+				ShopPanelItem shopPanelItem = UnityEngine.Object.Instantiate<ShopPanelItem>(this.itemPrefab);
+				shopPanelItem.transform.parent = this.grid.transform;
+				shopPanelItem.transform.position = Vector3.zero;
+				shopPanelItem.transform.localScale = this.itemPrefab.transform.localScale;
+				shopPanelItem.Initialize(parsePurchasableItem);
+			}
+		}
+	}
+}

@@ -1,0 +1,1 @@
+public enum StatusType { None, Connect, FriendOutscored, FriendPassed, Invite, LevelUnlocked, Settings, Rate }

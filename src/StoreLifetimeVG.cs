@@ -1,0 +1,7 @@
+using Soomla.Store;
+
+public partial class StoreLifetimeVG : StoreVirtualGood {
+	public override void ProcessPurchase(UserData user) {
+		
+	}
+}

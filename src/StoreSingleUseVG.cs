@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public partial class StoreSingleUseVG : StoreVirtualGood {
+
+	public override void ProcessPurchase(UserData user) {
+		
+	}
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+using Soomla.Store;
+
+public class StoreUpgradeVG : StoreLifetimeVG {
+
+}
