@@ -1,10 +1,16 @@
+using System;
 using System.Collections;
+using System.Collections.Generic;
 using UnityEngine;
 
-public abstract class AdNetwork : MonoBehaviour {
+public abstract class AdNetwork<T> : MonoBehaviour where T : Game.AdRequest {
     private CacheStatus cacheStatus;
 
     private int currentCacheRetries;
+
+    private AdLocation cacheLocation;
+
+    private List<T> requests = new List<T>();
 
     public bool AdFinishedShowing { get; protected set; }
 
@@ -14,14 +20,15 @@ public abstract class AdNetwork : MonoBehaviour {
         get { return this.cacheStatus; }
     }
 
-    public IEnumerator CacheAd() {
+    public IEnumerator CacheAd(AdLocation location) {
         if(this.HasReadyAd) {
             yield break;
         }
 
         yield return new WaitForSeconds(AdManager.CacheRetryDelay);
         this.cacheStatus = CacheStatus.NotStarted;
-        this.OnCacheRequested();
+        this.cacheLocation = location;
+        this.OnCacheRequested(location);
     }
 
     protected void CacheFail(string message = null) {
@@ -46,9 +53,10 @@ public abstract class AdNetwork : MonoBehaviour {
         this.HasReadyAd = false;
     }
 
-    public void Initialize() {
-        this.OnInitialize();
+    public virtual void Initialize(AdManager adManager) {
     }
+
+    public abstract bool IsReady(AdLocation location);
 
     protected virtual void OnCacheFail() {
         if(this.currentCacheRetries > AdManager.MaxCacheRetries) {
@@ -56,28 +64,29 @@ public abstract class AdNetwork : MonoBehaviour {
             return;
         }
         this.currentCacheRetries++;
-        this.StartCoroutine(this.CacheAd());
+        this.StartCoroutine(this.CacheAd(this.cacheLocation));
     }
 
-    protected abstract void OnCacheRequested(string location = null);
+    protected abstract void OnCacheRequested(AdLocation location);
 
-    protected abstract void OnInitialize();
+    protected abstract void OnShowAd(AdLocation location, Action<AdResult> callback = null);
 
-    protected abstract void OnShowAd(string location = null);
+    protected void PruneRequests() {
+        this.requests.RemoveAll(request => request.Processed);
+    }
 
-    public void ShowAd(string location = null) {
-        this.OnShowAd(location);
+    protected T AddRequest(T request) {
+        this.requests.Add(request);
+        return request;
+    }
+
+    public void ShowAd(AdLocation location, Action<AdResult> callback = null) {
+        this.OnShowAd(location, callback);
     }
 
     private void ShowMessage(string message) {
         if(!string.IsNullOrEmpty(message)) {
             Debug.Log(message);
         }
-    }
-
-    public enum CacheStatus {
-        NotStarted,
-        Success,
-        Failure
     }
 }

@@ -61,7 +61,7 @@ public class BinarySlider : MonoBehaviour
 			EventDelegate.Add(slider.onChange, UpdateLabel);
 		}
 
-		if (savedValueName != PlayerPreference.NullPreference)
+		if (savedValueName != PlayerPreference.None)
 		{
 			if (booleanPreference)
 			{

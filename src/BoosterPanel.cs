@@ -64,6 +64,7 @@ public class BoosterPanel : Panel
 
 	public void Unlock(Booster booster)
 	{
+		Initialize();
 		foreach (var purchasableItem in purchasableItems)
 		{
 			if (purchasableItem.Type == booster.BoosterType)

@@ -40,7 +40,7 @@ public static class CardinalDirectionExtension
         return (2 - (int)direction % 2);
     }
 
-    public static CardinalDirection GetDirection(Vector2 vector)
+    public static CardinalDirection GetDirection(this Vector2 vector)
     {
         // The vector is normalized first, so (0,3) matches (0,1). Array.IndexOf compares with
         // exact equality and returns -1 when nothing matches.

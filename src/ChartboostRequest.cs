@@ -1,7 +1,7 @@
 /*
  * Represents one Chartboost ad showing. Process shows either a rewarded video or an interstitial.
- * Rewarded-video completion or load failure is turned into an AdResult for the ad manager's
- * callback, and Processed becomes true once that result has been passed on.
+ * Rewarded-video completion or load failure, or an interstitial's close, is turned into an AdResult
+ * for the ad manager's callback, and Processed becomes true once that result has been passed on.
  */
 using System;
 using ChartboostSDK;
@@ -23,10 +23,15 @@ public class ChartboostRequest : Game.AdRequest {
         Processed = false;
 
         // Subscribing in the constructor means the request listens from creation; these static
-        // events are not filtered by location, so any rewarded-video completion or failure
-        // resolves it.
+        // events are not filtered by location, so any rewarded-video completion or failure, or
+        // interstitial close, resolves it.
         Chartboost.didCompleteRewardedVideo += DidCompleteRewardedVideo;
         Chartboost.didFailToLoadRewardedVideo += DidFailToLoadRewardedVideo;
+        Chartboost.didCloseInterstitial += DidCloseInterstitial;
+    }
+
+    private void DidCloseInterstitial(CBLocation location) {
+        PostProcess(AdResult.Finished);
     }
 
     private void DidCompleteRewardedVideo(CBLocation location, int reward) {
@@ -44,6 +49,7 @@ public class ChartboostRequest : Game.AdRequest {
         // reference to it.
         Chartboost.didCompleteRewardedVideo -= DidCompleteRewardedVideo;
         Chartboost.didFailToLoadRewardedVideo -= DidFailToLoadRewardedVideo;
+        Chartboost.didCloseInterstitial -= DidCloseInterstitial;
 
         if(adManagerCallback != null) 
             adManagerCallback(result);
@@ -51,10 +57,6 @@ public class ChartboostRequest : Game.AdRequest {
         Processed = true;
     }
     
-    /// <summary>
-    /// Only the rewarded-video path has result events here; an interstitial shown through this
-    /// request reaches PostProcess by no path in this class.
-    /// </summary>
     public void Process() {
         if(location == AdLocation.RewardedVideo)
             Chartboost.showRewardedVideo(networkLocation);

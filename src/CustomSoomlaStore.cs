@@ -71,6 +71,7 @@ public class CustomSoomlaStore : MonoBehaviour, IStoreAssets {
 	public VirtualGood[] GetGoods() {
 		var result = new List<VirtualGood>();
 		foreach(var good in virtualGoods) result.Add(good.GetInstance<VirtualGood>());
+		result.AddRange(GetLifetimeGoods());
 		return result.ToArray();
 	}
 
@@ -104,8 +105,8 @@ public class CustomSoomlaStore : MonoBehaviour, IStoreAssets {
 		itemById = new Dictionary<string, StorePurchasableVirtualItem>();
 		string itemSuffix = Singleton<Settings>.Instance.Gold ? "_gold" : string.Empty;
 		foreach(var currencyPack in currencyPacks) itemById[currencyPack.ItemId+itemSuffix] = currencyPack;
-		foreach(var good in virtualGoods) itemById[good.ItemId] = good;
-		foreach(var lifetimeGood in lifetimeGoods) itemById[lifetimeGood.ItemId] = lifetimeGood;
+		foreach(var good in virtualGoods) itemById[good.ItemId+itemSuffix] = good;
+		foreach(var lifetimeGood in lifetimeGoods) itemById[lifetimeGood.ItemId+itemSuffix] = lifetimeGood;
 
 		SoomlaStore.Initialize(this);
 		SoomlaStore.StartIabServiceInBg();

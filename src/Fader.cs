@@ -14,7 +14,7 @@ public class Fader : MonoBehaviour
 		InOut
 	}
 
-	public IEnumerator AlphaFade(object objectToFade, float startAlpha, float endAlpha, float fadeDuration, Action onFadeFinish = null, TimeLayer timeScale = TimeLayer.GameTime)
+	public IEnumerator AlphaFade(object objectToFade, float startAlpha, float endAlpha, float fadeDuration = 0.8f, Action onFadeFinish = null, TimeLayer timeScale = TimeLayer.GameTime)
 	{
 		yield return StartCoroutine(AlphaFade(objectToFade, startAlpha, endAlpha, fadeDuration, EaseType.None, onFadeFinish, timeScale));
 	}

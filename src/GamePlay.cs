@@ -480,7 +480,7 @@ public class GamePlay : Singleton<GamePlay>
     {
         ++MovesPlayed;
 
-        if (CurrentLevelData.Mode == GameMode.MovesLimit)
+        if (CurrentLevelData.Mode == GameMode.MoveLimit)
         {
             MovesRemaining--;
         }
@@ -799,7 +799,7 @@ public class GamePlay : Singleton<GamePlay>
                 levelData.Score = score;
             }
 
-            if (levelData.TotalVictories == 0 && CurrentLevelData.Mode == GameMode.MovesLimit)
+            if (levelData.TotalVictories == 0 && CurrentLevelData.Mode == GameMode.MoveLimit)
             {
                 levelData.TotalMoves = MovesPlayed;
             }
@@ -883,7 +883,7 @@ public class GamePlay : Singleton<GamePlay>
 
             if (IngameTutorial.Activated)
             {
-                if (InputFlags.DetectedSwipeDirection == SwipeDirection.None)
+                if (InputFlags.DetectedSwipeDirection == CardinalDirection.None)
                 {
                     continue;
                 }

@@ -621,7 +621,7 @@ public class Item : MonoBehaviour
         Orientation orientation = InputFlags.MovementOrientation;
 
         // Update cell arrangement.
-        List<Cell> movedCells = HomeCell.GetNeighborChain(orientation);
+        List<Cell> movedCells = HomeCell.GetNeighborChain(orientation, true);
         List<Item> movedItems = ListExtension.GetItems(movedCells);
 
         // Restore cell movement.
@@ -642,7 +642,7 @@ public class Item : MonoBehaviour
             GamePlay.MovesPlayed++;
 
             // Normal mode: Movecount management
-            if (GamePlay.CurrentLevelData.Mode == GameMode.Normal)
+            if (GamePlay.CurrentLevelData.Mode == GameMode.MoveLimit)
             {
                 GamePlay.Instance.MovesRemaining--;
             }
@@ -920,7 +920,7 @@ public class Item : MonoBehaviour
 
     private void Preview(Orientation orientation)
     {
-        List<Cell> relevantCells = HomeCell.GetNeighborChain(orientation);
+        List<Cell> relevantCells = HomeCell.GetNeighborChain(orientation, true);
         List<Item> relevantItems = relevantCells.GetItems();
         foreach (Item i in relevantItems)
         {

@@ -97,7 +97,7 @@ public class LocalDataWrapper : MonoBehaviour
         bool[] boolArray = PlayerPreferenceExtension.GetBoolArray(PlayerPreference.MiniGame);
         for (int i = 0; i < intArray.Length; i++)
         {
-            UserLevelData levelData = user.GetLevelData(i);
+            UserLevelData levelData = user.GetLevelData(i + 1);
             levelData.Score = intArray[i];
             levelData.PlayedMinigame = boolArray[i];
         }
@@ -109,7 +109,7 @@ public class LocalDataWrapper : MonoBehaviour
         List<string> list2 = new List<string>();
         foreach (UserNotification item in user.UserNotifications)
         {
-            if (item.Type >= UserNotificationType.ExtraMove)
+            if (item.Type >= UserNotificationType.BBRewardHeart)
             {
                 list.Add((int)item.Type);
                 list2.Add(item.NotificationId);
@@ -147,7 +147,7 @@ public class LocalDataWrapper : MonoBehaviour
         bool[] miniGame = new bool[levelManager.LevelCount];
         for (int i = 0; i < levelManager.LevelCount; i++)
         {
-            UserLevelData levelData = user.GetLevelData(i);
+            UserLevelData levelData = user.GetLevelData(i + 1);
             scores[i] = levelData.Score;
             miniGame[i] = levelData.PlayedMinigame;
         }

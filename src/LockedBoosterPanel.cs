@@ -26,7 +26,7 @@ public class LockedBoosterPanel : Panel
     
     private static string ValidateBooster(ParsePurchasableItem item)
     {
-        if (item.Type == MiniGamePrizeType.X5ExtraMoves && GamePlay.CurrentLevelData.Mode != GameMode.Classic)
+        if (item.Type == MiniGamePrizeType.X5ExtraMoves && GamePlay.CurrentLevelData.Mode != GameMode.MoveLimit)
         {
             return Localization.Get(unusableItemDescriptionKey);
         }

@@ -68,7 +68,7 @@ public class LotusFlower : ItemBehaviour
 		
 		if (SpawnedAmount < neededLotuses)
 		{
-			string itemType = ((int)ItemType.LotusFlower).ToString();
+			string itemType = ((int)ParsedCellType.LotusFlower).ToString();
 			GamePlay.CurrentLevelData.ItemQueue.AddToFront(new QueuedLevelItem(itemType, RespawnDelay));
 			SpawnedAmount++;
 		}

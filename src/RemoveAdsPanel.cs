@@ -29,6 +29,7 @@ public class RemoveAdsPanel : Panel
 
 	public void ShowConditional()
 	{
+		this.Initialize();
 		int currentLevel = this.globalController.CurrentLevel;
 		if (this.showCondition(currentLevel))
 		{

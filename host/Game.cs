@@ -1,0 +1,81 @@
+// The start of the game as Unity would run it: the scenes by name, the Loading scene first,
+// then frames at a fixed step.
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+
+namespace Host
+{
+    public static class Game
+    {
+        public const string Loading = "Loading";
+        public const string Intro = "Intro";
+        public const string Map = "Map Screen";
+        public const string Main = "Main";
+
+        public static SceneSpec Spec { get; } = CreateSpec();
+
+        private static SceneSpec CreateSpec()
+        {
+            SceneSpec spec = new SceneSpec();
+            spec.Scenes[Loading] = new List<SceneObject>
+            {
+                new SceneObject("GlobalController", "GlobalController", "UserManager", "FacebookWrapper", "ParseWrapper", "LocalDataWrapper",
+                    "PanelManager", "LevelManager", "Fader", "AdManager", "AchievementManager", "NotificationManager", "TransitionBackground",
+                    "Settings", "SoundManager", "AudioTypeDictionary", "TimeKeeper", "CustomSoomlaStore", "AndroidBackButtonHandler"),
+                new SceneObject("Loading", "LoadingSceneController", "LoadingBackground", "MeshRenderer"),
+                new SceneObject("Camera", "Camera", "UICamera") { Tag = "MainCamera" },
+            };
+            spec.Scenes[Intro] = new List<SceneObject>
+            {
+                new SceneObject("Intro", "IntroSceneController"),
+                new SceneObject("Camera", "Camera", "UICamera") { Tag = "MainCamera" },
+            };
+            spec.Scenes[Map] = new List<SceneObject>
+            {
+                new SceneObject("Map Screen", "MapSceneController"),
+                new SceneObject("Camera", "Camera", "UICamera") { Tag = "MainCamera" },
+            };
+            spec.Scenes[Main] = new List<SceneObject>
+            {
+                new SceneObject("Main", "MainSceneController"),
+                new SceneObject("Camera", "Camera", "UICamera") { Tag = "MainCamera" },
+            };
+
+            spec.Counts["LoadingBackground.textures"] = 1;
+            spec.Extra["Panel.modalCollider"] = new[] { "UIButton" };
+            MapScene.Configure(spec);
+            return spec;
+        }
+
+        /// <summary>Hands the scenes to the engine stand-in and loads the Loading scene.</summary>
+        public static void Start()
+        {
+            System.Runtime.CompilerServices.RuntimeHelpers.RunClassConstructor(typeof(GlobalController).TypeHandle);
+            Engine.SceneNames.Clear();
+            Engine.SceneNames.AddRange(new[] { Loading, Intro, Map, Main });
+            Engine.SceneBuilder = name => new SceneBuilder(Spec).Build(name);
+            Engine.LoadScene(Loading);
+        }
+
+        /// <summary>Steps frames until the limit, or until the game quits.</summary>
+        public static void Run(int frames)
+        {
+            for (int i = 0; i < frames && !Application.QuitRequested; i++)
+                Engine.Step();
+        }
+    }
+
+    public static class Program
+    {
+        public static int Main(string[] args)
+        {
+            int frames = args.Length > 0 ? int.Parse(args[0]) : 300;
+            Game.Start();
+            Game.Run(frames);
+            PlayerPrefs.Save();
+            Console.WriteLine("Stopped after " + Engine.FrameCount + " frames in scene \"" + Application.loadedLevelName + "\".");
+            return 0;
+        }
+    }
+}

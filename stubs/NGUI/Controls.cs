@@ -1,0 +1,194 @@
+// Stand-in for NGUI's controls (UIButton, UIToggle, UIProgressBar, UISlider, UIInput) and EventDelegate.
+using System.Collections.Generic;
+using UnityEngine;
+
+public class EventDelegate
+{
+    public delegate void Callback();
+
+    private readonly Callback callback;
+    private readonly MonoBehaviour target;
+    private readonly string methodName;
+
+    public EventDelegate(Callback call) { this.callback = call; }
+    public EventDelegate(MonoBehaviour target, string methodName) { this.target = target; this.methodName = methodName; }
+
+    public bool oneShot { get; set; }
+    public bool isValid { get { return this.callback != null || this.target != null; } }
+
+    public void Execute()
+    {
+        if (this.callback != null)
+            this.callback();
+        else if (this.target != null)
+            this.target.SendMessage(this.methodName);
+    }
+
+    public static EventDelegate Add(List<EventDelegate> list, Callback callback) { return Add(list, callback, false); }
+
+    public static EventDelegate Add(List<EventDelegate> list, Callback callback, bool oneShot)
+    {
+        EventDelegate d = new EventDelegate(callback) { oneShot = oneShot };
+        list.Add(d);
+        return d;
+    }
+
+    public static void Add(List<EventDelegate> list, EventDelegate ev) { list.Add(ev); }
+    public static void Set(List<EventDelegate> list, Callback callback) { list.Clear(); Add(list, callback); }
+    public static bool Remove(List<EventDelegate> list, Callback callback) { return list.RemoveAll(d => d.callback == callback) > 0; }
+
+    public static void Execute(List<EventDelegate> list)
+    {
+        if (list == null)
+            return;
+        foreach (EventDelegate d in list.ToArray())
+        {
+            d.Execute();
+            if (d.oneShot)
+                list.Remove(d);
+        }
+    }
+}
+
+public class UIButtonColor : MonoBehaviour
+{
+    public GameObject tweenTarget;
+    public Color hover = Color.white;
+    public Color pressed = Color.gray;
+    public Color disabledColor = Color.gray;
+    public float duration = 0.2f;
+    public Color defaultColor { get; set; } = Color.white;
+}
+
+/// <summary>OnClick runs the onClick delegates while the button is enabled; isEnabled follows the collider as in NGUI.</summary>
+public class UIButton : UIButtonColor
+{
+    public static UIButton current;
+
+    public List<EventDelegate> onClick = new List<EventDelegate>();
+    public string normalSprite = "";
+    public string hoverSprite = "";
+    public string pressedSprite = "";
+    public string disabledSprite = "";
+    public bool dragHighlight;
+
+    public bool isEnabled
+    {
+        get
+        {
+            if (!this.enabled)
+                return false;
+            Collider c = this.GetComponent<Collider>();
+            return c == null || c.enabled;
+        }
+        set
+        {
+            Collider c = this.GetComponent<Collider>();
+            if (c != null)
+                c.enabled = value;
+            else
+                this.enabled = value;
+        }
+    }
+
+    protected virtual void OnClick()
+    {
+        if (current != null || !this.isEnabled)
+            return;
+        current = this;
+        try
+        {
+            EventDelegate.Execute(this.onClick);
+        }
+        finally
+        {
+            current = null;
+        }
+    }
+}
+
+public class UIToggle : MonoBehaviour
+{
+    public static UIToggle current;
+
+    public int group;
+    public bool startsActive;
+    public List<EventDelegate> onChange = new List<EventDelegate>();
+    [SerializeField] private bool mIsActive;
+
+    public bool value
+    {
+        get { return this.mIsActive; }
+        set
+        {
+            if (value == this.mIsActive)
+                return;
+            this.mIsActive = value;
+            if (value && this.group != 0)
+                foreach (UIToggle other in FindObjectsOfType<UIToggle>())
+                    if (other != this && other.group == this.group)
+                        other.value = false;
+            UIToggle previous = current;
+            current = this;
+            EventDelegate.Execute(this.onChange);
+            current = previous;
+        }
+    }
+
+    public bool isChecked { get { return this.value; } set { this.value = value; } }
+
+    private void OnClick() { if (this.enabled) this.value = !this.value; }
+}
+
+public class UIProgressBar : MonoBehaviour
+{
+    public delegate void OnDragFinished();
+
+    public static UIProgressBar current;
+
+    public Transform thumb;
+    public UIWidget foregroundWidget;
+    public UIWidget backgroundWidget;
+    public int numberOfSteps;
+    public List<EventDelegate> onChange = new List<EventDelegate>();
+    public OnDragFinished onDragFinished;
+    [SerializeField] private float mValue = 1f;
+
+    public float value
+    {
+        get { return this.mValue; }
+        set
+        {
+            float v = Mathf.Clamp01(value);
+            if (v == this.mValue)
+                return;
+            this.mValue = v;
+            UIProgressBar previous = current;
+            current = this;
+            EventDelegate.Execute(this.onChange);
+            current = previous;
+        }
+    }
+
+    public float alpha { get; set; } = 1f;
+
+    /// <summary>What a finished drag of the thumb does: the value is set, then onDragFinished runs.</summary>
+    public void DragTo(float newValue)
+    {
+        this.value = newValue;
+        if (this.onDragFinished != null)
+            this.onDragFinished();
+    }
+}
+
+public class UISlider : UIProgressBar
+{
+    public float sliderValue { get { return this.value; } set { this.value = value; } }
+}
+
+public class UIInput : MonoBehaviour
+{
+    public UILabel label;
+    public string defaultText { get; set; } = "";
+    public string value { get; set; } = "";
+}

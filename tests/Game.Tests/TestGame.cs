@@ -1,0 +1,53 @@
+using System;
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace Game.Tests
+{
+    /// <summary>A fresh start of the game for each test: its own data folder, clean engine state.</summary>
+    public static class TestGame
+    {
+        public static string DataDir { get; private set; }
+
+        public static void Reset(string dataDir = null)
+        {
+            Engine.Reset();
+            DataDir = dataDir ?? Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(DataDir);
+            Application.persistentDataPath = DataDir;
+            Parse.ParseClient.StorePath = Path.Combine(DataDir, "parse.json");
+            FB.AccountFile = Path.Combine(DataDir, "facebook.json");
+            PlayerPrefs.Reload();
+            Localization.Reload();
+            Debug.Echo = false;
+        }
+
+        /// <summary>Starts the game as `dotnet run --project host` does; a restart keeps the data folder.</summary>
+        public static void Start(bool restart = false)
+        {
+            Reset(restart ? DataDir : null);
+            Host.Game.Start();
+        }
+
+        /// <summary>Steps frames until the condition holds; fails after the limit.</summary>
+        public static void RunUntil(Func<bool> condition, int maxFrames = 900)
+        {
+            for (int i = 0; i < maxFrames; i++)
+            {
+                if (condition())
+                    return;
+                Engine.Step();
+            }
+            Assert.True(condition(), "condition not met after " + maxFrames + " frames; log:\n" + string.Join("\n", Debug.History));
+        }
+
+        public static void Run(int frames)
+        {
+            for (int i = 0; i < frames; i++)
+                Engine.Step();
+        }
+    }
+}
