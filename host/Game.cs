@@ -33,7 +33,7 @@ namespace Host
             };
             spec.Scenes[Map] = new List<SceneObject>
             {
-                new SceneObject("Map Screen", "MapSceneController"),
+                new SceneObject("Map Screen", "MapSceneController", "MissionManager"),
                 new SceneObject("Camera", "Camera", "UICamera") { Tag = "MainCamera" },
             };
             spec.Scenes[Main] = new List<SceneObject>
@@ -45,6 +45,7 @@ namespace Host
             spec.Counts["LoadingBackground.textures"] = 1;
             spec.Extra["Panel.modalCollider"] = new[] { "UIButton" };
             MapScene.Configure(spec);
+            MainScene.Configure(spec);
             return spec;
         }
 

@@ -566,9 +566,7 @@ public class Grid : Singleton<Grid>
 		{
 			StartProcess(cell, false);
 		}
-		System.Console.WriteLine("DBG matched processed");
 		yield return StartCoroutine(WaitForProcesses());
-		System.Console.WriteLine("DBG waited matched");
 
 		foreach (Cell cell in collateral)
 		{
@@ -578,6 +576,13 @@ public class Grid : Singleton<Grid>
 
 		List<Cell> processed = new List<Cell>(matched);
 		processed.AddExclusiveRange(collateral);
+
+		// The match effects hide their items when they end; let them end before the items come back.
+		float timeout = Time.time + 3f;
+		while (processed.Any(cell => cell.Item != null && cell.Item.OngoingMatchEffect) && Time.time < timeout)
+		{
+			yield return null;
+		}
 
 		// Residents (mud, vines) react to their cell's match; eggs crack next to it.
 		foreach (Cell cell in processed)
@@ -622,9 +627,7 @@ public class Grid : Singleton<Grid>
 			cell.Collateral.Clear();
 		}
 
-		System.Console.WriteLine("DBG refill " + freeItems.Count);
 		yield return StartCoroutine(Refill(freeItems));
-		System.Console.WriteLine("DBG refilled");
 	}
 
 	/// <summary>Everything the matched cells take along, following bombs and multicolors hit in turn.</summary>
@@ -872,7 +875,6 @@ public class Grid : Singleton<Grid>
 			item.SetVisible(false);
 		}
 
-		System.Console.WriteLine("DBG drops " + drops.Count);
 		foreach (Coroutine drop in drops)
 		{
 			yield return drop;

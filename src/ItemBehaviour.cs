@@ -172,7 +172,7 @@ public abstract class ItemBehaviour : MonoBehaviour
 
 	public virtual void SetVisible(bool visible)
 	{
-		Item.MainSprite.Sprite.enabled = visible && !Item.OverClipDuplicate.gameObject.activeSelf;
+		Item.MainSprite.Sprite.enabled = visible && !Concealer;
 		Item.Duplicate.Sprite.enabled = visible;
 		Item.OverClipDuplicate.Sprite.enabled = visible;
 	}

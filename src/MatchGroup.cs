@@ -50,7 +50,7 @@ public class MatchGroup
 		}
 	}
 
-	/// <summary>If the other group shares a cell with this one and has the same type, takes its cells in.</summary>
+	/// <summary>If the other group shares a cell with this one and has the same sub type (colour), takes its cells in.</summary>
 	public bool MergeOnMatch(MatchGroup other)
 	{
 		if (other == null || other == this)
@@ -58,7 +58,8 @@ public class MatchGroup
 			return false;
 		}
 
-		bool compatible = GroupType == null || other.GroupType == null || GroupType == other.GroupType;
+		// The same line seen from a bomb (Bomb, X) and from a colour item (Color, X) is one group.
+		bool compatible = GroupType == null || other.GroupType == null || GroupType.SubType == other.GroupType.SubType;
 		if (!compatible)
 		{
 			return false;

@@ -154,7 +154,7 @@ public class NotificationManager : MonoBehaviour
         string title = Application.productName;
 
         // Calculates time in seconds for Android Notification
-        TimeSpan span = DateTime.UtcNow.AddDays(invokeTime).Subtract(DateTime.UtcNow);
+        TimeSpan span = TimeSpan.FromDays(invokeTime);
 
         // Android Notification
         AndroidNotificationManager.instance.ScheduleLocalNotification(

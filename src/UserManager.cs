@@ -128,7 +128,32 @@ public class UserManager : MonoBehaviour
         {
             yield return null;
         }
+        TakeOfflineProgress(localDataWrapper.OfflineUser);
         parseWrapper.Login();
+    }
+
+    /// <summary>
+    /// The offline player's progress goes to the Facebook player: a new Parse row is made with it,
+    /// while an existing row keeps its inventory and the higher scores and level.
+    /// </summary>
+    private void TakeOfflineProgress(UserData offline)
+    {
+        UserInventory from = offline.Inventory;
+        UserInventory to = currentUser.Inventory;
+        to.Gold = from.Gold;
+        to.ExtraMoves = from.ExtraMoves;
+        to.Hearts = from.Hearts;
+        to.MultiColourBomb = from.MultiColourBomb;
+        to.PaperKite = from.PaperKite;
+        to.HeartsExtension = from.HeartsExtension;
+        currentUser.CurrentLevel = offline.CurrentLevel;
+        currentUser.SetUnlockedLevel(20, offline.UnlockedLevel(20));
+        currentUser.SetUnlockedLevel(33, offline.UnlockedLevel(33));
+        for (int level = 1; level <= Singleton<GlobalController>.Instance.LevelManager.LevelCount; level++)
+        {
+            currentUser.GetLevelData(level).Score = offline.GetLevelData(level).Score;
+            currentUser.GetLevelData(level).PlayedMinigame = offline.GetLevelData(level).PlayedMinigame;
+        }
     }
 
     #endregion

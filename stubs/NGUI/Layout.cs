@@ -46,6 +46,7 @@ public class UIPanel : MonoBehaviour
     public void Refresh() { }
 }
 
+[RequireComponent(typeof(UIPanel))]
 public class UIScrollView : MonoBehaviour
 {
     public enum Movement { Horizontal, Vertical, Unrestricted, Custom }

@@ -23,6 +23,7 @@ namespace Soomla.Store
 		public static void Initialize(IStoreAssets assets)
 		{
 			Items = new Dictionary<string, VirtualItem>();
+			StoreEvents.Clear();
 			foreach (var item in assets.GetCurrencies()) Items[item.ItemId] = item;
 			foreach (var item in assets.GetGoods()) Items[item.ItemId] = item;
 			foreach (var item in assets.GetCurrencyPacks()) Items[item.ItemId] = item;
@@ -134,6 +135,19 @@ namespace Soomla.Store
 			{
 				onMarketItemsRefreshFinished -= value;
 			}
+		}
+
+		/// <summary>A store initialized anew (the game restarted in the same process) drops the listeners of the one before.</summary>
+		internal static void Clear()
+		{
+			OnBillingNotSupported = null;
+			OnCurrencyBalanceChanged = null;
+			OnItemPurchased = null;
+			OnMarketItemsRefreshFailed = null;
+			OnMarketPurchaseCancelled = null;
+			OnUnexpectedStoreError = null;
+			onMarketItemsRefreshFinished = null;
+			pendingMarketItems = null;
 		}
 
 		internal static void MarketItemsRefreshFinished(List<MarketItem> items)

@@ -65,6 +65,7 @@ namespace UnityEngine
             Input.Reset();
             PlayerPrefs.Reload();
             Resources.UnloadAll();
+            UnityEngine.SceneBuilder.ForgetAssets();
             Debug.History.Clear();
         }
 

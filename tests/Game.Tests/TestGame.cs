@@ -44,6 +44,13 @@ namespace Game.Tests
             Assert.True(condition(), "condition not met after " + maxFrames + " frames; log:\n" + string.Join("\n", Debug.History));
         }
 
+        /// <summary>Fails with the logged exceptions, if any were logged.</summary>
+        public static void AssertNoExceptions()
+        {
+            string[] exceptions = Debug.History.FindAll(e => e.Key == LogType.Exception).ConvertAll(e => e.Value).ToArray();
+            Assert.True(exceptions.Length == 0, string.Join("\n\n", exceptions));
+        }
+
         public static void Run(int frames)
         {
             for (int i = 0; i < frames; i++)
