@@ -46,6 +46,7 @@ namespace Host
             spec.Extra["Panel.modalCollider"] = new[] { "UIButton" };
             MapScene.Configure(spec);
             MainScene.Configure(spec);
+            IntroScene.Configure(spec);
             return spec;
         }
 

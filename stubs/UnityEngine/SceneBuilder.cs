@@ -88,7 +88,9 @@ namespace UnityEngine
             {
                 if (!Empty(f.GetValue(target)))
                     continue;
-                string key = f.DeclaringType.Name + "." + f.Name;
+                string key = this.spec.Knows(target.GetType().Name + "." + f.Name) ? target.GetType().Name + "." + f.Name : f.DeclaringType.Name + "." + f.Name;
+                if (this.spec.Empty.Contains(key))
+                    continue;
                 Type t = f.FieldType;
                 if (t.IsArray || Serialization.IsList(t))
                 {

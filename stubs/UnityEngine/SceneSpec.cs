@@ -43,6 +43,16 @@ namespace UnityEngine
         /// <summary>"Type.field" of game-type fields that get an object of their own, not the scene's one.</summary>
         public HashSet<string> Own { get; } = new HashSet<string>();
 
+        /// <summary>"Type.field" of references the scene leaves empty.</summary>
+        public HashSet<string> Empty { get; } = new HashSet<string>();
+
+        /// <summary>Whether any entry names this "Type.field" (a field of a subclass overrides its base class's entry).</summary>
+        public bool Knows(string key)
+        {
+            return this.Counts.ContainsKey(key) || this.Extra.ContainsKey(key) || this.Assets.ContainsKey(key) || this.Types.ContainsKey(key)
+                || this.Prefabs.Contains(key) || this.Own.Contains(key) || this.Empty.Contains(key) || this.Inactive.Contains(key);
+        }
+
         /// <summary>"Type.field" of blank objects that start inactive.</summary>
         public HashSet<string> Inactive { get; } = new HashSet<string>();
     }

@@ -81,5 +81,23 @@ namespace Game.Tests
             Assert.Equal(2, user.Inventory.Gold);
             Assert.True(Showing(MapSceneController.Instance.GoldPanel));
         }
+    
+        [Fact]
+        public void TheBackButtonClosesTheTopPanelThenLeavesTheMap()
+        {
+            StartAtMap();
+            MapSceneController.Instance.MapUIPanel.OnPressGold();
+            TestGame.Run(30);
+            GoldPanel gold = MapSceneController.Instance.GoldPanel;
+            Assert.True(Showing(gold));
+
+            Input.PressKey(KeyCode.Escape);
+            TestGame.Run(30);
+            Assert.False(Showing(gold));
+            Assert.Equal("Map Screen", Application.loadedLevelName);
+
+            Input.PressKey(KeyCode.Escape);
+            TestGame.RunUntil(() => Application.loadedLevelName == "Intro");
+        }
     }
 }
