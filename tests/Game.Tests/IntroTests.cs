@@ -42,7 +42,6 @@ namespace Game.Tests
             TestGame.Run(5);
             Assert.Equal("Jugar", PlayLabel(intro).text);
 
-            PlayerPrefs.Save();
             intro = StartAtIntro(restart: true);
             Assert.Equal("Spanish", Localization.language);
             Assert.Equal("Jugar", PlayLabel(intro).text);
@@ -61,7 +60,6 @@ namespace Game.Tests
             Assert.Equal(0f, PlayerPrefs.GetFloat("MusicVolume", 1f));
             Assert.All(SoundManager.Instance.FindPlaying(AudioType.MenuIntro), source => Assert.Equal(0f, source.volume));
 
-            PlayerPrefs.Save();
             StartAtIntro(restart: true);
             Assert.NotEmpty(SoundManager.Instance.FindPlaying(AudioType.MenuIntro));
             Assert.All(SoundManager.Instance.FindPlaying(AudioType.MenuIntro), source => Assert.Equal(0f, source.volume));
@@ -77,7 +75,6 @@ namespace Game.Tests
                 typeof(Settings).GetField("gold", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(Settings.Instance, true);
                 intro.OnPressPlay();
                 Assert.Equal(125, GlobalController.Instance.UserManager.CurrentUser.Inventory.Gold);
-                PlayerPrefs.Save();
             }
         }
     }

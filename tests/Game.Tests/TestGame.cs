@@ -15,6 +15,8 @@ namespace Game.Tests
         public static void Reset(string dataDir = null)
         {
             Engine.Reset();
+            FB.Logout();
+            Parse.ParseUser.LogOut();
             DataDir = dataDir ?? Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(DataDir);
             Application.persistentDataPath = DataDir;
@@ -25,9 +27,11 @@ namespace Game.Tests
             Debug.Echo = false;
         }
 
-        /// <summary>Starts the game as `dotnet run --project host` does; a restart keeps the data folder.</summary>
+        /// <summary>Starts the game as `dotnet run --project host` does; a restart is a quit (PlayerPrefs saved) and keeps the data folder.</summary>
         public static void Start(bool restart = false)
         {
+            if (restart)
+                PlayerPrefs.Save();
             Reset(restart ? DataDir : null);
             Host.Game.Start();
         }

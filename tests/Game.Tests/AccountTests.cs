@@ -1,0 +1,119 @@
+using System.IO;
+using System.Linq;
+using System.Text.Json.Nodes;
+using Parse;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+    /// <summary>Accounts and saves: the offline player's prefs, the Facebook login with its Parse row, invites, logout.</summary>
+    public class AccountTests
+    {
+        private static UserManager Users
+        {
+            get { return GlobalController.Instance.UserManager; }
+        }
+
+        /// <summary>A score on level 1 and some gold, saved the way GamePlay.SaveLevelData saves a won level.</summary>
+        private static void ReachScore(int score, int gold)
+        {
+            Users.CurrentUser.GetLevelData(1).Score = score;
+            Users.CurrentUser.Inventory.Gold = gold;
+            Users.SaveData();
+        }
+
+        /// <summary>A quit, then the game started again on the same data folder.</summary>
+        private static Intro Restart()
+        {
+            return IntroTests.StartAtIntro(true);
+        }
+
+        private static void Connect(Intro intro)
+        {
+            intro.OnPressConnect();
+            TestGame.RunUntil(() => !Users.CurrentUser.Offline && Users.CurrentUser.InitializedParse);
+            TestGame.Run(30);
+        }
+
+        private static ParseObject UserRow(string id)
+        {
+            return ParseObject.GetQuery("UserData").WhereEqualTo("UserId", id).FindAsync().Result.SingleOrDefault();
+        }
+
+        [Fact]
+        public void OfflineScoreAndGoldOutliveARestart()
+        {
+            IntroTests.StartAtIntro().OnPressPlay();
+            TestGame.RunUntil(() => Application.loadedLevelName == "Map Screen");
+            ReachScore(1234, 77);
+
+            Restart();
+            Assert.True(Users.CurrentUser.Offline);
+            Assert.Equal(1234, Users.CurrentUser.GetLevelData(1).Score);
+            Assert.Equal(0, Users.CurrentUser.GetLevelData(2).Score);
+            Assert.Equal(77, Users.CurrentUser.Inventory.Gold);
+            TestGame.AssertNoExceptions();
+        }
+
+        [Fact]
+        public void ConnectTakesTheOfflineProgressToParseAndReadsItBack()
+        {
+            IntroTests.StartAtIntro();
+            ReachScore(500, 42);
+            Connect(Restart());
+            Assert.Equal("100001", Users.CurrentUser.Id);
+            Assert.Equal("Sam", Users.CurrentUser.FirstName);
+            Assert.StartsWith("42:", UserRow("100001").Get<string>("Inventory"));
+            Assert.StartsWith("500:0|", UserRow("100001").Get<string>("Score"));
+
+            ReachScore(500, 60);
+            TestGame.Run(10);
+            Connect(Restart());
+            Assert.Equal("100001", Users.CurrentUser.Id);
+            Assert.Equal(60, Users.CurrentUser.Inventory.Gold);
+            Assert.Equal(500, Users.CurrentUser.GetLevelData(1).Score);
+            TestGame.AssertNoExceptions();
+        }
+
+        [Fact]
+        public void InvitingTwoFriendsSendsThemOneRequest()
+        {
+            Connect(IntroTests.StartAtIntro());
+            InviteYourFriendsPanel panel = IntroSceneController.Instance.InviteFriendsPanel;
+            Assert.True(panel.Content.activeInHierarchy);
+            InviteYourFriendsItem[] items = Object.FindObjectsOfType<InviteYourFriendsItem>().Where(i => i.User != null).ToArray();
+            Assert.Equal(5, items.Length);
+            items[0].Selected = true;
+            items[1].Selected = true;
+            panel.OnAccept();
+            TestGame.Run(30);
+
+            JsonArray requests = JsonNode.Parse(File.ReadAllText(FB.AccountFile))["requests"].AsArray();
+            Assert.Equal(2, requests.Count);
+            string[] to = requests.Select(r => (string)r["to"]["id"]).OrderBy(id => id).ToArray();
+            Assert.Equal(new[] { items[0].User.Id, items[1].User.Id }.OrderBy(id => id), to);
+            Assert.Equal((string)requests[0]["id"].ToString().Split('_')[0], (string)requests[1]["id"].ToString().Split('_')[0]);
+            Assert.All(requests, r => Assert.Equal("100001", (string)r["from"]["id"]));
+            TestGame.AssertNoExceptions();
+        }
+
+        [Fact]
+        public void LogoutGivesBackTheOfflinePlayer()
+        {
+            IntroTests.StartAtIntro();
+            ReachScore(300, 12);
+            Intro intro = Restart();
+            Connect(intro);
+            intro.OnPressLogout();
+            TestGame.Run(10);
+
+            Assert.True(Users.CurrentUser.Offline);
+            Assert.Equal(12, Users.CurrentUser.Inventory.Gold);
+            Assert.Equal(300, Users.CurrentUser.GetLevelData(1).Score);
+            Assert.False(Users.FacebookWrapper.FBIsLoggedIn());
+            Assert.Null(ParseUser.CurrentUser);
+            TestGame.AssertNoExceptions();
+        }
+    }
+}

@@ -1,0 +1,149 @@
+using System.IO;
+using System.Linq;
+using System.Text.Json.Nodes;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+    /// <summary>Lives: none left stops a level, the timer and the time the game was closed bring them back, friends give them through the mailbox.</summary>
+    public class HeartsTests
+    {
+        private static UserManager Users
+        {
+            get { return GlobalController.Instance.UserManager; }
+        }
+
+        private static MapSceneController Map
+        {
+            get { return MapSceneController.Instance; }
+        }
+
+        private static void SetLives(int lives)
+        {
+            Users.CurrentUser.LifeData.CurrentLives = lives;
+            Users.SaveData();
+        }
+
+        /// <summary>From the intro (after a connect, if any) to the map screen.</summary>
+        private static void GoToMap(Intro intro)
+        {
+            intro.OnPressPlay();
+            TestGame.RunUntil(() => Application.loadedLevelName == "Map Screen" && MapSceneController.Instance != null);
+            TestGame.Run(60);
+        }
+
+        /// <summary>Logged in as that account of the Facebook file; after a restart (a quit first) when asked.</summary>
+        private static Intro ConnectAs(string account, bool restart = true)
+        {
+            if (restart)
+            {
+                JsonNode file = JsonNode.Parse(File.ReadAllText(FB.AccountFile));
+                file["current"] = account;
+                File.WriteAllText(FB.AccountFile, file.ToJsonString());
+            }
+            Intro intro = IntroTests.StartAtIntro(restart);
+            intro.OnPressConnect();
+            TestGame.RunUntil(() => Users.CurrentUser.Id == account && Users.CurrentUser.InitializedParse);
+            TestGame.Run(30);
+            return intro;
+        }
+
+        private static JsonArray Requests()
+        {
+            return JsonNode.Parse(File.ReadAllText(FB.AccountFile))["requests"].AsArray();
+        }
+
+        private static void OpenLevel(int level)
+        {
+            Object.FindObjectsOfType<SelectLevelButton>().First(b => b.Level == level).OnClick();
+            TestGame.Run(30);
+        }
+
+        [Fact]
+        public void PlayAtZeroLivesOpensOutOfHearts()
+        {
+            GoToMap(IntroTests.StartAtIntro());
+            SetLives(0);
+            OpenLevel(1);
+            Map.LevelIntroPanel.OnPressPlay();
+            TestGame.Run(30);
+
+            Assert.True(Map.OutOfHeartsPanel.Content.activeInHierarchy);
+            Assert.Equal("Map Screen", Application.loadedLevelName);
+            TestGame.AssertNoExceptions();
+        }
+
+        [Fact]
+        public void ALifeComesBackAfterTheRefillPeriod()
+        {
+            GoToMap(IntroTests.StartAtIntro());
+            SetLives(3);
+            Engine.FrameStep = 10f;
+            try
+            {
+                TestGame.Run(170);
+                Assert.Equal(3, Users.CurrentUser.LifeData.CurrentLives);
+                TestGame.Run(20);
+            }
+            finally
+            {
+                Engine.FrameStep = 1f / 30f;
+            }
+            Assert.Equal(4, Users.CurrentUser.LifeData.CurrentLives);
+            TestGame.AssertNoExceptions();
+        }
+
+        [Fact]
+        public void LivesComeBackForTheTimeTheGameWasClosed()
+        {
+            GoToMap(IntroTests.StartAtIntro());
+            Users.CurrentUser.LifeData.CurrentLives = 3;
+            Users.CurrentUser.LifeData.LastLifeTimestamp = System.DateTime.UtcNow.AddMinutes(-31);
+            Users.SaveData();
+            PlayerPrefs.Save();
+
+            GoToMap(IntroTests.StartAtIntro(true));
+            Assert.Equal(4, Users.CurrentUser.LifeData.CurrentLives);
+            Assert.StartsWith("28:", Map.HeartSystem.HeartTimer.TimerText);
+            TestGame.AssertNoExceptions();
+        }
+
+        [Fact]
+        public void AFriendAnswersAHeartRequestWithAHeart()
+        {
+            GoToMap(ConnectAs("100001", false));
+            SetLives(2);
+            Users.SaveData();
+            Map.AskForHeartsPanel.Show();
+            TestGame.Run(30);
+            InviteYourFriendsItem ana = Object.FindObjectsOfType<InviteYourFriendsItem>().First(i => i.User != null && i.User.Id == "100002");
+            ana.Selected = true;
+            Map.AskForHeartsPanel.OnAccept();
+            TestGame.Run(30);
+            JsonNode request = Requests().Single();
+            Assert.Equal("100002", (string)request["to"]["id"]);
+            Assert.Equal("HeartRequest", (string)request["data"]);
+
+            GoToMap(ConnectAs("100002"));
+            Assert.Equal(1, Object.FindObjectOfType<MailButton>().NewMessages);
+            Map.MapUIPanel.OnPressMessages();
+            TestGame.Run(30);
+            MessagePanelItem item = Object.FindObjectsOfType<MessagePanelItem>().Single(i => i.Message != null);
+            Assert.Equal("100001", item.User.Id);
+            item.Selected = true;
+            Map.MessagePanel.OnAccept();
+            TestGame.Run(30);
+
+            GoToMap(ConnectAs("100001"));
+            Assert.Equal(2, Users.CurrentUser.LifeData.CurrentLives);
+            Map.MapUIPanel.OnPressMessages();
+            TestGame.Run(30);
+            Object.FindObjectsOfType<MessagePanelItem>().Single(i => i.Message != null).Selected = true;
+            Map.MessagePanel.OnAccept();
+            TestGame.Run(30);
+            Assert.Equal(3, Users.CurrentUser.LifeData.CurrentLives);
+            TestGame.AssertNoExceptions();
+        }
+    }
+}
