@@ -154,6 +154,12 @@ namespace UnityEngine
                 this.AddComponents(root, t, key, null);
                 return root.GetComponent(t);
             }
+            if (IsGameType(t) && !distinct && prefabRoot != null && typeof(Component).IsAssignableFrom(t))
+            {
+                Component inPrefab = prefabRoot.GetComponentsInChildren<Component>(true).FirstOrDefault(t.IsInstanceOfType);
+                if (inPrefab != null)
+                    return inPrefab;
+            }
             GameObject child = new GameObject(name);
             child.transform.SetParent(holder.transform, false);
             if (this.spec.Inactive.Contains(key))
