@@ -2,6 +2,7 @@
 // then frames at a fixed step.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 
 namespace Host
@@ -38,7 +39,7 @@ namespace Host
             };
             spec.Scenes[Main] = new List<SceneObject>
             {
-                new SceneObject("Main", "MainSceneController"),
+                new SceneObject("Main", "MainSceneController", "MissionManager", "BoosterManager", "EffectManager"),
                 new SceneObject("Camera", "Camera", "UICamera") { Tag = "MainCamera" },
             };
 
@@ -70,13 +71,25 @@ namespace Host
 
     public static class Program
     {
+        private static void Print(Transform t, int depth)
+        {
+            bool ownScript = t.GetComponents<Component>().Any(c => c.GetType().Assembly != typeof(Engine).Assembly);
+            if (!t.gameObject.activeInHierarchy || depth > 2 || depth > 1 && !ownScript)
+                return;
+            Console.WriteLine(new string(' ', depth * 2) + t.name);
+            foreach (Transform child in t)
+                Print(child, depth + 1);
+        }
+
         public static int Main(string[] args)
         {
             int frames = args.Length > 0 ? int.Parse(args[0]) : 300;
             Game.Start();
             Game.Run(frames);
             PlayerPrefs.Save();
-            Console.WriteLine("Stopped after " + Engine.FrameCount + " frames in scene \"" + Application.loadedLevelName + "\".");
+            Console.WriteLine("Stopped after " + Engine.FrameCount + " frames in scene \"" + Application.loadedLevelName + "\". Its active objects:");
+            foreach (GameObject root in Engine.ActiveScene.GetRootGameObjects())
+                Print(root.transform, 1);
             return 0;
         }
     }

@@ -12,6 +12,7 @@ namespace Host
         public static void Configure(SceneSpec spec)
         {
             spec.Setup[Game.Intro] = Build;
+            spec.Empty.Add("IntroSceneController.introWebPlayer");
         }
 
         private static Component Find(string typeName)

@@ -1,10 +1,142 @@
-// The "Main" scene's parts that a scene file would hold and the generic filling can't make.
+// The "Main" scene's parts that a scene file would hold and the generic filling can't make:
+// the board (the grid at UI scale and its prefabs), and the HUD parts that need components side by side.
+using System.Linq;
+using System.Linq;
+using UnityEngine;
+
 namespace Host
 {
     public static class MainScene
     {
-        public static void Configure(UnityEngine.SceneSpec spec)
+        public static void Configure(SceneSpec spec)
         {
+            spec.Setup[Game.Main] = Build;
+            spec.Setup[Game.Main] += BuildBoosters;
+            spec.Counts["BoosterPanelItem.items"] = 2;
+            spec.Extra["WindMill.prizeParticlePrefab"] = new[] { "ParticleSystem" };
+            spec.Extra["GamePlay.movesBarMobile"] = new[] { "UIProgressBar" };
+            spec.Extra["GamePlay.movesBarWeb"] = new[] { "UIProgressBar" };
+            spec.Assets["NoMoreMovesPanel.movesItem"] = "Items/ExtraMoves";
+            spec.Assets["IngameBottomPanel.movesItem"] = "Items/ExtraMoves";
+            spec.Counts["LevelCompletePanel.stars"] = 3;
+            spec.Counts["CompositeObjectiveRepresentation.representations"] = 3;
+            spec.Extra["GlobalController.defaultMatchParticlePrefab"] = new[] { "ParticleSystem", "PooledParticleSystem" };
+        }
+
+        private static T Child<T>(GameObject parent, string name) where T : Component
+        {
+            GameObject go = new GameObject(name);
+            go.transform.SetParent(parent.transform, false);
+            return go.AddComponent<T>();
+        }
+
+        /// <summary>One drawn copy of an item: its sprite on the copy's own object, a background and a border.</summary>
+        private static ItemDuplicate Duplicate(GameObject parent, string name)
+        {
+            ItemDuplicate duplicate = Child<ItemDuplicate>(parent, name);
+            MapScene.Set(duplicate, "sprite", duplicate.gameObject.AddComponent<UISprite>());
+            MapScene.Set(duplicate, "background", Child<UISprite>(duplicate.gameObject, "Background"));
+            MapScene.Set(duplicate, "backgroundBorder", Child<UISprite>(duplicate.gameObject, "Border"));
+            return duplicate;
+        }
+
+        /// <summary>The score bar with its three stars, and the objective popup's label.</summary>
+        private static void BuildHud(GamePlay gamePlay)
+        {
+            UIProgressBar scoreBar = new GameObject("Score Bar").AddComponent<UIProgressBar>();
+            scoreBar.gameObject.AddComponent<UIWidget>();
+            StarBar starBar = Child<StarBar>(scoreBar.gameObject, "Star Bar");
+            MapScene.Set(starBar, "scoreBar", scoreBar);
+            MapScene.Set(starBar, "header", Child<UILabel>(scoreBar.gameObject, "Header"));
+            MapScene.Set(starBar, "score", Child<UILabel>(scoreBar.gameObject, "Score"));
+            MapScene.Set(starBar, "background", Child<UISprite>(scoreBar.gameObject, "Background"));
+            for (int i = 0; i < 3; i++)
+                Child<Star>(starBar.gameObject, "Star " + (i + 1));
+            MapScene.Set(gamePlay, "scoreBarMobile", scoreBar);
+            MapScene.Set(gamePlay, "starBarMobile", starBar);
+            MapScene.Set(gamePlay, "starBarWeb", starBar);
+
+            // The reward words: "Awesome" when the objective is reached, the others for combos of their count.
+            RewardWordPanel words = new GameObject("Reward Word Panel").AddComponent<RewardWordPanel>();
+            RewardWordIdentifier[] identifiers = { RewardWordIdentifier.Awesome, RewardWordIdentifier.Amazing, RewardWordIdentifier.Colourful, RewardWordIdentifier.Outstanding };
+            for (int i = 0; i < identifiers.Length; i++)
+            {
+                RewardWord word = Child<RewardWord>(words.gameObject, identifiers[i].ToString());
+                Child<UISprite>(word.gameObject, "Letters");
+                MapScene.Set(word, "identifier", identifiers[i]);
+                MapScene.Set(word, "comboCount", i == 0 ? 0 : i + 1);
+            }
+
+            Panel objectivesPopup = new GameObject("Objectives Popup").AddComponent<Panel>();
+            Child<UILabel>(objectivesPopup.gameObject, "Objective");
+            MapScene.Set(gamePlay, "objectivesPopupMobile", objectivesPopup);
+        }
+
+        private static ParsePurchasableItem[] Items(params string[] names)
+        {
+            return names.Select(n => Resources.Load<ParsePurchasableItem>("Items/" + n)).ToArray();
+        }
+
+        private static void Build()
+        {
+            GameObject gamePlay = new GameObject("GamePlay");
+            gamePlay.AddComponent<GamePlay>();
+            gamePlay.AddComponent<RuleBook>();
+            BuildHud(gamePlay.GetComponent<GamePlay>());
+            MapScene.Set(gamePlay.GetComponent<GamePlay>(), "unlockableBoosters", Items("PaperKite", "MultiColorBomb"));
+            MapScene.Set(new GameObject("Booster Panel").AddComponent<BoosterPanel>(), "purchasableItems", Items("ExtraMoves", "PaperKite", "MultiColorBomb"));
+            WindMill windMill = Child<WindMill>(new GameObject("MiniGame").AddComponent<MiniGame>().gameObject, "WindMill");
+            MapScene.Set(windMill.transform.parent.GetComponent<MiniGame>(), "windmill", windMill);
+            MapScene.Set(windMill, "rotations", new[] { 0f, 60f, 120f, 180f, 240f, 300f });
+            MapScene.Set(windMill, "colors", Enumerable.Repeat(Color.white, 7).ToArray());
+
+            // The board sits at the UI root's scale: one UI pixel is 2/Screen.height world units (orthographic size 1).
+            GameObject board = new GameObject("Grid");
+            board.transform.localScale = Vector3.one * (2f / Screen.height);
+            Grid grid = board.AddComponent<Grid>();
+
+            GameObject cellTemplate = Engine.CreateAsset("Cell");
+            Cell cell = cellTemplate.AddComponent<Cell>();
+            MapScene.Set(cell, "cellSprite", Child<UISprite>(cellTemplate, "Sprite"));
+            GameObject scoreTemplate = Engine.CreateAsset("MatchScoreText");
+            MatchScoreText score = scoreTemplate.AddComponent<MatchScoreText>();
+            UILabel label = Child<UILabel>(scoreTemplate, "Label");
+            label.gameObject.AddComponent<Animation>();
+            MapScene.Set(score, "label", label);
+            MapScene.Set(cell, "scorePrefab", score);
+            MapScene.Set(grid, "cellPrefab", cell);
+
+            GameObject itemTemplate = Engine.CreateAsset("Item");
+            Item item = itemTemplate.AddComponent<Item>();
+            foreach (string behaviour in new[] { "ColorItem", "StraightBomb", "MultiColor", "Collectable", "LotusFlower", "BabyBuddy", "Fang", "PaperKite" })
+                itemTemplate.AddComponent(Serialization.FindType(behaviour));
+            MapScene.Set(item, "matchFX", Child<ParticleSystem>(itemTemplate, "MatchFX").gameObject);
+            MapScene.Set(item, "secondaryFX", Child<ParticleSystem>(itemTemplate, "SecondaryFX").gameObject);
+            MapScene.Set(item, "mainSprite", Duplicate(itemTemplate, "Main"));
+            MapScene.Set(item, "duplicate", Duplicate(itemTemplate, "Duplicate"));
+            UIWidget overClip = Child<UIWidget>(itemTemplate, "OverClip");
+            MapScene.Set(item, "overClippingPanel", overClip.gameObject.AddComponent<UIPanel>());
+            MapScene.Set(item, "overClipDuplicate", Duplicate(overClip.gameObject, "OverClipDuplicate"));
+            MapScene.Set(item, "clipping", new GameObject("Clipping"));
+            MapScene.Set(grid, "itemPrefab", item);
+
+            GameObject mudTemplate = Engine.CreateAsset("Mud");
+            MapScene.Set(mudTemplate.AddComponent<Mud>(), "sprite", mudTemplate.AddComponent<UISprite>());
+            MapScene.Set(grid, "mudPrefab", mudTemplate.GetComponent<Mud>());
+            MapScene.Set(grid, "vinePrefab", Engine.CreateAsset("Vine").AddComponent<Vine>());
+            MapScene.Set(grid, "arrowPrefab", Engine.CreateAsset("Arrow").AddComponent<DecorationArrow>());
+            MapScene.Set(grid, "nestPrefab", Engine.CreateAsset("Nest").AddComponent<Nest>());
+        }
+
+        /// <summary>The level's booster panel with its three boosters, and the bonus windmill under its root with its stops and blade colours.</summary>
+        private static void BuildBoosters()
+        {
+            BoosterPanel boosterPanel = new GameObject("BoosterPanel").AddComponent<BoosterPanel>();
+            MapScene.Set(boosterPanel, "purchasableItems", new[] { "ExtraMoves", "PaperKite", "MultiColorBomb" }
+                .Select(n => Resources.Load<ParsePurchasableItem>("Items/" + n)).ToArray());
+            WindMill windMill = Child<WindMill>(new GameObject("MiniGame Root"), "WindMill");
+            MapScene.Set(windMill, "rotations", new[] { 60f, 120f, 180f, 240f, 300f, 360f });
+            MapScene.Set(windMill, "colors", new[] { Color.red, Color.yellow, Color.green, Color.cyan, Color.blue, Color.magenta, Color.red });
         }
     }
 }

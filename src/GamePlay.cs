@@ -506,6 +506,7 @@ public class GamePlay : Singleton<GamePlay>
 
             ScoreBar.value = Mathf.Tan(t * piOver4);
             ScoreLabel.text = scoreObjective.Amount.ToString();
+            StarBar.UpdateStars();
 
         }
 

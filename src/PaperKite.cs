@@ -119,6 +119,13 @@ public class PaperKite : ItemBehaviour
 
 	}
 
+	/// <summary>The kite takes along the line of the swipe: its row for a swipe east or west, else its column.</summary>
+	public override List<Cell> GetCollateralByMatch(MatchGroup group)
+	{
+		bool across = InputFlags.DetectedSwipeDirection == CardinalDirection.East || InputFlags.DetectedSwipeDirection == CardinalDirection.West;
+		return Item.CurrentCell.GetNeighborChain(across ? Orientation.Horizontal : Orientation.Vertical, false, false);
+	}
+
 	public override bool HandleCustomDrag()
 	{
 		return false;
@@ -138,6 +145,7 @@ public class PaperKite : ItemBehaviour
 		MatchGroup group = new MatchGroup(item);
 		group.GroupType = new ContentType(MainContentType.PaperKite, SubContentType.None);
 		group.GroupTypeSound = AudioType.PaperKite;
+		group.CalculateCollateral();
 		groups.Add(group);
 
 		// so that processMatches won't start a higher combo than it actually should

@@ -195,6 +195,14 @@ namespace UnityEngine
                     break;
                 case ".prefab":
                     asset = Engine.CreateAsset(name);
+                    // Each line "Child: Component, Component" adds a child object with those components.
+                    foreach (string[] line in File.ReadAllLines(file).Select(l => l.Split(':')).Where(l => l.Length == 2))
+                    {
+                        GameObject child = new GameObject(line[0].Trim());
+                        child.transform.SetParent(((GameObject)asset).transform, false);
+                        foreach (string component in line[1].Split(',', StringSplitOptions.RemoveEmptyEntries | StringSplitOptions.TrimEntries))
+                            child.AddComponent(Serialization.FindType(component));
+                    }
                     break;
                 default:
                     asset = new TextAsset(File.ReadAllText(file));

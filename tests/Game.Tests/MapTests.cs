@@ -41,7 +41,7 @@ namespace Game.Tests
             TestGame.AssertNoExceptions();
         }
 
-        [Fact(Skip = "until the Main scene plays")]
+        [Fact]
         public void SelectingALevelShowsItsIntroAndPlayStartsItWithOneLifeLess()
         {
             ActualMap map = StartAtMap();
