@@ -1,7 +1,6 @@
 // The "Main" scene's parts that a scene file would hold and the generic filling can't make:
 // the board (the grid at UI scale and its prefabs), and the HUD parts that need components side by side.
 using System.Linq;
-using System.Linq;
 using UnityEngine;
 
 namespace Host
@@ -84,11 +83,6 @@ namespace Host
             gamePlay.AddComponent<RuleBook>();
             BuildHud(gamePlay.GetComponent<GamePlay>());
             MapScene.Set(gamePlay.GetComponent<GamePlay>(), "unlockableBoosters", Items("PaperKite", "MultiColorBomb"));
-            MapScene.Set(new GameObject("Booster Panel").AddComponent<BoosterPanel>(), "purchasableItems", Items("ExtraMoves", "PaperKite", "MultiColorBomb"));
-            WindMill windMill = Child<WindMill>(new GameObject("MiniGame").AddComponent<MiniGame>().gameObject, "WindMill");
-            MapScene.Set(windMill.transform.parent.GetComponent<MiniGame>(), "windmill", windMill);
-            MapScene.Set(windMill, "rotations", new[] { 0f, 60f, 120f, 180f, 240f, 300f });
-            MapScene.Set(windMill, "colors", Enumerable.Repeat(Color.white, 7).ToArray());
 
             // The board sits at the UI root's scale: one UI pixel is 2/Screen.height world units (orthographic size 1).
             GameObject board = new GameObject("Grid");
@@ -132,8 +126,7 @@ namespace Host
         private static void BuildBoosters()
         {
             BoosterPanel boosterPanel = new GameObject("BoosterPanel").AddComponent<BoosterPanel>();
-            MapScene.Set(boosterPanel, "purchasableItems", new[] { "ExtraMoves", "PaperKite", "MultiColorBomb" }
-                .Select(n => Resources.Load<ParsePurchasableItem>("Items/" + n)).ToArray());
+            MapScene.Set(boosterPanel, "purchasableItems", Items("ExtraMoves", "PaperKite", "MultiColorBomb"));
             WindMill windMill = Child<WindMill>(new GameObject("MiniGame Root"), "WindMill");
             MapScene.Set(windMill, "rotations", new[] { 60f, 120f, 180f, 240f, 300f, 360f });
             MapScene.Set(windMill, "colors", new[] { Color.red, Color.yellow, Color.green, Color.cyan, Color.blue, Color.magenta, Color.red });

@@ -128,7 +128,7 @@ public class NoMoreMovesPanel : Panel
     
     public void OnPressKeepPlaying()
     {
-        itemInfoPanel.SetItem(movesItem, true);
+        itemInfoPanel.SetItem(movesItem, true, false, false);
         itemInfoPanel.Show(this);
     }
     

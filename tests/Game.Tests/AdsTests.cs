@@ -7,7 +7,37 @@ namespace Game.Tests
 {
     public class AdsTests
     {
-        [Fact(Skip = "The Main scene does not play yet: a level start never finishes its frame")]
+        /// <summary>Quits the level being played, as the pause panel's Quit does, and waits for the failed panel.</summary>
+        private static LevelFailedPanel LoseLevel()
+        {
+            TestGame.RunUntil(() => !InputFlags.BlockedInput && Grid.Instance.CellList.Count > 0, 1800);
+            GamePlay.Instance.FailLevel();
+            LevelFailedPanel failed = MainSceneController.Instance.LevelFailedPanel;
+            TestGame.RunUntil(() => GlobalController.Instance.PanelManager.CurrentPanel == failed, 600);
+            TestGame.Run(30);
+            return failed;
+        }
+
+        [Fact]
+        public void AfterALostLevelTheRewardedVideoGivesThePanesPrize()
+        {
+            BoardTests.StartLevel(1);
+            TestGame.Run(90);
+            UserData user = GlobalController.Instance.UserManager.CurrentUser;
+            RewardPane pane = LoseLevel().GetComponentInChildren<RewardPane>(true);
+            Assert.True(pane.gameObject.activeInHierarchy);
+            UserInventory inventory = user.Inventory;
+            int before = inventory.Gold + inventory.ExtraMoves + inventory.PaperKite + inventory.MultiColourBomb + user.LifeData.CurrentLives + MissionManager.GetPlayerMission(MissionType.Score).Amount;
+
+            pane.OnPressEarn();
+            TestGame.RunUntil(() => !pane.gameObject.activeSelf, 150);
+            int after = inventory.Gold + inventory.ExtraMoves + inventory.PaperKite + inventory.MultiColourBomb + user.LifeData.CurrentLives + MissionManager.GetPlayerMission(MissionType.Score).Amount;
+            Assert.True(after > before);
+            Assert.Equal(MainSceneController.Instance.BonusPrizePanel, GlobalController.Instance.PanelManager.CurrentPanel);
+            TestGame.AssertNoExceptions();
+        }
+
+        [Fact]
         public void AfterTwoGamesTheMapShowsAnInterstitialOnce()
         {
             int shown = 0;
@@ -23,8 +53,7 @@ namespace Game.Tests
                     TestGame.Run(60);
                     map.LevelIntroPanel.OnPressPlay();
                     TestGame.RunUntil(() => Application.loadedLevelName == "Main");
-                    TestGame.RunUntil(() => !InputFlags.BlockedInput && Grid.Instance.CellList.Count > 0, 1800);
-                    GamePlay.Instance.FailLevel();
+                    LoseLevel().OnPressClose();
                     TestGame.RunUntil(() => Application.loadedLevelName == "Map Screen", 1800);
                     TestGame.Run(150);
                     map = MapSceneController.Instance;

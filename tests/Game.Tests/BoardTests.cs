@@ -1,0 +1,262 @@
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+    /// <summary>The board of a level being played: drags, matches, specials.</summary>
+    public class BoardTests
+    {
+        /// <summary>
+        /// From the intro through the map's level button and the level intro's Play, until the board takes input.
+        /// A level the new player hasn't reached is loaded from the map as the level intro's Play does.
+        /// </summary>
+        public static Grid StartLevel(int level)
+        {
+            IntroTests.StartAtIntro().OnPressPlay();
+            TestGame.RunUntil(() => Application.loadedLevelName == "Map Screen");
+            TestGame.Run(60);
+            if (level == 1)
+            {
+                MapSceneController.Instance.Map.Buttons[level - 1].OnClick();
+                TestGame.Run(60);
+                Object.FindObjectOfType<LevelIntroPanel>().OnPressPlay();
+            }
+            else
+            {
+                GlobalController.Instance.CurrentLevel = level;
+                GlobalController.Instance.StartCoroutine(GlobalController.Instance.TransitionLoad("Main", true));
+            }
+            TestGame.RunUntil(() => Application.loadedLevelName == "Main");
+            UnityEngine.Random.InitState(level);
+            TestGame.RunUntil(() => !InputFlags.BlockedInput && Grid.Instance.CellList.Count > 0, 1800);
+            return Grid.Instance;
+        }
+
+        /// <summary>
+        /// Colours every colour item so that no three of a colour line up and no one-cell slide lines any up
+        /// (colour (x + 2y + shift) mod 4); the shift is picked so that the given cell's colour does not pair
+        /// with its column neighbours.
+        /// </summary>
+        internal static void PaintWithoutMatches(Grid grid, Cell keep = null)
+        {
+            int shift = 0;
+            while (keep != null && (Pattern(keep, shift) + 2) % 4 == (int)keep.Item.ContentType.SubType - (int)SubContentType.Blue)
+                shift++;
+            foreach (Cell cell in grid.CellList)
+                if (cell.Item.Type == ItemType.ColorItem)
+                    Paint(cell, Pattern(cell, shift));
+        }
+
+        private static int Pattern(Cell cell, int shift)
+        {
+            return (int)(cell.GridPosition.x + 2 * cell.GridPosition.y + shift) % 4;
+        }
+
+        internal static void Paint(Cell cell, int color)
+        {
+            cell.Item.ContentType = new ContentType(MainContentType.Color, SubContentType.Blue + color);
+            cell.Item.RefreshSprite();
+        }
+
+        /// <summary>
+        /// Paints the cell above (or below) the target in the target's colour and the cell beside the one after it,
+        /// and slides that one's row by a cell so that the three line up in the target's column.
+        /// </summary>
+        internal static void LineUp(Grid grid, Cell target, int color = -1)
+        {
+            color = color >= 0 ? color : (int)target.Item.ContentType.SubType - (int)SubContentType.Blue;
+            int x = (int)target.GridPosition.x, y = (int)target.GridPosition.y;
+            int dy = y + 2 < grid.GridSize.y ? 1 : -1;
+            Paint(grid.GetCell(x, y + dy), color);
+            List<MatchGroup> groups;
+            foreach (int dx in new[] { -1, 1 })
+            {
+                Cell beside = grid.GetCell(x + dx, y + 2 * dy);
+                if (beside == null)
+                    continue;
+                ContentType original = beside.Item.ContentType;
+                Paint(beside, color);
+                if (!grid.FindMatches(out groups))
+                {
+                    Drag(beside.Item, new Vector2(-dx, 0f));
+                    return;
+                }
+                beside.Item.ContentType = original;
+            }
+            Assert.Fail("no slide lines up the target");
+        }
+
+        /// <summary>A player's drag of the item by cells along x or y, then the frames until the board takes input again.</summary>
+        internal static void Drag(Item item, Vector2 direction, int cells = 1)
+        {
+            Hold(item, direction, cells);
+            UICamera.Release(item.MainSprite.gameObject);
+            TestGame.Run(2);
+            TestGame.RunUntil(() => !InputFlags.BlockedInput, 1800);
+            TestGame.Run(30);
+        }
+
+        /// <summary>Presses the item and moves the touch by cells along x or y, stepping frames, without letting go.</summary>
+        internal static void Hold(Item item, Vector2 direction, int cells)
+        {
+            GameObject sprite = item.MainSprite.gameObject;
+            UICamera.Press(sprite, new Vector2(360f, 640f));
+            float distance = cells * Cell.Width + 12f;
+            for (int i = 0; i < 10; i++)
+            {
+                UICamera.Drag(sprite, direction * (distance / 10f));
+                Engine.Step();
+            }
+        }
+
+        private static int Score
+        {
+            get { return MissionManager.GetPlayerMission(MissionType.Score).Amount; }
+        }
+
+        [Fact]
+        public void ThreeInALineAreRemovedScoredRefilledAndCostAMove()
+        {
+            Grid grid = StartLevel(1);
+            PaintWithoutMatches(grid);
+            int moves = GamePlay.Instance.MovesRemaining;
+            Paint(grid.GetCell(2, 0), 3);
+
+            LineUp(grid, grid.GetCell(2, 0));
+
+            Assert.Equal(moves - 1, GamePlay.Instance.MovesRemaining);
+            Assert.True(Score >= 3 * ScoreValues.Match, "score " + Score);
+            Assert.True(grid.ComboCount >= 1);
+            List<MatchGroup> groups;
+            Assert.False(grid.FindMatches(out groups));
+            Assert.All(grid.CellList, c => Assert.True(c.Item != null && c.Item.HomeCell == c && c.Item.MainSprite.Sprite.enabled));
+            TestGame.AssertNoExceptions();
+        }
+
+        [Fact]
+        public void ASlideWithoutAMatchGoesBackAndCostsNothing()
+        {
+            Grid grid = StartLevel(1);
+            PaintWithoutMatches(grid);
+            int moves = GamePlay.Instance.MovesRemaining;
+            Item[] before = grid.CellList.Select(c => c.Item).ToArray();
+
+            Drag(grid.GetCell(1, 2).Item, Vector2.right);
+
+            Assert.Equal(moves, GamePlay.Instance.MovesRemaining);
+            Assert.Equal(0, Score);
+            Assert.Equal(before, grid.CellList.Select(c => c.Item).ToArray());
+            Assert.All(grid.CellList, c => Assert.Equal(c.transform.position, c.Item.transform.position));
+            TestGame.AssertNoExceptions();
+        }
+
+        [Fact]
+        public void FourInALineLeaveABombThatClearsItsLineWhenMatched()
+        {
+            Grid grid = StartLevel(1);
+            PaintWithoutMatches(grid);
+            Paint(grid.GetCell(2, 0), 3);
+            Paint(grid.GetCell(2, 3), 3);
+
+            LineUp(grid, grid.GetCell(2, 0));
+
+            Cell bombCell = grid.GetCellList(ItemType.StraightBomb).Single();
+            StraightBomb bomb = bombCell.Item.GetBehaviour<StraightBomb>(ItemType.StraightBomb);
+            List<Cell> line = bombCell.GetNeighborChain(bomb.Orientation, true);
+            Assert.Equal(5, line.Count);
+            PaintWithoutMatches(grid, bombCell);
+            int score = Score;
+
+            LineUp(grid, bombCell);
+
+            Assert.Empty(grid.GetCellList(ItemType.StraightBomb));
+            Assert.True(Score - score >= (3 + 4) * ScoreValues.Match, "score " + (Score - score));
+            TestGame.AssertNoExceptions();
+        }
+
+        [Fact]
+        public void TheDraggedRowTurnsAsARing()
+        {
+            Grid grid = StartLevel(1);
+            PaintWithoutMatches(grid);
+            Item[] row = Enumerable.Range(0, 5).Select(x => grid.GetCell(x, 2).Item).ToArray();
+            Item above = grid.GetCell(3, 3).Item;
+
+            Hold(row[1], Vector2.left, 2);
+            TestGame.Run(5);
+
+            for (int x = 0; x < 5; x++)
+                Assert.Same(grid.GetCell((x + 3) % 5, 2), row[x].CurrentCell);
+            Assert.Same(grid.GetCell(3, 3), above.CurrentCell);
+            UICamera.Release(row[1].MainSprite.gameObject);
+            TestGame.RunUntil(() => !InputFlags.BlockedInput);
+        }
+
+        [Fact]
+        public void MatchesNeedThreeInALineAndMergeWhereTheyCross()
+        {
+            Grid grid = StartLevel(1);
+            PaintWithoutMatches(grid);
+            List<MatchGroup> groups;
+            Paint(grid.GetCell(0, 0), 1);
+            Assert.False(grid.FindMatches(out groups));
+
+            Paint(grid.GetCell(2, 0), 1);
+            Assert.True(grid.FindMatches(out groups));
+            Assert.Equal(3, groups.Single().Matches.Count);
+
+            Paint(grid.GetCell(2, 1), 1);
+            Paint(grid.GetCell(2, 2), 1);
+            Assert.True(grid.FindMatches(out groups));
+            Assert.Equal(new[] { "0,0", "1,0", "2,0", "2,1", "2,2" },
+                groups.Single().Matches.Select(c => c.GridPosition.x + "," + c.GridPosition.y).OrderBy(p => p));
+        }
+
+        [Fact]
+        public void AMatchOnMudClearsIt()
+        {
+            Grid grid = StartLevel(2);
+            Cell mud = grid.CellList.First(c => c.CellResident is Mud && c.GridPosition.y < 3);
+            PaintWithoutMatches(grid);
+            Paint(mud, (Pattern(mud, 0) + 1) % 4);
+
+            LineUp(grid, mud);
+
+            Assert.Null(mud.CellResident);
+            Assert.Equal(1, MissionManager.GetPlayerMission(MissionType.Mud).Amount);
+            Assert.True(Score >= ScoreValues.Mud);
+            TestGame.AssertNoExceptions();
+        }
+
+        [Fact]
+        public void AMatchedCollectableIsCollected()
+        {
+            Grid grid = StartLevel(2);
+            Cell collectable = grid.GetCellList(ItemType.Collectable).OrderBy(c => c.GridPosition.y).First();
+            PaintWithoutMatches(grid);
+
+            LineUp(grid, collectable);
+
+            Assert.Equal(1, MissionManager.GetPlayerMission(MissionType.CollectRed).Amount);
+            Assert.True(Score >= ScoreValues.Collectable);
+            TestGame.AssertNoExceptions();
+        }
+
+        [Fact]
+        public void AMatchedMultiColorTakesEveryItemOfTheColour()
+        {
+            Grid grid = StartLevel(3);
+            Cell multi = grid.GetCellList(ItemType.Multicolor).Single();
+            PaintWithoutMatches(grid);
+            int sameColour = grid.GetCellList(new ContentType(MainContentType.Color, SubContentType.Purple)).Count;
+
+            LineUp(grid, multi, 3);
+
+            Assert.Empty(grid.GetCellList(ItemType.Multicolor));
+            Assert.True(Score >= (sameColour + 1) * ScoreValues.Match, "score " + Score);
+            TestGame.AssertNoExceptions();
+        }
+    }
+}
