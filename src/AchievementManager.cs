@@ -150,9 +150,6 @@ public class AchievementManager : MonoBehaviour
         
         foreach (AchievementType type in types)
         {
-            if (!achievementByType.ContainsKey(type))
-                continue;
-
             foreach (Game.Achievement achievement in achievementByType[type])
             {
                 if (data.GetProgress(achievement.InternalId) == 100f)
