@@ -62,25 +62,27 @@ namespace Game.Tests
 
         /// <summary>
         /// Paints the cell above (or below) the target in the target's colour and the cell beside the one after it,
-        /// and slides that one's row by a cell so that the three line up in the target's column.
+        /// and slides that one's row by a cell so that the three line up in the target's column
+        /// (in its row if inRow, sliding a column down if it can: items drop the way of the swipe).
         /// </summary>
-        internal static void LineUp(Grid grid, Cell target, int color = -1)
+        internal static void LineUp(Grid grid, Cell target, int color = -1, bool inRow = false)
         {
             color = color >= 0 ? color : (int)target.Item.ContentType.SubType - (int)SubContentType.Blue;
-            int x = (int)target.GridPosition.x, y = (int)target.GridPosition.y;
-            int dy = y + 2 < grid.GridSize.y ? 1 : -1;
-            Paint(grid.GetCell(x, y + dy), color);
+            Vector2 along = inRow ? Vector2.right : Vector2.up, across = inRow ? Vector2.up : Vector2.right;
+            float at = Vector2.Dot(target.GridPosition, along), size = inRow ? grid.GridSize.x : grid.GridSize.y;
+            Vector2 step = at + 2 < size ? along : -along;
+            Paint(grid.GetCell(target.GridPosition + step), color);
             List<MatchGroup> groups;
-            foreach (int dx in new[] { -1, 1 })
+            foreach (int side in inRow ? new[] { 1, -1 } : new[] { -1, 1 })
             {
-                Cell beside = grid.GetCell(x + dx, y + 2 * dy);
-                if (beside == null)
+                Cell beside = grid.GetCell(target.GridPosition + 2 * step + side * across);
+                if (beside == null || !beside.Item.Draggable)
                     continue;
                 ContentType original = beside.Item.ContentType;
                 Paint(beside, color);
                 if (!grid.FindMatches(out groups))
                 {
-                    Drag(beside.Item, new Vector2(-dx, 0f));
+                    Drag(beside.Item, -side * across);
                     return;
                 }
                 beside.Item.ContentType = original;
@@ -256,6 +258,54 @@ namespace Game.Tests
 
             Assert.Empty(grid.GetCellList(ItemType.Multicolor));
             Assert.True(Score >= (sameColour + 1) * ScoreValues.Match, "score " + Score);
+            TestGame.AssertNoExceptions();
+        }
+
+        [Fact]
+        public void ALotusSinksAsMatchesClearBelowItAndLeavesOnTheSouthArrows()
+        {
+            Grid grid = StartLevel(2);
+            Item lotus = grid.GetCellList(ItemType.LotusFlower).Single().Item;
+            Cell below = grid.GetCell((int)lotus.HomeCell.GridPosition.x, 0);
+
+            for (int y = 4; y >= 0; y--)
+            {
+                Assert.Equal(0, MissionManager.GetPlayerMission(MissionType.ExpelLotus).Amount);
+                PaintWithoutMatches(grid);
+                LineUp(grid, below, -1, true);
+                if (y > 0)
+                    Assert.Same(grid.GetCell(below.GridPosition + y * Vector2.up), lotus.HomeCell);
+            }
+
+            Assert.Equal(1, MissionManager.GetPlayerMission(MissionType.ExpelLotus).Amount);
+            Assert.True(Score >= ScoreValues.Match * 15 + 5000, "score " + Score);
+            Assert.NotEqual(ItemType.LotusFlower, below.Item.Type);
+            TestGame.AssertNoExceptions();
+        }
+
+        [Fact]
+        public void ThreeMatchesBesideAnEggCrackItThreeTimesAtMost()
+        {
+            Grid grid = StartLevel(4);
+            Item egg = grid.GetCellList(ItemType.BabyBuddy).Single().Item;
+            Cell beside = grid.GetCell((int)egg.HomeCell.GridPosition.x - 1, 0);
+            int cracks = 0;
+
+            for (int i = 0; i < 3; i++)
+            {
+                int score = Score;
+                PaintWithoutMatches(grid);
+                Paint(beside, (Pattern(beside, 0) + 2) % 4);
+                LineUp(grid, beside);
+                Assert.True(Score - score >= 3 * ScoreValues.Match, "score " + (Score - score));
+                cracks += (Score - score) / 1000;
+                if (cracks == 1)
+                    Assert.Equal("EggCracked", egg.MainSprite.Sprite.spriteName);
+            }
+
+            Assert.Equal(3, cracks);
+            Assert.Equal(ItemType.BabyBuddy, egg.Type);
+            Assert.True(egg.Locked);
             TestGame.AssertNoExceptions();
         }
     }
