@@ -44,6 +44,7 @@ namespace Host
         private static void Build()
         {
             Component controller = Find("IntroSceneController");
+            MainScene.BuildTutorials();
             Component intro = MapScene.Add("Intro Mobile", controller.transform, "Intro");
             intro.gameObject.SetActive(false);
             Transform content = MapScene.Add("Content", intro.transform).transform;

@@ -57,6 +57,10 @@ namespace Host
 
             // The reward words: "Awesome" when the objective is reached, the others for combos of their count.
             RewardWordPanel words = new GameObject("Reward Word Panel").AddComponent<RewardWordPanel>();
+            // A word pops over the board and goes by itself, leaving the objective panel up.
+            MapScene.Set(words, "popup", true);
+            MapScene.Set(words, "modal", false);
+            MapScene.Set(words, "fade", false);
             RewardWordIdentifier[] identifiers = { RewardWordIdentifier.Awesome, RewardWordIdentifier.Amazing, RewardWordIdentifier.Colourful, RewardWordIdentifier.Outstanding };
             for (int i = 0; i < identifiers.Length; i++)
             {
@@ -76,12 +80,25 @@ namespace Host
             return names.Select(n => Resources.Load<ParsePurchasableItem>("Items/" + n)).ToArray();
         }
 
+        /// <summary>The tutorials menu: the TutorialPanelData assets by type, paged in their sequence order after the unused first slot.</summary>
+        public static void BuildTutorials()
+        {
+            TutorialPanelData[] tutorials = Resources.LoadAll<TutorialPanelData>("Tutorials").OrderBy(t => t.SequenceIndex).ToArray();
+            MapScene.Set(new GameObject("TutorialPanelTypeDictionary").AddComponent<TutorialPanelTypeDictionary>(), "entries", tutorials.Select(t => new TutorialPanelTypeDictionaryEntry(t.Type, t)).ToList());
+            MapScene.Set(new GameObject("Tutorial").AddComponent<Tutorial>(), "menuTutorialSequence", new[] { TutorialsPanelType.None }.Concat(tutorials.Select(t => t.Type)).ToArray());
+        }
+
         private static void Build()
         {
             GameObject gamePlay = new GameObject("GamePlay");
             gamePlay.AddComponent<GamePlay>();
             gamePlay.AddComponent<RuleBook>();
             BuildHud(gamePlay.GetComponent<GamePlay>());
+            // The bottom bar stays up beside the objective panel and the pause menu: neither modal nor fading.
+            IngameBottomPanel bottomPanel = new GameObject("IngameBottomPanel").AddComponent<IngameBottomPanel>();
+            MapScene.Set(bottomPanel, "modal", false);
+            MapScene.Set(bottomPanel, "fade", false);
+            BuildTutorials();
             MapScene.Set(gamePlay.GetComponent<GamePlay>(), "unlockableBoosters", Items("PaperKite", "MultiColorBomb"));
 
             // The board sits at the UI root's scale: one UI pixel is 2/Screen.height world units (orthographic size 1).

@@ -52,6 +52,10 @@ public class Tutorial : Panel {
 		missionTutorial.Add(MissionType.Collect, TutorialsPanelType.Collect);
 		missionTutorial.Add(MissionType.CollectRed, TutorialsPanelType.Collect);
 		missionTutorial.Add(MissionType.CollectYellow, TutorialsPanelType.Collect);
+		missionTutorial.Add(MissionType.CollectBlue, TutorialsPanelType.Collect);
+		missionTutorial.Add(MissionType.CollectBrown, TutorialsPanelType.Collect);
+		missionTutorial.Add(MissionType.CollectGreen, TutorialsPanelType.Collect);
+		missionTutorial.Add(MissionType.CollectPurple, TutorialsPanelType.Collect);
 		missionTutorial.Add(MissionType.ExpelBird, TutorialsPanelType.BabyBuddy2);
 		missionTutorial.Add(MissionType.ExpelLion, TutorialsPanelType.Fang);
 		missionTutorial.Add(MissionType.ExpelLotus, TutorialsPanelType.LotusFlower);
