@@ -55,6 +55,7 @@ public class ViralityController<T> where T : IViral {
 	/// </summary>
 	/// <param name="viralObject">Viral object.</param>
 	public static void Register(T viralObject) {
+		ManagedObjects.RemoveAll(managedObject => managedObject.Equals(null));
 		ManagedObjects.Add(viralObject);
 	}
 
