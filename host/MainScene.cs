@@ -20,6 +20,10 @@ namespace Host
             spec.Counts["LevelCompletePanel.stars"] = 3;
             spec.Counts["CompositeObjectiveRepresentation.representations"] = 3;
             spec.Extra["GlobalController.defaultMatchParticlePrefab"] = new[] { "ParticleSystem", "PooledParticleSystem" };
+            // The in-game tutorial's panel is the tutorials panel it fills; its hand is an animated sprite.
+            spec.Types["TutorialInGame.tutorialPanel"] = "Tutorial";
+            spec.Extra["TutorialInGame.hand"] = new[] { "UISprite", "Animation", "UISpriteAnimator" };
+            spec.Empty.Add("UISpriteAnimator.item");
         }
 
         private static T Child<T>(GameObject parent, string name) where T : Component
@@ -123,7 +127,15 @@ namespace Host
                 itemTemplate.AddComponent(Serialization.FindType(behaviour));
             MapScene.Set(item, "matchFX", Child<ParticleSystem>(itemTemplate, "MatchFX").gameObject);
             MapScene.Set(item, "secondaryFX", Child<ParticleSystem>(itemTemplate, "SecondaryFX").gameObject);
-            MapScene.Set(item, "mainSprite", Duplicate(itemTemplate, "Main"));
+            ItemDuplicate main = Duplicate(itemTemplate, "Main");
+            MapScene.Set(item, "mainSprite", main);
+            // The shown copy plays the content types' clips: its Animation holds them all, as the prefab's would.
+            UISpriteAnimator animator = main.gameObject.AddComponent<UISpriteAnimator>();
+            MapScene.Set(animator, "item", item);
+            MapScene.Set(main, "animator", animator);
+            Animation animation = main.gameObject.AddComponent<Animation>();
+            foreach (ContentTypeAnimation clip in Resources.LoadAll<ContentTypeAnimation>("Animations"))
+                animation.AddClip(clip.Animation, clip.Animation.name);
             MapScene.Set(item, "duplicate", Duplicate(itemTemplate, "Duplicate"));
             UIWidget overClip = Child<UIWidget>(itemTemplate, "OverClip");
             MapScene.Set(item, "overClippingPanel", overClip.gameObject.AddComponent<UIPanel>());

@@ -191,15 +191,16 @@ namespace UnityEngine
                     asset = new AudioClip();
                     break;
                 case ".anim":
-                    asset = new AnimationClip();
+                    asset = LoadClip(File.ReadAllText(file));
                     break;
                 case ".prefab":
                     asset = Engine.CreateAsset(name);
-                    // Each line "Child: Component, Component" adds a child object with those components.
+                    // Each line "Child: Component, Component" adds a child object with those components; ": Component" adds them to the root.
                     foreach (string[] line in File.ReadAllLines(file).Select(l => l.Split(':')).Where(l => l.Length == 2))
                     {
-                        GameObject child = new GameObject(line[0].Trim());
-                        child.transform.SetParent(((GameObject)asset).transform, false);
+                        GameObject child = line[0].Trim() == "" ? (GameObject)asset : new GameObject(line[0].Trim());
+                        if (child != asset)
+                            child.transform.SetParent(((GameObject)asset).transform, false);
                         foreach (string component in line[1].Split(',', StringSplitOptions.RemoveEmptyEntries | StringSplitOptions.TrimEntries))
                             child.AddComponent(Serialization.FindType(component));
                     }
@@ -213,6 +214,27 @@ namespace UnityEngine
             asset.name = name;
             cache[key] = asset;
             return asset;
+        }
+
+        /// <summary>A clip file: {"length": seconds, "events": [{"time", "functionName", "objectReferenceParameter": a Resources path}]}.</summary>
+        private static AnimationClip LoadClip(string text)
+        {
+            AnimationClip clip = new AnimationClip();
+            using (JsonDocument doc = JsonDocument.Parse(text))
+            {
+                JsonElement root = doc.RootElement;
+                if (root.TryGetProperty("length", out JsonElement length))
+                    clip.length = length.GetSingle();
+                if (root.TryGetProperty("events", out JsonElement events))
+                    foreach (JsonElement e in events.EnumerateArray())
+                        clip.AddEvent(new AnimationEvent
+                        {
+                            time = e.GetProperty("time").GetSingle(),
+                            functionName = e.GetProperty("functionName").GetString(),
+                            objectReferenceParameter = e.TryGetProperty("objectReferenceParameter", out JsonElement o) ? Load(o.GetString()) : null,
+                        });
+            }
+            return clip;
         }
 
         private static Object LoadScriptableObject(string file, Type requested)

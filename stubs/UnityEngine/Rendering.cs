@@ -287,12 +287,17 @@ namespace UnityEngine
 
     public enum PlayMode { StopSameLayer = 0, StopAll = 4 }
 
-    /// <summary>Legacy animation: no curves are sampled; a clip counts as playing for its length.</summary>
-    public class Animation : Behaviour, System.Collections.IEnumerable
+    /// <summary>
+    /// Legacy animation: no curves are sampled; a clip counts as playing for its length, and its events
+    /// reach the object's scripts as messages once their time has passed.
+    /// </summary>
+    public class Animation : MonoBehaviour, System.Collections.IEnumerable
     {
-        private readonly List<AnimationState> states = new List<AnimationState>();
+        // A copy of the object shares the clips' states, as a prefab's copies share its clip list.
+        [SerializeField] private List<AnimationState> states = new List<AnimationState>();
         private AnimationState playing;
         private float startedAt;
+        private int nextEvent;
 
         public AnimationClip clip { get; set; }
         public bool playAutomatically { get; set; } = true;
@@ -327,7 +332,22 @@ namespace UnityEngine
                 return false;
             this.playing = s;
             this.startedAt = Time.time;
+            this.nextEvent = 0;
             return true;
+        }
+
+        private void Update()
+        {
+            // A script that plays another clip on the event stops the rest of this one's events.
+            AnimationState state = this.playing;
+            while (state != null && state == this.playing)
+            {
+                AnimationEvent next = state.clip.events.OrderBy(e => e.time).Skip(this.nextEvent).FirstOrDefault();
+                if (next == null || next.time > (Time.time - this.startedAt) * Mathf.Abs(state.speed))
+                    return;
+                this.nextEvent++;
+                this.gameObject.SendMessage(next.functionName, next);
+            }
         }
 
         public AnimationState CrossFade(string name, float fadeLength = 0.3f) { this.Play(name); return this.playing; }

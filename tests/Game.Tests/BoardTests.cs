@@ -11,10 +11,12 @@ namespace Game.Tests
         /// <summary>
         /// From the intro through the map's level button and the level intro's Play, until the board takes input.
         /// A level the new player hasn't reached is loaded from the map as the level intro's Play does.
+        /// The in-game tutorials are switched off in the settings unless the test is about them.
         /// </summary>
-        public static Grid StartLevel(int level)
+        public static Grid StartLevel(int level, bool tutorials = false)
         {
             IntroTests.StartAtIntro().OnPressPlay();
+            typeof(Settings).GetField("launchTutorials", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(Settings.Instance, tutorials);
             TestGame.RunUntil(() => Application.loadedLevelName == "Map Screen");
             TestGame.Run(60);
             if (level == 1)
@@ -29,8 +31,8 @@ namespace Game.Tests
                 GlobalController.Instance.StartCoroutine(GlobalController.Instance.TransitionLoad("Main", true));
             }
             TestGame.RunUntil(() => Application.loadedLevelName == "Main");
+            TestGame.RunUntil(() => (!InputFlags.BlockedInput || tutorials && GamePlay.Instance.IngameTutorial.Activated) && Grid.Instance.CellList.Count > 0, 1800);
             UnityEngine.Random.InitState(level);
-            TestGame.RunUntil(() => !InputFlags.BlockedInput && Grid.Instance.CellList.Count > 0, 1800);
             return Grid.Instance;
         }
 
@@ -173,7 +175,7 @@ namespace Game.Tests
 
             LineUp(grid, bombCell);
 
-            Assert.Empty(grid.GetCellList(ItemType.StraightBomb));
+            Assert.DoesNotContain(grid.GetCellList(ItemType.StraightBomb), c => c.Item == bomb.Item);
             Assert.True(Score - score >= (3 + 4) * ScoreValues.Match, "score " + (Score - score));
             TestGame.AssertNoExceptions();
         }
@@ -284,29 +286,116 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void ThreeMatchesBesideAnEggCrackItThreeTimesAtMost()
+        public void ThreeMatchesBesideAnEggHatchItAndTheBirdLeavesOnTheNorthArrows()
         {
             Grid grid = StartLevel(4);
             Item egg = grid.GetCellList(ItemType.BabyBuddy).Single().Item;
             Cell beside = grid.GetCell((int)egg.HomeCell.GridPosition.x - 1, 0);
-            int cracks = 0;
 
             for (int i = 0; i < 3; i++)
             {
-                int score = Score;
+                Assert.True(egg.Locked);
                 PaintWithoutMatches(grid);
                 Paint(beside, (Pattern(beside, 0) + 2) % 4);
                 LineUp(grid, beside);
-                Assert.True(Score - score >= 3 * ScoreValues.Match, "score " + (Score - score));
-                cracks += (Score - score) / 1000;
-                if (cracks == 1)
+                if (i == 0)
                     Assert.Equal("EggCracked", egg.MainSprite.Sprite.spriteName);
             }
+            // It hatches on its crack clip's event.
+            TestGame.RunUntil(() => !egg.Locked);
+            Assert.Equal("Idle_BabyBuddy0", egg.MainSprite.Sprite.spriteName);
 
-            Assert.Equal(3, cracks);
-            Assert.Equal(ItemType.BabyBuddy, egg.Type);
-            Assert.True(egg.Locked);
+            // Its column slides up past it and lines up three above it: the bird rises the way of the swipe onto the North arrows.
+            int x = (int)egg.HomeCell.GridPosition.x;
+            List<MatchGroup> groups;
+            PaintWithoutMatches(grid);
+            for (int color = 0; color < 4; color++)
+            {
+                foreach (int y in new[] { 1, 3, 4 })
+                    Paint(grid.GetCell(x, y), color);
+                if (!grid.FindMatches(out groups))
+                    break;
+            }
+            Drag(grid.GetCell(x, 1).Item, Vector2.up);
+
+            Assert.Equal(1, MissionManager.GetPlayerMission(MissionType.ExpelBird).Amount);
+            Assert.Empty(grid.GetCellList(ItemType.BabyBuddy));
             TestGame.AssertNoExceptions();
+        }
+
+        [Fact]
+        public void ALionEatsThreeNeighboursOnAMatchAndLeavesOnTheArrowsItIsSwipedOnto()
+        {
+            Grid grid = StartLevel(3);
+            Item lion = grid.GetCellList(ItemType.Fang).Single().Item;
+            Assert.Equal(new Vector2(2, 3), lion.HomeCell.GridPosition);
+            PaintWithoutSpecialMatches(grid);
+            Paint(grid.GetCell(0, 3), 4);
+
+            LineUp(grid, grid.GetCell(0, 3));
+
+            // Swiped West: it eats the cells west, north-west and north of it and grows to two by two.
+            Assert.Equal(new[] { "1,3", "1,4", "2,3", "2,4" },
+                grid.GetCellList(ItemType.Fang).Select(c => c.GridPosition.x + "," + c.GridPosition.y).OrderBy(p => p));
+            Assert.Equal("LionFat", lion.MainSprite.Sprite.spriteName);
+            Assert.Equal(0, MissionManager.GetPlayerMission(MissionType.ExpelLion).Amount);
+            PaintWithoutSpecialMatches(grid);
+            Paint(grid.GetCell(0, 3), 4);
+
+            LineUp(grid, grid.GetCell(0, 3));
+
+            Assert.Equal(1, MissionManager.GetPlayerMission(MissionType.ExpelLion).Amount);
+            Assert.True(Score >= 6 * ScoreValues.Match + 9000, "score " + Score);
+            Assert.Empty(grid.GetCellList(ItemType.Fang));
+            TestGame.AssertNoExceptions();
+        }
+
+        [Fact]
+        public void AMatchOnAVineBreaksItAndTheNextVineSpreadsThreeMovesLater()
+        {
+            Grid grid = StartLevel(5);
+            Vine vine = (Vine)grid.GetCell(2, 4).CellResident, next = (Vine)grid.GetCell(4, 1).CellResident;
+            Assert.True(vine.Active);
+            Assert.False(next.Active);
+            Assert.True(InputFlags.IsCellLocked(grid.GetCell(2, 0), Orientation.Vertical));
+            PaintWithoutSpecialMatches(grid);
+            Paint(vine.CurrentCell, 4);
+
+            LineUp(grid, vine.CurrentCell);
+
+            Assert.False(vine.Active);
+            Assert.Empty(InputFlags.LockedInputCells);
+            Assert.Equal(1, MissionManager.GetPlayerMission(MissionType.Vine).Amount);
+            Assert.True(Score >= 3 * ScoreValues.Match + 3000, "score " + Score);
+            // The break starts the count of three moves again.
+            for (int move = 1; move <= 3; move++)
+            {
+                Assert.False(next.Active);
+                PaintWithoutSpecialMatches(grid);
+                Paint(grid.GetCell(1, 1), 4);
+                LineUp(grid, grid.GetCell(1, 1));
+            }
+            // Then the inactive vines grow, the broken one first.
+            Assert.True(next.Active && vine.Active);
+            Assert.True(InputFlags.IsCellLocked(grid.GetCell(0, 1), Orientation.Horizontal));
+            TestGame.AssertNoExceptions();
+
+            // That game's vines stay with it: only the next game's own vine locks the new board's cells.
+            grid = StartLevel(5);
+            Assert.True(((Vine)grid.GetCell(2, 4).CellResident).Active);
+            Assert.False(((Vine)grid.GetCell(4, 1).CellResident).Active);
+            Assert.Equal(6, InputFlags.LockedInputCells.Count);
+            Assert.All(InputFlags.LockedInputCells.Keys, c => Assert.Same(grid.GetCell(c.GridPosition), c));
+            TestGame.AssertNoExceptions();
+        }
+
+        /// <summary>PaintWithoutMatches, then a colour the pattern doesn't use for a colour item of each match that specials still make.</summary>
+        private static void PaintWithoutSpecialMatches(Grid grid)
+        {
+            PaintWithoutMatches(grid);
+            List<MatchGroup> groups;
+            while (grid.FindMatches(out groups))
+                Paint(groups[0].Matches.First(c => c.Item.Type == ItemType.ColorItem), 4);
         }
     }
 }

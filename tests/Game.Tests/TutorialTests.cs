@@ -1,0 +1,55 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+    /// <summary>The in-game tutorials that a level's scripted plays run.</summary>
+    public class TutorialTests
+    {
+        private static TutorialInGame Tutorial
+        {
+            get { return GamePlay.Instance.IngameTutorial; }
+        }
+
+        [Fact]
+        public void TheFirstLevelLetsOnlyItsScriptedRowSlideThenATapHandsTheBoardBack()
+        {
+            Grid grid = BoardTests.StartLevel(1, true);
+            TestGame.RunUntil(() => grid.GetCell(0, 0).Item.LockedByTutorial && !InputFlags.BlockedInput);
+            Assert.False(grid.GetCell(0, 2).Item.LockedByTutorial);
+            Assert.Equal(Localization.Get("Tutorial.Level1.Slide"), Tutorial.GetComponentsInChildren<UILabel>(true).Select(l => l.text).Single(t => t != ""));
+
+            BoardTests.Hold(grid.GetCell(0, 0).Item, Vector2.right, 1);
+            UICamera.Release(grid.GetCell(0, 0).Item.MainSprite.gameObject);
+            TestGame.Run(60);
+            Assert.Equal(20, GamePlay.Instance.MovesRemaining);
+
+            BoardTests.Hold(grid.GetCell(1, 2).Item, Vector2.right, 1);
+            UICamera.Release(grid.GetCell(1, 2).Item.MainSprite.gameObject);
+            // The next play is a timed one: the whole board is locked while it speaks.
+            TestGame.RunUntil(() => Tutorial.tutorialSequence == 1 && grid.GetCell(0, 2).Item.LockedByTutorial, 1800);
+            Assert.Equal(19, GamePlay.Instance.MovesRemaining);
+            Assert.True(MissionManager.GetPlayerMission(MissionType.Score).Amount >= 3 * ScoreValues.Match);
+
+            Tutorial.OnClickedOutsidePanel();
+            TestGame.RunUntil(() => !Tutorial.Activated && !InputFlags.BlockedInput, 90);
+            Assert.DoesNotContain(grid.CellList, c => c.Item.LockedByTutorial);
+            TestGame.AssertNoExceptions();
+        }
+
+        [Fact]
+        public void TheEggLevelOpensItsPanelAtTheStartAndItsButtonHandsTheBoardBack()
+        {
+            BoardTests.StartLevel(4, true);
+            TestGame.RunUntil(() => Tutorial.TutorialPanels.IsShowing);
+            Assert.Equal(Localization.Get("TutorialPanel.BabyBuddy1.Description"), Tutorial.TutorialPanels.GetComponentsInChildren<UILabel>(true).Select(l => l.text).First(t => t != ""));
+            Assert.True(InputFlags.BlockedInput);
+
+            Tutorial.ProcessTutorialPanelButtonAction();
+            TestGame.RunUntil(() => !Tutorial.Activated && !InputFlags.BlockedInput);
+            Assert.False(Tutorial.TutorialPanels.IsShowing);
+            TestGame.AssertNoExceptions();
+        }
+    }
+}
