@@ -289,20 +289,7 @@ namespace Game.Tests
         public void ThreeMatchesBesideAnEggHatchItAndTheBirdLeavesOnTheNorthArrows()
         {
             Grid grid = StartLevel(4);
-            Item egg = grid.GetCellList(ItemType.BabyBuddy).Single().Item;
-            Cell beside = grid.GetCell((int)egg.HomeCell.GridPosition.x - 1, 0);
-
-            for (int i = 0; i < 3; i++)
-            {
-                Assert.True(egg.Locked);
-                PaintWithoutMatches(grid);
-                Paint(beside, (Pattern(beside, 0) + 2) % 4);
-                LineUp(grid, beside);
-                if (i == 0)
-                    Assert.Equal("EggCracked", egg.MainSprite.Sprite.spriteName);
-            }
-            // It hatches on its crack clip's event.
-            TestGame.RunUntil(() => !egg.Locked);
+            Item egg = Hatch(grid);
             Assert.Equal("Idle_BabyBuddy0", egg.MainSprite.Sprite.spriteName);
 
             // Its column slides up past it and lines up three above it: the bird rises the way of the swipe onto the North arrows.
@@ -387,6 +374,42 @@ namespace Game.Tests
             Assert.Equal(6, InputFlags.LockedInputCells.Count);
             Assert.All(InputFlags.LockedInputCells.Keys, c => Assert.Same(grid.GetCell(c.GridPosition), c));
             TestGame.AssertNoExceptions();
+        }
+
+        [Fact]
+        public void ASlideOnABoardWithNoMoveLeftRecoloursItAndTheHintShowsAMove()
+        {
+            Grid grid = StartLevel(1);
+            foreach (Cell cell in grid.CellList)
+                Paint(cell, (int)(cell.GridPosition.x + cell.GridPosition.y) % 4);
+            List<Cell> possible;
+            Assert.False(grid.HasPossibleMatches(out possible));
+
+            Drag(grid.GetCell(0, 0).Item, Vector2.right);
+
+            Assert.Equal(20, GamePlay.Instance.MovesRemaining);
+            Assert.True(grid.HasPossibleMatches(out possible));
+            HintSystem hints = GamePlay.Instance.HintSubsystem;
+            TestGame.RunUntil(() => possible.All(c => hints.IsTarget(c.Item)), 300);
+            TestGame.AssertNoExceptions();
+        }
+
+        /// <summary>Three matches beside the level's egg, each cracking it, until it hatches on its crack clip's event.</summary>
+        internal static Item Hatch(Grid grid)
+        {
+            Item egg = grid.GetCellList(ItemType.BabyBuddy).Single().Item;
+            Cell beside = grid.GetCell((int)egg.HomeCell.GridPosition.x - 1, 0);
+            for (int i = 0; i < 3; i++)
+            {
+                Assert.True(egg.Locked);
+                PaintWithoutMatches(grid);
+                Paint(beside, (Pattern(beside, 0) + 2) % 4);
+                LineUp(grid, beside);
+                if (i == 0)
+                    Assert.Equal("EggCracked", egg.MainSprite.Sprite.spriteName);
+            }
+            TestGame.RunUntil(() => !egg.Locked);
+            return egg;
         }
 
         /// <summary>PaintWithoutMatches, then a colour the pattern doesn't use for a colour item of each match that specials still make.</summary>

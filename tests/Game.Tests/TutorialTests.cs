@@ -39,7 +39,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void TheEggLevelOpensItsPanelAtTheStartAndItsButtonHandsTheBoardBack()
+        public void TheEggLevelOpensItsPanelAtTheStartAndAnotherWhenTheEggHatches()
         {
             BoardTests.StartLevel(4, true);
             TestGame.RunUntil(() => Tutorial.TutorialPanels.IsShowing);
@@ -49,6 +49,11 @@ namespace Game.Tests
             Tutorial.ProcessTutorialPanelButtonAction();
             TestGame.RunUntil(() => !Tutorial.Activated && !InputFlags.BlockedInput);
             Assert.False(Tutorial.TutorialPanels.IsShowing);
+
+            // The hatched bird's panel follows the next move.
+            BoardTests.Hatch(Grid.Instance);
+            TestGame.RunUntil(() => Tutorial.TutorialPanels.IsShowing, 300);
+            Assert.Equal(Localization.Get("TutorialPanel.BabyBuddy2.Description"), Tutorial.TutorialPanels.GetComponentsInChildren<UILabel>(true).Select(l => l.text).First(t => t != ""));
             TestGame.AssertNoExceptions();
         }
     }
