@@ -13,8 +13,8 @@ namespace Host
             spec.Setup[Game.Main] += BuildBoosters;
             spec.Counts["BoosterPanelItem.items"] = 2;
             spec.Extra["WindMill.prizeParticlePrefab"] = new[] { "ParticleSystem" };
-            spec.Extra["GamePlay.movesBarMobile"] = new[] { "UIProgressBar" };
-            spec.Extra["GamePlay.movesBarWeb"] = new[] { "UIProgressBar" };
+            spec.Extra["GamePlay.movesBarMobile"] = new[] { "UIProgressBar", "Animation" };
+            spec.Extra["GamePlay.movesBarWeb"] = new[] { "UIProgressBar", "Animation" };
             spec.Assets["NoMoreMovesPanel.movesItem"] = "Items/ExtraMoves";
             spec.Assets["IngameBottomPanel.movesItem"] = "Items/ExtraMoves";
             spec.Counts["LevelCompletePanel.stars"] = 3;
@@ -24,6 +24,11 @@ namespace Host
             spec.Types["TutorialInGame.tutorialPanel"] = "Tutorial";
             spec.Extra["TutorialInGame.hand"] = new[] { "UISprite", "Animation", "UISpriteAnimator" };
             spec.Empty.Add("UISpriteAnimator.item");
+            spec.Extra["IngameObjectivePanel.boosterButton"] = new[] { "UISprite" };
+            // The moves bar's own character, its add-moves button and its animated header.
+            spec.Own.Add("MovesBar.movesCharacter");
+            spec.Extra["MovesBar.addMovesButton"] = new[] { "UISprite" };
+            spec.Extra["MovesBar.movesHeaderLabel"] = new[] { "Animation" };
         }
 
         private static T Child<T>(GameObject parent, string name) where T : Component

@@ -77,5 +77,83 @@ namespace Game.Tests
             Assert.Equal(lives - 1, Lives);
             TestGame.AssertNoExceptions();
         }
+
+        [Fact]
+        public void OnATimeLevelTheBarCountsSecondsDownAndRunningOutFailsWithoutNoMoreMoves()
+        {
+            BoardTests.StartLevel(6);
+            MovesBar bar = GamePlay.Instance.MovesBar;
+            int seconds = GamePlay.Instance.MovesRemaining;
+            Assert.InRange(seconds, 100, 120);
+            TestGame.Run(300);
+            Assert.InRange(GamePlay.Instance.MovesRemaining, seconds - 11, seconds - 9);
+            int left = GamePlay.Instance.MovesRemaining;
+            Assert.Equal(string.Format("{0}:{1:00}", left / 60, left % 60), Field<UILabel>(bar, "movesLabel").text);
+
+            NoMoreMovesPanel noMoreMoves = MainSceneController.Instance.NoMoreMovesPanel;
+            bool noMoreMovesShown = false;
+            Engine.FrameStep = 0.25f;
+            try
+            {
+                TestGame.RunUntil(() =>
+                {
+                    noMoreMovesShown |= noMoreMoves.IsShowing;
+                    return CurrentPanel == MainSceneController.Instance.LevelFailedPanel && CurrentPanel.Content.activeSelf;
+                }, 900);
+            }
+            finally
+            {
+                Engine.FrameStep = 1f / 30f;
+            }
+            Assert.False(noMoreMovesShown);
+            Assert.Equal(0, GamePlay.Instance.MovesRemaining);
+            Assert.False(GamePlay.Instance.BoardRoot.activeSelf);
+            TestGame.AssertNoExceptions();
+        }
+
+        [Fact]
+        public void WinningTheLevelThatUnlocksABoosterShowsTheBoosterBeforeTheLevelComplete()
+        {
+            ActualMap map = MapTests.StartAtMap(9);
+            map.Buttons[9].OnClick();
+            TestGame.Run(60);
+            MapSceneController.Instance.LevelIntroPanel.OnPressPlay();
+            TestGame.RunUntil(() => Application.loadedLevelName == "Main");
+            TestGame.RunUntil(() => !InputFlags.BlockedInput && Grid.Instance.CellList.Count > 0, 1800);
+            Random.InitState(10);
+            Grid grid = Grid.Instance;
+            BoardTests.PaintWithoutMatches(grid);
+            BoardTests.Paint(grid.GetCell(2, 0), 3);
+            GamePlay.Instance.MovesRemaining = 1;
+            MissionManager.Instance.AddScore(3500, MissionType.Score);
+
+            BoardTests.LineUp(grid, grid.GetCell(2, 0));
+            BoosterUnlockedPanel unlocked = MainSceneController.Instance.BoosterUnlockedPanel;
+            TestGame.RunUntil(() => CurrentPanel == unlocked, 1800);
+            TestGame.Run(30);
+            Assert.Equal(Resources.Load<ParsePurchasableItem>("Items/MultiColorBomb").SpriteName, Field<UISprite>(unlocked, "sprite").spriteName);
+            Assert.Equal(10, GlobalController.Instance.UserManager.CurrentUser.CurrentLevel);
+
+            unlocked.OnClickedOutsidePanel();
+            TestGame.RunUntil(() => CurrentPanel == MainSceneController.Instance.LevelCompletePanel && CurrentPanel.Content.activeSelf, 300);
+            TestGame.AssertNoExceptions();
+        }
+
+        [Fact]
+        public void FailingWithNoLifeLeftOffersAHeartAndReturnsToTheMapsOutOfHearts()
+        {
+            BoardTests.StartLevel(1);
+            GlobalController.Instance.UserManager.CurrentUser.LifeData.CurrentLives = 0;
+            GamePlay.Instance.FailLevel();
+            LevelFailedPanel failed = MainSceneController.Instance.LevelFailedPanel;
+            TestGame.RunUntil(() => CurrentPanel == failed && failed.Content.activeSelf, 600);
+            Assert.True(Field<GameObject>(failed, "withoutHearts").activeSelf);
+            Assert.False(Field<GameObject>(failed, "withHearts").activeSelf);
+
+            failed.OnPressReturnToMap();
+            TestGame.RunUntil(() => Application.loadedLevelName == "Map Screen", 1800);
+            TestGame.RunUntil(() => CurrentPanel == MapSceneController.Instance.OutOfHeartsPanel && CurrentPanel.Content.activeSelf, 600);
+            TestGame.AssertNoExceptions();
+        }
     }
 }

@@ -38,12 +38,40 @@ namespace Game.Tests
             TestGame.AssertNoExceptions();
         }
 
+        private static string PanelText
+        {
+            get { return Tutorial.TutorialPanels.GetComponentsInChildren<UILabel>(true).Select(l => l.text).First(t => t != ""); }
+        }
+
+        [Fact]
+        public void OnLevel14TheWindmillIsFollowedByThreeChainedPaperKitePanels()
+        {
+            BoardTests.StartLevel(14, true);
+            Assert.False(Tutorial.Activated);
+            MissionManager.Instance.AddScore(9000, MissionType.Score);
+            GamePlay.Instance.StartCoroutine(GamePlay.Instance.CheckObjectives());
+            TestGame.RunUntil(() => MainSceneController.Instance.BonusPopup.IsShowing);
+            TestGame.Run(95);
+            GamePlay.Instance.Minigames.Windmill.TapToStop();
+            TestGame.RunUntil(() => MainSceneController.Instance.BonusPrizePanel.IsShowing);
+            MainSceneController.Instance.BonusPrizePanel.Hide();
+
+            foreach (string panel in new[] { "Paperkite1", "Paperkite2", "Paperkite3" })
+            {
+                TestGame.RunUntil(() => Tutorial.TutorialPanels.IsShowing, 600);
+                Assert.Equal(Localization.Get("TutorialPanel." + panel + ".Description"), PanelText);
+                Tutorial.ProcessTutorialPanelButtonAction();
+            }
+            TestGame.RunUntil(() => !Tutorial.Activated && !InputFlags.BlockedInput);
+            TestGame.AssertNoExceptions();
+        }
+
         [Fact]
         public void TheEggLevelOpensItsPanelAtTheStartAndAnotherWhenTheEggHatches()
         {
             BoardTests.StartLevel(4, true);
             TestGame.RunUntil(() => Tutorial.TutorialPanels.IsShowing);
-            Assert.Equal(Localization.Get("TutorialPanel.BabyBuddy1.Description"), Tutorial.TutorialPanels.GetComponentsInChildren<UILabel>(true).Select(l => l.text).First(t => t != ""));
+            Assert.Equal(Localization.Get("TutorialPanel.BabyBuddy1.Description"), PanelText);
             Assert.True(InputFlags.BlockedInput);
 
             Tutorial.ProcessTutorialPanelButtonAction();
@@ -53,7 +81,7 @@ namespace Game.Tests
             // The hatched bird's panel follows the next move.
             BoardTests.Hatch(Grid.Instance);
             TestGame.RunUntil(() => Tutorial.TutorialPanels.IsShowing, 300);
-            Assert.Equal(Localization.Get("TutorialPanel.BabyBuddy2.Description"), Tutorial.TutorialPanels.GetComponentsInChildren<UILabel>(true).Select(l => l.text).First(t => t != ""));
+            Assert.Equal(Localization.Get("TutorialPanel.BabyBuddy2.Description"), PanelText);
             TestGame.AssertNoExceptions();
         }
     }
