@@ -31,6 +31,8 @@ namespace Game.Tests
                 GlobalController.Instance.StartCoroutine(GlobalController.Instance.TransitionLoad("Main", true));
             }
             TestGame.RunUntil(() => Application.loadedLevelName == "Main");
+            // The board's colours and then its refills are the same on every run.
+            UnityEngine.Random.InitState(level);
             TestGame.RunUntil(() => (!InputFlags.BlockedInput || tutorials && GamePlay.Instance.IngameTutorial.Activated) && Grid.Instance.CellList.Count > 0, 1800);
             UnityEngine.Random.InitState(level);
             return Grid.Instance;

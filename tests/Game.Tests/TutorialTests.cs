@@ -12,13 +12,18 @@ namespace Game.Tests
             get { return GamePlay.Instance.IngameTutorial; }
         }
 
+        private static string BalloonText
+        {
+            get { return Tutorial.GetComponentsInChildren<UILabel>(true).Select(l => l.text).Single(t => t != ""); }
+        }
+
         [Fact]
         public void TheFirstLevelLetsOnlyItsScriptedRowSlideThenATapHandsTheBoardBack()
         {
             Grid grid = BoardTests.StartLevel(1, true);
             TestGame.RunUntil(() => grid.GetCell(0, 0).Item.LockedByTutorial && !InputFlags.BlockedInput);
             Assert.False(grid.GetCell(0, 2).Item.LockedByTutorial);
-            Assert.Equal(Localization.Get("Tutorial.Level1.Slide"), Tutorial.GetComponentsInChildren<UILabel>(true).Select(l => l.text).Single(t => t != ""));
+            Assert.Equal(Localization.Get("Tutorial.Level1.Slide"), BalloonText);
 
             BoardTests.Hold(grid.GetCell(0, 0).Item, Vector2.right, 1);
             UICamera.Release(grid.GetCell(0, 0).Item.MainSprite.gameObject);
@@ -28,7 +33,8 @@ namespace Game.Tests
             BoardTests.Hold(grid.GetCell(1, 2).Item, Vector2.right, 1);
             UICamera.Release(grid.GetCell(1, 2).Item.MainSprite.gameObject);
             // The next play is a timed one: the whole board is locked while it speaks.
-            TestGame.RunUntil(() => Tutorial.tutorialSequence == 1 && grid.GetCell(0, 2).Item.LockedByTutorial, 1800);
+            TestGame.RunUntil(() => BalloonText == Localization.Get("Tutorial.Level1.Score"), 1800);
+            Assert.All(grid.CellList, c => Assert.True(c.Item.LockedByTutorial));
             Assert.Equal(19, GamePlay.Instance.MovesRemaining);
             Assert.True(MissionManager.GetPlayerMission(MissionType.Score).Amount >= 3 * ScoreValues.Match);
 
