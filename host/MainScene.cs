@@ -19,6 +19,9 @@ namespace Host
             spec.Assets["IngameBottomPanel.movesItem"] = "Items/ExtraMoves";
             spec.Counts["LevelCompletePanel.stars"] = 3;
             spec.Counts["CompositeObjectiveRepresentation.representations"] = 3;
+            // The main and the bonus objective each show their missions on their own representations.
+            spec.Own.Add("IngameObjective.singleObjective");
+            spec.Own.Add("IngameObjective.doubleObjective");
             spec.Extra["GlobalController.defaultMatchParticlePrefab"] = new[] { "ParticleSystem", "PooledParticleSystem" };
             // The in-game tutorial's panel is the tutorials panel it fills; its hand is an animated sprite.
             spec.Types["TutorialInGame.tutorialPanel"] = "Tutorial";
@@ -109,6 +112,14 @@ namespace Host
             MapScene.Set(bottomPanel, "fade", false);
             BuildTutorials();
             MapScene.Set(gamePlay.GetComponent<GamePlay>(), "unlockableBoosters", Items("PaperKite", "MultiColorBomb"));
+            // Now and then one to three colour items idle (or look scared beside a lion).
+            IdleAnimationSystem.SubsystemSettings idle = new IdleAnimationSystem.SubsystemSettings();
+            MapScene.Set(idle, "itemType", ItemType.ColorItem);
+            MapScene.Set(idle, "minInterval", 3f);
+            MapScene.Set(idle, "maxInterval", 6f);
+            MapScene.Set(idle, "minItems", 1f);
+            MapScene.Set(idle, "maxItems", 3f);
+            MapScene.Set(gamePlay.GetComponent<GamePlay>(), "idleAnimationSubsystems", new System.Collections.Generic.List<IdleAnimationSystem> { new IdleAnimationSystem { Settings = idle } });
 
             // The board sits at the UI root's scale: one UI pixel is 2/Screen.height world units (orthographic size 1).
             GameObject board = new GameObject("Grid");

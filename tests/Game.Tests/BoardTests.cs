@@ -247,6 +247,8 @@ namespace Game.Tests
 
             Assert.Equal(1, MissionManager.GetPlayerMission(MissionType.CollectRed).Amount);
             Assert.True(Score >= ScoreValues.Collectable);
+            // The objective panel shows the mission as "x / y".
+            Assert.Contains("1 / 2", Object.FindObjectsOfType<SingleObjectiveRepresentation>().Select(r => r.ObjectiveLabel.text));
             TestGame.AssertNoExceptions();
         }
 
@@ -375,6 +377,16 @@ namespace Game.Tests
             Assert.False(((Vine)grid.GetCell(4, 1).CellResident).Active);
             Assert.Equal(6, InputFlags.LockedInputCells.Count);
             Assert.All(InputFlags.LockedInputCells.Keys, c => Assert.Same(grid.GetCell(c.GridPosition), c));
+            TestGame.AssertNoExceptions();
+        }
+
+        [Fact]
+        public void NowAndThenColourItemsIdleAndThoseNearTheLionLookScared()
+        {
+            Grid grid = StartLevel(3);
+            Cell lion = grid.GetCellList(ItemType.Fang).Single();
+            TestGame.RunUntil(() => grid.CellList.Any(c => c.Item.CurrentAnimation == AnimationType.Idle) && grid.CellList.Any(c => c.Item.CurrentAnimation == AnimationType.Scared), 1800);
+            Assert.All(grid.CellList.Where(c => c.Item.CurrentAnimation == AnimationType.Scared), c => Assert.True(Vector2.Distance(c.GridPosition, lion.GridPosition) < 3));
             TestGame.AssertNoExceptions();
         }
 
