@@ -381,6 +381,22 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void AQueuedItemDropsInOnTheRefillOfTheMoveItIsDueAfter()
+        {
+            Grid grid = StartLevel(2);
+            int collectables = grid.GetCellList(ItemType.Collectable).Count;
+            PaintWithoutSpecialMatches(grid);
+            Paint(grid.GetCell(0, 0), 4);
+
+            LineUp(grid, grid.GetCell(0, 0));
+
+            // Level 2's QUEUE line "11:6 1": a red collectable after one move.
+            Assert.Equal(collectables + 1, grid.GetCellList(ItemType.Collectable).Count);
+            Assert.Single(GamePlay.CurrentLevelData.ItemQueue);
+            TestGame.AssertNoExceptions();
+        }
+
+        [Fact]
         public void NowAndThenColourItemsIdleAndThoseNearTheLionLookScared()
         {
             Grid grid = StartLevel(3);

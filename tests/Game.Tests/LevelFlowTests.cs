@@ -55,6 +55,35 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void OnAWinTheMovesLeftBecomeBombsAndPoints()
+        {
+            Grid grid = BoardTests.StartLevel(2);
+            Cell collectable = grid.GetCellList(ItemType.Collectable).OrderBy(c => c.GridPosition.y).First();
+            BoardTests.PaintWithoutMatches(grid);
+            // All but the last red collectable of level 2's missions are met; three moves are left.
+            MissionManager.Instance.AddScore(4, MissionType.Mud);
+            MissionManager.Instance.AddScore(2, MissionType.ExpelLotus);
+            MissionManager.Instance.AddScore(1, MissionType.CollectRed);
+            GamePlay.Instance.MovesRemaining = 3;
+            int score = MissionManager.GetPlayerMission(MissionType.Score).Amount;
+
+            BoardTests.LineUp(grid, collectable);
+            // Their points pass the bonus target: the windmill turns before the level ends.
+            TestGame.RunUntil(() => MainSceneController.Instance.BonusPopup.IsShowing, 1800);
+            TestGame.Run(95);
+            GamePlay.Instance.Minigames.Windmill.TapToStop();
+            TestGame.RunUntil(() => MainSceneController.Instance.BonusPrizePanel.IsShowing);
+            MainSceneController.Instance.BonusPrizePanel.Hide();
+            TestGame.RunUntil(() => CurrentPanel == MainSceneController.Instance.LevelCompletePanel, 1800);
+
+            // The two moves left: a bomb made and set off, and 3000 points each.
+            Assert.Equal(0, GamePlay.Instance.MovesRemaining);
+            Assert.Empty(grid.GetCellList(ItemType.StraightBomb));
+            Assert.True(MissionManager.GetPlayerMission(MissionType.Score).Amount - score >= ScoreValues.Collectable + 2 * 3000 + 5 * ScoreValues.Match);
+            TestGame.AssertNoExceptions();
+        }
+
+        [Fact]
         public void RunningOutOfMovesFailsAndRetryCostsALife()
         {
             Grid grid = BoardTests.StartLevel(1);
