@@ -123,6 +123,22 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void ALevelLoadsItsCellsItemsAndResidentsWithColoursOfItsPaletteAndNoMatch()
+        {
+            // Level 5: a 6 by 6 board without its corners, two vines, two collectables, four colours.
+            Grid grid = StartLevel(5);
+
+            Assert.Equal(32, grid.CellList.Count);
+            Assert.Null(grid.GetCell(0, 0));
+            Assert.Equal(2, grid.CellList.Count(c => c.CellResident is Vine));
+            Assert.Equal(2, grid.GetCellList(ItemType.Collectable).Count);
+            Assert.All(grid.GetCellList(ItemType.ColorItem), c => Assert.InRange(c.Item.ContentType.SubType, SubContentType.Blue, SubContentType.Purple));
+            List<MatchGroup> groups;
+            Assert.False(grid.FindMatches(out groups));
+            TestGame.AssertNoExceptions();
+        }
+
+        [Fact]
         public void ThreeInALineAreRemovedScoredRefilledAndCostAMove()
         {
             Grid grid = StartLevel(1);
