@@ -1,5 +1,6 @@
 // The "Main" scene's parts that a scene file would hold and the generic filling can't make:
 // the board (the grid at UI scale and its prefabs), and the HUD parts that need components side by side.
+using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 
@@ -119,7 +120,7 @@ namespace Host
             MapScene.Set(idle, "maxInterval", 6f);
             MapScene.Set(idle, "minItems", 1f);
             MapScene.Set(idle, "maxItems", 3f);
-            MapScene.Set(gamePlay.GetComponent<GamePlay>(), "idleAnimationSubsystems", new System.Collections.Generic.List<IdleAnimationSystem> { new IdleAnimationSystem { Settings = idle } });
+            MapScene.Set(gamePlay.GetComponent<GamePlay>(), "idleAnimationSubsystems", new List<IdleAnimationSystem> { new IdleAnimationSystem { Settings = idle } });
 
             // The board sits at the UI root's scale: one UI pixel is 2/Screen.height world units (orthographic size 1).
             GameObject board = new GameObject("Grid");

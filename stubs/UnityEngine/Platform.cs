@@ -198,9 +198,12 @@ namespace UnityEngine
                     // Each line "Child: Component, Component" adds a child object with those components; ": Component" adds them to the root.
                     foreach (string[] line in File.ReadAllLines(file).Select(l => l.Split(':')).Where(l => l.Length == 2))
                     {
-                        GameObject child = line[0].Trim() == "" ? (GameObject)asset : new GameObject(line[0].Trim());
-                        if (child != asset)
+                        GameObject child = (GameObject)asset;
+                        if (line[0].Trim() != "")
+                        {
+                            child = new GameObject(line[0].Trim());
                             child.transform.SetParent(((GameObject)asset).transform, false);
+                        }
                         foreach (string component in line[1].Split(',', StringSplitOptions.RemoveEmptyEntries | StringSplitOptions.TrimEntries))
                             child.AddComponent(Serialization.FindType(component));
                     }

@@ -266,8 +266,9 @@ namespace UnityEngine
         public float frameRate { get; set; } = 30f;
         public WrapMode wrapMode { get; set; }
         public bool legacy { get; set; } = true;
-        public AnimationEvent[] events { get { return this.eventList.ToArray(); } set { this.eventList.Clear(); this.eventList.AddRange(value); } }
-        public void AddEvent(AnimationEvent e) { this.eventList.Add(e); }
+        /// <summary>The clip's events in time order.</summary>
+        public AnimationEvent[] events { get { return this.eventList.ToArray(); } set { this.eventList.Clear(); this.eventList.AddRange(value.OrderBy(e => e.time)); } }
+        public void AddEvent(AnimationEvent e) { this.eventList.Insert(this.eventList.Count(x => x.time <= e.time), e); }
         public void SampleAnimation(GameObject go, float time) { }
     }
 
@@ -340,12 +341,12 @@ namespace UnityEngine
         {
             // A script that plays another clip on the event stops the rest of this one's events.
             AnimationState state = this.playing;
-            while (state != null && state == this.playing)
+            if (state == null)
+                return;
+            AnimationEvent[] events = state.clip.events;
+            while (state == this.playing && this.nextEvent < events.Length && events[this.nextEvent].time <= (Time.time - this.startedAt) * Mathf.Abs(state.speed))
             {
-                AnimationEvent next = state.clip.events.OrderBy(e => e.time).Skip(this.nextEvent).FirstOrDefault();
-                if (next == null || next.time > (Time.time - this.startedAt) * Mathf.Abs(state.speed))
-                    return;
-                this.nextEvent++;
+                AnimationEvent next = events[this.nextEvent++];
                 this.gameObject.SendMessage(next.functionName, next);
             }
         }

@@ -133,6 +133,17 @@ namespace Game.Tests
             TestGame.AssertNoExceptions();
         }
 
+        /// <summary>Once the bonus windmill shows, lets it turn a while and taps it to a stop, until its prize shows.</summary>
+        internal static BonusPrizePanel StopTheWindmill(int maxFrames = 900)
+        {
+            TestGame.RunUntil(() => MainSceneController.Instance.BonusPopup.IsShowing, maxFrames);
+            TestGame.Run(95);
+            GamePlay.Instance.Minigames.Windmill.TapToStop();
+            BonusPrizePanel panel = MainSceneController.Instance.BonusPrizePanel;
+            TestGame.RunUntil(() => panel.IsShowing);
+            return panel;
+        }
+
         [Fact]
         public void AMetBonusRunsTheWindmillAndAwardsThePrizeItShows()
         {
@@ -143,12 +154,8 @@ namespace Game.Tests
             // Level 1's BONUS line asks for 4000 points; the check after a move finds it met.
             MissionManager.Instance.AddScore(4000, MissionType.Score);
             GamePlay.Instance.StartCoroutine(GamePlay.Instance.CheckObjectives());
-            TestGame.RunUntil(() => MainSceneController.Instance.BonusPopup.IsShowing);
+            BonusPrizePanel panel = StopTheWindmill();
             WindMill windmill = GamePlay.Instance.Minigames.Windmill;
-            TestGame.Run(95);
-            windmill.TapToStop();
-            BonusPrizePanel panel = MainSceneController.Instance.BonusPrizePanel;
-            TestGame.RunUntil(() => panel.IsShowing);
             int score = MissionManager.GetPlayerMission(MissionType.Score).Amount;
 
             string[] shown = panel.GetComponentsInChildren<UISprite>(true).Select(s => s.spriteName).ToArray();

@@ -23,16 +23,21 @@ namespace Game.Tests
             get { return GlobalController.Instance.PanelManager.CurrentPanel; }
         }
 
+        /// <summary>With the score already made, the level's last move lines up three at the foot of column 2.</summary>
+        private static void PlayTheLastMove(Grid grid, int score)
+        {
+            BoardTests.PaintWithoutMatches(grid);
+            BoardTests.Paint(grid.GetCell(2, 0), 3);
+            GamePlay.Instance.MovesRemaining = 1;
+            MissionManager.Instance.AddScore(score, MissionType.Score);
+            BoardTests.LineUp(grid, grid.GetCell(2, 0));
+        }
+
         [Fact]
         public void ReachingTheScoreWinsWithTheStarsOfTheLevelAndOpensTheNextOnTheMap()
         {
             Grid grid = BoardTests.StartLevel(1);
-            BoardTests.PaintWithoutMatches(grid);
-            BoardTests.Paint(grid.GetCell(2, 0), 3);
-            GamePlay.Instance.MovesRemaining = 1;
-            MissionManager.Instance.AddScore(2000, MissionType.Score);
-
-            BoardTests.LineUp(grid, grid.GetCell(2, 0));
+            PlayTheLastMove(grid, 2000);
             LevelCompletePanel complete = MainSceneController.Instance.LevelCompletePanel;
             TestGame.RunUntil(() => CurrentPanel == complete, 1800);
             TestGame.Run(60);
@@ -69,11 +74,7 @@ namespace Game.Tests
 
             BoardTests.LineUp(grid, collectable);
             // Their points pass the bonus target: the windmill turns before the level ends.
-            TestGame.RunUntil(() => MainSceneController.Instance.BonusPopup.IsShowing, 1800);
-            TestGame.Run(95);
-            GamePlay.Instance.Minigames.Windmill.TapToStop();
-            TestGame.RunUntil(() => MainSceneController.Instance.BonusPrizePanel.IsShowing);
-            MainSceneController.Instance.BonusPrizePanel.Hide();
+            BoosterTests.StopTheWindmill(1800).Hide();
             TestGame.RunUntil(() => CurrentPanel == MainSceneController.Instance.LevelCompletePanel, 1800);
 
             // The two moves left: a bomb made and set off, and 3000 points each.
@@ -88,11 +89,7 @@ namespace Game.Tests
         {
             Grid grid = BoardTests.StartLevel(1);
             int lives = Lives;
-            BoardTests.PaintWithoutMatches(grid);
-            BoardTests.Paint(grid.GetCell(2, 0), 3);
-            GamePlay.Instance.MovesRemaining = 1;
-
-            BoardTests.LineUp(grid, grid.GetCell(2, 0));
+            PlayTheLastMove(grid, 0);
             NoMoreMovesPanel noMoreMoves = MainSceneController.Instance.NoMoreMovesPanel;
             TestGame.RunUntil(() => noMoreMoves.IsShowing);
             noMoreMoves.OnPressEndGame();
@@ -151,12 +148,7 @@ namespace Game.Tests
             TestGame.RunUntil(() => !InputFlags.BlockedInput && Grid.Instance.CellList.Count > 0, 1800);
             Random.InitState(10);
             Grid grid = Grid.Instance;
-            BoardTests.PaintWithoutMatches(grid);
-            BoardTests.Paint(grid.GetCell(2, 0), 3);
-            GamePlay.Instance.MovesRemaining = 1;
-            MissionManager.Instance.AddScore(3500, MissionType.Score);
-
-            BoardTests.LineUp(grid, grid.GetCell(2, 0));
+            PlayTheLastMove(grid, 3500);
             BoosterUnlockedPanel unlocked = MainSceneController.Instance.BoosterUnlockedPanel;
             TestGame.RunUntil(() => CurrentPanel == unlocked, 1800);
             TestGame.Run(30);

@@ -56,11 +56,7 @@ namespace Game.Tests
             Assert.False(Tutorial.Activated);
             MissionManager.Instance.AddScore(9000, MissionType.Score);
             GamePlay.Instance.StartCoroutine(GamePlay.Instance.CheckObjectives());
-            TestGame.RunUntil(() => MainSceneController.Instance.BonusPopup.IsShowing);
-            TestGame.Run(95);
-            GamePlay.Instance.Minigames.Windmill.TapToStop();
-            TestGame.RunUntil(() => MainSceneController.Instance.BonusPrizePanel.IsShowing);
-            MainSceneController.Instance.BonusPrizePanel.Hide();
+            BoosterTests.StopTheWindmill().Hide();
 
             foreach (string panel in new[] { "Paperkite1", "Paperkite2", "Paperkite3" })
             {
