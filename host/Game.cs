@@ -3,6 +3,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using UnityEngine;
 
 namespace Host
@@ -45,10 +46,56 @@ namespace Host
 
             spec.Counts["LoadingBackground.textures"] = 1;
             spec.Extra["Panel.modalCollider"] = new[] { "UIButton" };
+            // A plain Panel field (a popup, the language panel) is a panel of its own.
+            spec.OnePerField.Add("Panel");
+            foreach (string scene in spec.Scenes.Keys)
+                spec.Linked[scene] = LinkPanels;
             MapScene.Configure(spec);
             MainScene.Configure(spec);
             IntroScene.Configure(spec);
             return spec;
+        }
+
+        /// <summary>Every component of type T in the scene being loaded, active or not.</summary>
+        public static IEnumerable<T> All<T>() where T : Component
+        {
+            return Engine.LoadingScene.GetRootGameObjects().SelectMany(g => g.GetComponentsInChildren<T>(true));
+        }
+
+        /// <summary>
+        /// A tap on the owner's button calls its handler, as a scene file links them: the button is the object the
+        /// field holds (none when the scene leaves it empty), or, with no field, a new one; a panel's buttons lie under its content.
+        /// </summary>
+        public static UIButton Link(MonoBehaviour owner, string handler, string field = null)
+        {
+            object held = field == null ? null : Serialization.SerializedFields(owner.GetType()).First(f => f.Name == field).GetValue(owner);
+            GameObject go = held as GameObject ?? (held as Component)?.gameObject;
+            if (go == null && field != null)
+                return null;
+            Transform content = owner is Panel panel ? panel.Content.transform : owner.transform;
+            if (go == null)
+                go = MapScene.Add(handler, content).gameObject;
+            else if (go.transform.parent == owner.transform)
+                go.transform.SetParent(content, false);
+            UIButton button = go.GetComponent<UIButton>() ?? go.AddComponent<UIButton>();
+            if (go.GetComponent<Collider>() == null)
+                go.AddComponent<BoxCollider>();
+            button.onClick.Add(new EventDelegate(owner, handler));
+            return button;
+        }
+
+        /// <summary>Each panel's modal collider taps outside it; its close button closes it (cancelling where it can).</summary>
+        private static void LinkPanels()
+        {
+            foreach (Panel panel in All<Panel>().ToList())
+            {
+                // The modal collider lies beside the panel, out of the buttons that pop in with it.
+                Collider modal = (Collider)typeof(Panel).GetField("modalCollider", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(panel);
+                modal?.transform.SetParent(panel.transform.parent, false);
+                Link(panel, "OnClickedOutsidePanel", "modalCollider");
+                string close = new[] { "OnPressClose", "OnPressCancel" }.FirstOrDefault(h => panel.GetType().GetMethod(h) != null) ?? "Hide";
+                Link(panel, close, "closeButton");
+            }
         }
 
         /// <summary>Hands the scenes to the engine stand-in and loads the Loading scene.</summary>

@@ -70,6 +70,8 @@ namespace UnityEngine
                 if (component is MonoBehaviour)
                     this.Fill(component, component, component.gameObject, prefabRoot, 0);
             }
+            if (this.spec.Linked.TryGetValue(sceneName, out Action link))
+                link();
         }
 
         private static bool IsGameType(Type t) { return t.Assembly != typeof(Object).Assembly; }
@@ -169,12 +171,12 @@ namespace UnityEngine
         }
 
         /// <summary>
-        /// A plain Panel, or a type the owner holds in several fields, is one object per field;
+        /// A type the host names so, or one the owner holds in several fields, is one object per field;
         /// any other game type is the scene's one component of that type.
         /// </summary>
         private bool Distinct(Type ownerType, Type t)
         {
-            return t == Serialization.FindType("Panel") || Serialization.SerializedFields(ownerType).Count(f => f.FieldType == t) > 1;
+            return this.spec.OnePerField.Contains(t.Name) || Serialization.SerializedFields(ownerType).Count(f => f.FieldType == t) > 1;
         }
 
         private void AddComponents(GameObject go, Type t, string key, GameObject prefabRoot)

@@ -25,6 +25,12 @@ namespace UnityEngine
         /// <summary>Scene name → what builds the parts of that scene the generic filling can't (runs after the named objects are made).</summary>
         public Dictionary<string, System.Action> Setup { get; } = new Dictionary<string, System.Action>();
 
+        /// <summary>Scene name → what links the scene's buttons to their handlers (runs after every reference is filled, before Awake).</summary>
+        public Dictionary<string, System.Action> Linked { get; } = new Dictionary<string, System.Action>();
+
+        /// <summary>Game types that are one object per field that holds them, not the scene's one.</summary>
+        public HashSet<string> OnePerField { get; } = new HashSet<string>();
+
         /// <summary>"Type.field" → how many elements an array or list of objects gets.</summary>
         public Dictionary<string, int> Counts { get; } = new Dictionary<string, int>();
 
