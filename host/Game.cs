@@ -24,7 +24,8 @@ namespace Host
             {
                 new SceneObject("GlobalController", "GlobalController", "UserManager", "FacebookWrapper", "ParseWrapper", "LocalDataWrapper",
                     "PanelManager", "LevelManager", "Fader", "AdManager", "AchievementManager", "NotificationManager", "TransitionBackground",
-                    "Settings", "SoundManager", "AudioTypeDictionary", "TimeKeeper", "CustomSoomlaStore", "AndroidBackButtonHandler"),
+                    "Settings", "SoundManager", "AudioTypeDictionary", "TimeKeeper", "CustomSoomlaStore", "AndroidBackButtonHandler",
+                    "GooglePlayWrapper", "HeartbeatMonitor"),
                 new SceneObject("Loading", "LoadingSceneController", "LoadingBackground", "MeshRenderer"),
                 new SceneObject("Camera", "Camera", "UICamera") { Tag = "MainCamera" },
             };
@@ -45,6 +46,7 @@ namespace Host
             };
 
             spec.Counts["LoadingBackground.textures"] = 1;
+            spec.Setup[Loading] = BuildLoading;
             spec.Extra["Panel.modalCollider"] = new[] { "UIButton" };
             // A plain Panel field (a popup, the language panel) is a panel of its own.
             spec.OnePerField.Add("Panel");
@@ -54,6 +56,14 @@ namespace Host
             MainScene.Configure(spec);
             IntroScene.Configure(spec);
             return spec;
+        }
+
+        /// <summary>The values the Loading scene's lasting objects hold: the page Follow us opens, the offline warning's text.</summary>
+        private static void BuildLoading()
+        {
+            MapScene.Set(All<FacebookWrapper>().First(), "siteURL", "https://www.facebook.com/example.puzzlegame");
+            HeartbeatMonitor monitor = All<HeartbeatMonitor>().First();
+            MapScene.Set(monitor, "content", IntroScene.Label(monitor.transform, "Offline Warning", "HeartbeatMonitor.Offline").gameObject);
         }
 
         /// <summary>Every component of type T in the scene being loaded, active or not.</summary>
@@ -133,6 +143,8 @@ namespace Host
             int frames = args.Length > 0 ? int.Parse(args[0]) : 300;
             Game.Start();
             Game.Run(frames);
+            // The player leaves the game.
+            Engine.Pause(true);
             PlayerPrefs.Save();
             Console.WriteLine("Stopped after " + Engine.FrameCount + " frames in scene \"" + Application.loadedLevelName + "\". Its active objects:");
             foreach (GameObject root in Engine.ActiveScene.GetRootGameObjects())

@@ -10,7 +10,6 @@ public class Flag : MonoBehaviour {
 	}
 	
 	public void OnLanguagePressed() {
-		IntroSceneController introSceneController = IntroSceneController.Instance;
-		introSceneController.LanguagePanel.SetLanguage(flagLanguage);
+		NGUITools.FindInParents<LanguagePanel>(gameObject).SetLanguage(flagLanguage);
 	}
 }

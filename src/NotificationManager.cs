@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Threading.Tasks;
 using Parse;
 using SI.Components;
 using UnionAssets.FLE;
@@ -52,7 +53,27 @@ public class NotificationManager : MonoBehaviour
 
     private IEnumerator CreateInstallation()
     {
-        yield break;
+        if (currentInstallation == null)
+        {
+            currentInstallation = ParseObject.Create("_Installation");
+        }
+
+        currentInstallation["deviceToken"] = GoogleCloudMessageService.instance.registrationId;
+        currentInstallation["UserId"] = userManager.CurrentUser.Id;
+        Task task = currentInstallation.SaveAsync();
+        while (!task.IsCompleted)
+        {
+            yield return null;
+        }
+
+        if (task.IsFaulted)
+        {
+            Debug.LogError("Could not save the installation: " + task.Exception.InnerException.Message);
+            yield break;
+        }
+
+        PlayerPrefs.SetString("currentInstallation", currentInstallation.ObjectId);
+        PlayerPrefs.Save();
     }
 
     private void HandlePushNotification(string message, Dictionary<string, object> additionalData, bool isActive)
@@ -154,7 +175,7 @@ public class NotificationManager : MonoBehaviour
         string title = Application.productName;
 
         // Calculates time in seconds for Android Notification
-        TimeSpan span = TimeSpan.FromDays(invokeTime);
+        TimeSpan span = DateTime.UtcNow.AddDays(invokeTime).Subtract(DateTime.UtcNow);
 
         // Android Notification
         AndroidNotificationManager.instance.ScheduleLocalNotification(
@@ -173,7 +194,19 @@ public class NotificationManager : MonoBehaviour
 
     private IEnumerator SendPushNotification(PushType pushType, UserData receiverUserData)
     {
-        yield break;
+        Dictionary<string, object> data = new Dictionary<string, object>();
+        data["alert"] = string.Format(Localization.Get("PushType." + pushType), userManager.CurrentUser.FirstName);
+        data["pushType"] = pushType.ToString();
+        Task task = ParsePush.SendDataAsync(data, ParseInstallation.Query.WhereEqualTo("UserId", receiverUserData.Id));
+        while (!task.IsCompleted)
+        {
+            yield return null;
+        }
+
+        if (task.IsFaulted)
+        {
+            Debug.LogError("Could not send the push: " + task.Exception.InnerException.Message);
+        }
     }
 
     public void SetupPushNotifications()

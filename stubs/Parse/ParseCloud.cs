@@ -1,4 +1,4 @@
-// Stand-in for the Parse SDK's ParseFacebookUtils, ParseCloud and ParseException, working on ParseClient's local store.
+// Stand-in for the Parse SDK's ParseFacebookUtils, ParseCloud, ParsePush and ParseException, working on ParseClient's local store.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -31,6 +31,27 @@ namespace Parse
             }
 
             return Task.FromException<T>(new ParseException(ParseException.ErrorCode.ScriptFailed, "Unknown cloud function: " + name));
+        }
+    }
+
+    public class ParsePush
+    {
+        // Keeps the push in the store: a "_Push" row for each installation the query finds, with the installation's id and the data.
+        public static Task SendDataAsync(IDictionary<string, object> data, ParseQuery<ParseInstallation> query)
+        {
+            foreach (ParseInstallation installation in query.FindAsync().Result)
+            {
+                ParseObject push = new ParseObject("_Push");
+                push["installation"] = installation.ObjectId;
+                foreach (KeyValuePair<string, object> pair in data)
+                {
+                    push[pair.Key] = pair.Value;
+                }
+
+                ParseClient.Save(push);
+            }
+
+            return Task.CompletedTask;
         }
     }
 

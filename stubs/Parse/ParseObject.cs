@@ -1,4 +1,4 @@
-// Stand-in for the Parse SDK's ParseObject, ParseUser and ParseACL: rows kept by ParseClient's local store.
+// Stand-in for the Parse SDK's ParseObject, ParseUser, ParseInstallation and ParseACL: rows kept by ParseClient's local store.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -72,9 +72,9 @@ namespace Parse
             }
         }
 
-        internal static ParseObject Create(string className)
+        public static ParseObject Create(string className)
         {
-            return className == "_User" ? new ParseUser() : new ParseObject(className);
+            return className == "_User" ? new ParseUser() : className == "_Installation" ? new ParseInstallation() : new ParseObject(className);
         }
 
         internal ParseObject Clone()
@@ -100,6 +100,18 @@ namespace Parse
         public static void LogOut()
         {
             CurrentUser = null;
+        }
+    }
+
+    public class ParseInstallation : ParseObject
+    {
+        public ParseInstallation() : base("_Installation")
+        {
+        }
+
+        public static ParseQuery<ParseInstallation> Query
+        {
+            get { return new ParseQuery<ParseInstallation>("_Installation"); }
         }
     }
 

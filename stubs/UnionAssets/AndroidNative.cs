@@ -1,4 +1,4 @@
-// Stand-in for the Android Native plugin (UnionAssets.FLE): local notifications, cloud messages and pop-ups, recorded for reading.
+// Stand-in for the Android Native plugin (UnionAssets.FLE): local notifications, cloud messages and pop-ups, recorded for reading; the notifications and pop-ups also logged.
 using System;
 using System.Collections.Generic;
 
@@ -42,12 +42,14 @@ namespace UnionAssets.FLE
         public int ScheduleLocalNotification(string title, string message, int seconds)
         {
             this.lastId++;
+            UnityEngine.Debug.Log("Local notification " + this.lastId + " in " + seconds + " s: " + message);
             this.Scheduled.Add(new ScheduledNotification(this.lastId, title, message, seconds));
             return this.lastId;
         }
 
         public void CancelAllLocalNotifications()
         {
+            UnityEngine.Debug.Log("Local notifications cancelled: " + this.Scheduled.Count);
             this.Scheduled.Clear();
         }
 

@@ -227,6 +227,7 @@ namespace UnityEngine
             {
                 b.awoken = true;
                 Invoke(b, "Awake");
+                CallMessage(b, "OnApplicationPause", false);
             }
             if (b.enabledValue && !b.onEnableCalled && !b.destroyed && b.gameObject.activeInHierarchy)
             {
@@ -243,6 +244,13 @@ namespace UnityEngine
                 b.onEnableCalled = false;
                 Invoke(b, "OnDisable");
             }
+        }
+
+        /// <summary>The player leaves the app (true) or comes back to it (false): every active script gets OnApplicationPause.</summary>
+        public static void Pause(bool paused)
+        {
+            foreach (MonoBehaviour b in Behaviours(true))
+                CallMessage(b, "OnApplicationPause", paused);
         }
 
         /// <summary>Runs one frame: Start, Update, Invoke, coroutines, LateUpdate, end of frame, destruction, scene change.</summary>

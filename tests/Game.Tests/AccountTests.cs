@@ -86,7 +86,7 @@ namespace Game.Tests
             Assert.Equal(5, items.Length);
             items[0].Selected = true;
             items[1].Selected = true;
-            panel.OnAccept();
+            IntroTests.Tap(panel.Content.transform, "acceptButton");
             TestGame.Run(30);
 
             JsonArray requests = JsonNode.Parse(File.ReadAllText(FB.AccountFile))["requests"].AsArray();
@@ -95,6 +95,46 @@ namespace Game.Tests
             Assert.Equal(new[] { items[0].User.Id, items[1].User.Id }.OrderBy(id => id), to);
             Assert.Equal((string)requests[0]["id"].ToString().Split('_')[0], (string)requests[1]["id"].ToString().Split('_')[0]);
             Assert.All(requests, r => Assert.Equal("100001", (string)r["from"]["id"]));
+            TestGame.AssertNoExceptions();
+        }
+
+        [Fact]
+        public void ALoggedInPlayerWithoutNetworkSeesTheOfflineWarningUntilItComesBack()
+        {
+            Connect(IntroTests.StartAtIntro());
+            GameObject warning = GlobalController.Instance.transform.Find("Offline Warning").gameObject;
+            Assert.False(warning.activeSelf);
+            Application.internetReachability = NetworkReachability.NotReachable;
+            TestGame.Run(90);
+            Assert.True(warning.activeSelf);
+            Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
+            TestGame.Run(90);
+            Assert.False(warning.activeSelf);
+        }
+
+        [Fact]
+        public void ALoginKeepsTheInstallationAndAskingAFriendForAHeartPushesToTheirs()
+        {
+            Intro intro = IntroTests.StartAtIntro();
+            Connect(intro);
+            ParseObject mine = ParseObject.GetQuery("_Installation").WhereEqualTo("UserId", "100001").FindAsync().Result.Single();
+            Assert.Equal(mine.ObjectId, PlayerPrefs.GetString("currentInstallation"));
+            // Ana's phone, where she plays too.
+            ParseObject anas = ParseObject.Create("_Installation");
+            anas["UserId"] = "100002";
+            anas.SaveAsync();
+
+            intro.OnPressPlay();
+            TestGame.RunUntil(() => Application.loadedLevelName == "Map Screen");
+            TestGame.Run(60);
+            AskForHeartsPanel ask = MapSceneController.Instance.AskForHeartsPanel;
+            ask.Show();
+            TestGame.Run(30);
+            Object.FindObjectsOfType<InviteYourFriendsItem>().First(i => i.User != null && i.User.Id == "100002").Selected = true;
+            ask.OnAccept();
+            TestGame.Run(30);
+            ParseObject push = ParseObject.GetQuery("_Push").WhereEqualTo("installation", anas.ObjectId).FindAsync().Result.Single();
+            Assert.Equal("RequestHeart", push.Get<string>("pushType"));
             TestGame.AssertNoExceptions();
         }
 

@@ -29,17 +29,27 @@ namespace Game.Tests
             return intro.transform.Find("Content/Play/Label").GetComponent<UILabel>();
         }
 
+        /// <summary>A tap on the object at the path under root.</summary>
+        internal static void Tap(Component root, string path)
+        {
+            UICamera.Click(root.transform.Find(path).gameObject);
+            TestGame.Run(20);
+        }
+
+        private static SettingsPanel OpenSettings()
+        {
+            Tap(IntroSceneController.Instance.IntroScreen, "Content/Settings");
+            return IntroSceneController.Instance.SettingsPanel;
+        }
+
         [Fact]
         public void SwitchingTheLanguageRelabelsTheScreenAndIsKeptAfterARestart()
         {
             Intro intro = StartAtIntro();
             Assert.Equal("Play", PlayLabel(intro).text);
 
-            IntroSceneController scene = IntroSceneController.Instance;
-            scene.LanguagePanel.Show();
-            TestGame.Run(20);
-            UICamera.Click(scene.LanguagePanel.transform.Find("Scroll View/Spanish").gameObject);
-            TestGame.Run(5);
+            Tap(OpenSettings(), "Content/Language");
+            Tap(IntroSceneController.Instance.LanguagePanel, "Content/Scroll View/Spanish");
             Assert.Equal("Jugar", PlayLabel(intro).text);
 
             intro = StartAtIntro(restart: true);
@@ -51,21 +61,64 @@ namespace Game.Tests
         public void TurningTheMusicOffSilencesItAndIsKeptAfterARestart()
         {
             StartAtIntro();
-            SettingsPanel settings = IntroSceneController.Instance.SettingsPanel;
-            settings.OnPressMainMenu();
-            settings.Show();
-            TestGame.Run(20);
-            UICamera.Click(settings.transform.Find("Music/Toggle").gameObject);
-            TestGame.Run(20);
+            Tap(OpenSettings(), "Content/Music/Toggle");
             Assert.Equal(0f, PlayerPrefs.GetFloat("MusicVolume", 1f));
             Assert.All(SoundManager.Instance.FindPlaying(AudioType.MenuIntro), source => Assert.Equal(0f, source.volume));
 
             StartAtIntro(restart: true);
             Assert.NotEmpty(SoundManager.Instance.FindPlaying(AudioType.MenuIntro));
             Assert.All(SoundManager.Instance.FindPlaying(AudioType.MenuIntro), source => Assert.Equal(0f, source.volume));
-            Assert.Equal(0f, IntroSceneController.Instance.SettingsPanel.transform.Find("Music").GetComponent<UISlider>().value);
+            Assert.Equal(0f, OpenSettings().Content.transform.Find("Music").GetComponent<UISlider>().value);
         }
     
+        [Fact]
+        public void TurningTutorialsOnReplaysABeatenLevelsTutorialAfterARestart()
+        {
+            StartAtIntro();
+            GlobalController.Instance.UserManager.CurrentUser.GetLevelData(1).Score = 100;
+            GlobalController.Instance.UserManager.SaveData();
+            Tap(OpenSettings(), "Content/Show Tutorials/Toggle");
+
+            StartAtIntro(restart: true).OnPressPlay();
+            TestGame.RunUntil(() => Application.loadedLevelName == "Map Screen");
+            TestGame.Run(60);
+            MapSceneController.Instance.Map.Buttons[0].OnClick();
+            TestGame.Run(60);
+            Object.FindObjectOfType<LevelIntroPanel>().OnPressPlay();
+            TestGame.RunUntil(() => Application.loadedLevelName == "Main");
+            TestGame.RunUntil(() => GamePlay.Instance.IngameTutorial.Activated, 1800);
+            TestGame.AssertNoExceptions();
+        }
+
+        [Fact]
+        public void TheCreditsShowTheirText()
+        {
+            Tap(StartAtIntro(), "Content/Credits");
+            Assert.Equal(new[] { "Credits", "Thanks for playing!" }, IntroSceneController.Instance.CreditsPanel.GetComponentsInChildren<UILabel>().Select(l => l.text));
+        }
+
+        [Fact]
+        public void FollowUsOpensTheGamesPage()
+        {
+            StartAtIntro();
+            Tap(OpenSettings(), "Content/onMainMenu/Follow Us");
+            Assert.StartsWith("https://www.facebook.com/", Application.OpenedURLs.Last());
+        }
+
+        [Fact]
+        public void TheMapsSettingsSaveTheMusicAndSwitchTheLanguage()
+        {
+            MapSceneController map = StoreTests.StartAtMap();
+            map.MapUIPanel.OnPressSettings();
+            TestGame.Run(20);
+            Tap(map.SettingsPanel, "Content/Music/Toggle");
+            Assert.Equal(0f, PlayerPrefs.GetFloat("MusicVolume", 1f));
+            Tap(map.SettingsPanel, "Content/Language");
+            Tap(map.LanguagePanel, "Content/Scroll View/Spanish");
+            Assert.Equal("Spanish", Localization.language);
+            TestGame.AssertNoExceptions();
+        }
+
         [Fact]
         public void TheGoldEditionGivesItsBonusOnce()
         {

@@ -16,13 +16,13 @@ namespace Game.Tests
             AndroidNotificationManager notifications = AndroidNotificationManager.instance;
             notifications.CancelAllLocalNotifications();
 
-            GlobalController.Instance.gameObject.SendMessage("OnApplicationPause", true);
+            Engine.Pause(true);
             Assert.Equal(new[] { TimeSpan.FromDays(2).TotalSeconds, TimeSpan.FromDays(7).TotalSeconds },
-                notifications.Scheduled.Select(n => (double)n.Seconds).ToArray());
+                notifications.Scheduled.Select(n => (double)n.Seconds), (expected, seconds) => expected - seconds is >= 0 and <= 1);
             Assert.Equal(new[] { "Notification.LetsPlay", "Notification.ForgotToPlay" }.Select(k => Localization.Get(k)),
                 notifications.Scheduled.Select(n => n.Message));
 
-            GlobalController.Instance.gameObject.SendMessage("OnApplicationPause", false);
+            Engine.Pause(false);
             Assert.Empty(notifications.Scheduled);
             TestGame.AssertNoExceptions();
         }

@@ -46,7 +46,7 @@ namespace Game.Tests
         [Fact]
         public void QuittingFromPauseFailsTheLevel()
         {
-            Pause().OnPressQuit();
+            UICamera.Click(Pause().Content.transform.Find("Quit").gameObject);
             LevelFailedPanel failed = MainSceneController.Instance.LevelFailedPanel;
             TestGame.RunUntil(() => CurrentPanel == failed && failed.Content.activeSelf);
             TestGame.AssertNoExceptions();
@@ -55,7 +55,7 @@ namespace Game.Tests
         [Fact]
         public void TheTutorialsMenuPagesThroughTheMechanicsAndClosesBackToThePauseMenu()
         {
-            Pause().OnPressTutorials();
+            UICamera.Click(Pause().Content.transform.Find("Tutorials").gameObject);
             TestGame.Run(30);
             Tutorial tutorial = GamePlay.Instance.IngameTutorial.TutorialPanels;
             UILabel name = Field<UILabel>(tutorial, "tutorialName");
@@ -64,11 +64,11 @@ namespace Game.Tests
             Assert.Equal("Match three", name.text);
             Assert.False(Field<GameObject>(tutorial, "backButton").activeSelf);
 
-            tutorial.ShowNextTutorial();
-            tutorial.ShowNextTutorial();
+            UICamera.Click(Field<GameObject>(tutorial, "nextButton"));
+            UICamera.Click(Field<GameObject>(tutorial, "nextButton"));
             Assert.Equal("Confetti", name.text);
             Assert.Equal("Tutorial_Confetti", sprite.spriteName);
-            tutorial.ShowPreviousTutorial();
+            UICamera.Click(Field<GameObject>(tutorial, "backButton"));
             Assert.Equal("Tutorial_VerticalMatch", sprite.spriteName);
             Assert.True(Field<GameObject>(tutorial, "backButton").activeSelf);
 
