@@ -12,6 +12,7 @@ namespace Host
         {
             spec.Setup[Game.Main] = Build;
             spec.Setup[Game.Main] += BuildBoosters;
+            spec.Linked[Game.Main] += LinkButtons;
             spec.Counts["BoosterPanelItem.items"] = 2;
             spec.Extra["WindMill.prizeParticlePrefab"] = new[] { "ParticleSystem" };
             spec.Extra["GamePlay.movesBarMobile"] = new[] { "UIProgressBar", "Animation" };
@@ -23,12 +24,17 @@ namespace Host
             // The main and the bonus objective each show their missions on their own representations.
             spec.Own.Add("IngameObjective.singleObjective");
             spec.Own.Add("IngameObjective.doubleObjective");
-            spec.Extra["GlobalController.defaultMatchParticlePrefab"] = new[] { "ParticleSystem", "PooledParticleSystem" };
+            spec.Assets["GlobalController.defaultMatchParticlePrefab"] = "Prefabs/Effects/MatchParticle";
             // The in-game tutorial's panel is the tutorials panel it fills; its hand is an animated sprite.
             spec.Types["TutorialInGame.tutorialPanel"] = "Tutorial";
             spec.Extra["TutorialInGame.hand"] = new[] { "UISprite", "Animation", "UISpriteAnimator" };
             spec.Empty.Add("UISpriteAnimator.item");
-            spec.Extra["IngameObjectivePanel.boosterButton"] = new[] { "UISprite" };
+            // The HUD's score label and booster button pulse after a windmill prize.
+            spec.Extra["GamePlay.scoreLabelMobile"] = new[] { "Animation" };
+            spec.Extra["IngameObjectivePanel.boosterButton"] = new[] { "UISprite", "Animation" };
+            // No close button: the HUD (the back key pauses it) and the panels the player must answer, a won level and no more moves.
+            foreach (string panel in new[] { "IngameObjectivePanel", "LevelCompletePanel", "NoMoreMovesPanel" })
+                spec.Empty.Add(panel + ".closeButton");
             // The moves bar's own character, its add-moves button and its animated header.
             spec.Own.Add("MovesBar.movesCharacter");
             spec.Extra["MovesBar.addMovesButton"] = new[] { "UISprite" };
@@ -74,6 +80,10 @@ namespace Host
             MapScene.Set(words, "popup", true);
             MapScene.Set(words, "modal", false);
             MapScene.Set(words, "fade", false);
+            // It pops in by its clip, on the panel's real-time clock.
+            PanelTransitionEffect popIn = new PanelTransitionEffect();
+            MapScene.Set(popIn, "animationClip", Resources.Load<AnimationClip>("Animations/Clips/WordPopIn"));
+            MapScene.Set(words, "showTransitionEffect", popIn);
             RewardWordIdentifier[] identifiers = { RewardWordIdentifier.Awesome, RewardWordIdentifier.Amazing, RewardWordIdentifier.Colourful, RewardWordIdentifier.Outstanding };
             for (int i = 0; i < identifiers.Length; i++)
             {
@@ -107,10 +117,21 @@ namespace Host
             gamePlay.AddComponent<GamePlay>();
             gamePlay.AddComponent<RuleBook>();
             BuildHud(gamePlay.GetComponent<GamePlay>());
-            // The bottom bar stays up beside the objective panel and the pause menu: neither modal nor fading.
-            IngameBottomPanel bottomPanel = new GameObject("IngameBottomPanel").AddComponent<IngameBottomPanel>();
-            MapScene.Set(bottomPanel, "modal", false);
-            MapScene.Set(bottomPanel, "fade", false);
+            // The bottom bar and a timed level's clock stay up beside the objective panel and the pause menu: neither modal nor fading.
+            foreach (Panel hudPart in new Panel[] { new GameObject("IngameBottomPanel").AddComponent<IngameBottomPanel>(), new GameObject("Clock").AddComponent<Clock>() })
+            {
+                MapScene.Set(hudPart, "modal", false);
+                MapScene.Set(hudPart, "fade", false);
+            }
+            // Out of moves, the panel lists the level's objectives: up to two, or three.
+            NoMoreMovesPanel noMoreMoves = new GameObject("NoMoreMovesPanel").AddComponent<NoMoreMovesPanel>();
+            foreach (var (list, count) in new[] { ("twoObjectives", 2), ("threeObjectives", 3) })
+            {
+                Transform objectives = MapScene.Add(list, noMoreMoves.transform).transform;
+                for (int i = 0; i < count; i++)
+                    Child<NoMoreMovesObjective>(objectives.gameObject, "Objective " + (i + 1));
+                MapScene.Set(noMoreMoves, list, objectives);
+            }
             BuildTutorials();
             MapScene.Set(gamePlay.GetComponent<GamePlay>(), "unlockableBoosters", Items("PaperKite", "MultiColorBomb"));
             // Now and then one to three colour items idle (or look scared beside a lion).
@@ -176,6 +197,26 @@ namespace Host
             WindMill windMill = Child<WindMill>(new GameObject("MiniGame Root"), "WindMill");
             MapScene.Set(windMill, "rotations", new[] { 60f, 120f, 180f, 240f, 300f, 360f });
             MapScene.Set(windMill, "colors", new[] { Color.red, Color.yellow, Color.green, Color.cyan, Color.blue, Color.magenta, Color.red });
+        }
+
+        /// <summary>The level's buttons: the HUD's, the windmill's, and those of the panels that end a level.</summary>
+        private static void LinkButtons()
+        {
+            MainSceneController scene = Game.All<MainSceneController>().Single();
+            IngameObjectivePanel hud = scene.IngameObjectivePanel;
+            // A tap beside the HUD or the back key doesn't close it.
+            MapScene.Set(hud, "closeOnOutsideClick", false);
+            Game.Link(hud, "OnPressPause");
+            Game.Link(hud, "OnPressBooster", "boosterButton");
+            scene.Gameplay.MovesBar.transform.Find("addMovesButton").GetComponent<UIButton>().onClick.Add(new EventDelegate(hud, "OnClickAddMoves"));
+            Game.Link(scene.Gameplay.Minigames.Windmill, "TapToStop", "tapButtonCollider");
+            Game.Link(scene.LevelCompletePanel, "OnPressNext");
+            Game.Link(scene.LevelCompletePanel, "OnPressRetry");
+            // A failed level offers a retry while hearts are left, else the way back to the map's hearts.
+            Game.Link(scene.LevelFailedPanel, "OnPressRetry", "withHearts");
+            Game.Link(scene.LevelFailedPanel, "OnPressReturnToMap", "withoutHearts");
+            Game.Link(scene.NoMoreMovesPanel, "OnPressKeepPlaying", "keepPlayingPane");
+            Game.Link(scene.NoMoreMovesPanel, "OnPressEndGame");
         }
     }
 }

@@ -18,16 +18,6 @@ public class EffectManager : Singleton<EffectManager>
 	public Transform EmitAt(ParticleEffectType type, Vector3 position)
 	{
 		PooledParticleSystem effect = GetFree(type);
-		if (effect == null)
-		{
-			// No prefab for this type: an empty stand-in object that goes away after a second.
-			GameObject empty = new GameObject(type.ToString());
-			empty.transform.parent = transform;
-			empty.transform.position = position;
-			Destroy(empty, 1f);
-			return empty.transform;
-		}
-
 		effect.Emit(position);
 		if (type == ParticleEffectType.MatchParticle)
 		{

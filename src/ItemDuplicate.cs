@@ -148,8 +148,9 @@ public class ItemDuplicate : MonoBehaviour
 		{
 			if (pressedDuplicate == this)
 			{
-				// A started slide is settled by GamePlay.EndDrag; no new one until its cascade unblocks input.
-				if (dragStarted)
+				// A slide still under way is settled by GamePlay.EndDrag; no new one until its cascade unblocks input
+				// (one that a tutorial already ended, its cascade done, leaves input open).
+				if (dragStarted && InputFlags.LockedInputOrientation)
 				{
 					InputFlags.BlockedInput = true;
 				}

@@ -196,7 +196,8 @@ namespace UnityEngine
                 case ".prefab":
                     asset = Engine.CreateAsset(name);
                     // Each line "Child: Component, Component" adds a child object with those components; ": Component" adds them to the root.
-                    foreach (string[] line in File.ReadAllLines(file).Select(l => l.Split(':')).Where(l => l.Length == 2))
+                    // A component may be followed by a JSON object of its serialized fields: ": PooledParticleSystem {"effectType": "MatchParticle"}".
+                    foreach (string[] line in File.ReadAllLines(file).Select(l => l.Split(':', 2)).Where(l => l.Length == 2))
                     {
                         GameObject child = (GameObject)asset;
                         if (line[0].Trim() != "")
@@ -204,8 +205,13 @@ namespace UnityEngine
                             child = new GameObject(line[0].Trim());
                             child.transform.SetParent(((GameObject)asset).transform, false);
                         }
-                        foreach (string component in line[1].Split(',', StringSplitOptions.RemoveEmptyEntries | StringSplitOptions.TrimEntries))
-                            child.AddComponent(Serialization.FindType(component));
+                        foreach (string[] component in line[1].Split(',', StringSplitOptions.RemoveEmptyEntries | StringSplitOptions.TrimEntries).Select(c => c.Split(' ', 2)))
+                        {
+                            Component added = child.AddComponent(Serialization.FindType(component[0]));
+                            if (component.Length == 2)
+                                using (JsonDocument fields = JsonDocument.Parse(component[1]))
+                                    Serialization.FromJson(added, fields.RootElement);
+                        }
                     }
                     break;
                 default:

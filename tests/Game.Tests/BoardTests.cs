@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -117,6 +118,15 @@ namespace Game.Tests
             }
         }
 
+        /// <summary>A player's tap on the owner's button: the object its serialized field holds (a panel's own too), else the one named after the handler.</summary>
+        internal static void Tap(MonoBehaviour owner, string name)
+        {
+            const BindingFlags flags = BindingFlags.Instance | BindingFlags.NonPublic;
+            object held = (owner.GetType().GetField(name, flags) ?? typeof(Panel).GetField(name, flags))?.GetValue(owner)
+                ?? owner.GetComponentsInChildren<UIButton>(true).Single(b => b.name == name);
+            UICamera.Click(held as GameObject ?? ((Component)held).gameObject);
+        }
+
         private static int Score
         {
             get { return MissionManager.GetPlayerMission(MissionType.Score).Amount; }
@@ -154,6 +164,7 @@ namespace Game.Tests
             List<MatchGroup> groups;
             Assert.False(grid.FindMatches(out groups));
             Assert.All(grid.CellList, c => Assert.True(c.Item != null && c.Item.HomeCell == c && c.Item.MainSprite.Sprite.enabled));
+            Assert.Contains(EffectManager.Instance.GetComponentsInChildren<PooledParticleSystem>(true), e => e.EffectType == ParticleEffectType.MatchParticle);
             TestGame.AssertNoExceptions();
         }
 
@@ -436,7 +447,7 @@ namespace Game.Tests
             Assert.Equal(20, GamePlay.Instance.MovesRemaining);
             Assert.True(grid.HasPossibleMatches(out possible));
             HintSystem hints = GamePlay.Instance.HintSubsystem;
-            TestGame.RunUntil(() => possible.All(c => hints.IsTarget(c.Item)), 300);
+            TestGame.RunUntil(() => possible.All(c => hints.IsTarget(c.Item)) && possible.Any(c => c.Item.CurrentAnimation == AnimationType.ItemHint), 300);
             TestGame.AssertNoExceptions();
         }
 

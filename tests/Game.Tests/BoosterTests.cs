@@ -43,7 +43,14 @@ namespace Game.Tests
         /// <summary>The level's booster button, then the booster panel's item whose sprite starts with spriteName.</summary>
         private static StoreItem OpenBooster(string spriteName)
         {
-            MainSceneController.Instance.IngameObjectivePanel.OnPressBooster();
+            TestGame.Run(30);
+            BoardTests.Tap(MainSceneController.Instance.IngameObjectivePanel, "boosterButton");
+            return PickBooster(spriteName);
+        }
+
+        /// <summary>Once the booster panel shows, its item whose sprite starts with spriteName.</summary>
+        private static StoreItem PickBooster(string spriteName)
+        {
             TestGame.RunUntil(() => MainSceneController.Instance.BoosterPanel.IsShowing);
             TestGame.Run(15);
             StoreItem item = MainSceneController.Instance.BoosterPanel.GetComponentsInChildren<StoreItem>(true)
@@ -96,7 +103,10 @@ namespace Game.Tests
             Assert.False(GlobalController.Instance.ItemInfoPanel.IsShowing);
 
             user.CurrentLevel = 1;
-            OpenBooster("Booster_ExtraMoves");
+            // Closing the locked booster's panel goes back to the booster panel.
+            TestGame.Run(15);
+            BoardTests.Tap(GlobalController.Instance.LockedBoosterPanel, "closeButton");
+            PickBooster("Booster_ExtraMoves");
             GlobalController.Instance.ItemInfoPanel.OnBuy();
             TestGame.RunUntil(() => GlobalController.Instance.GoldPanel.IsShowing);
             Assert.False(GlobalController.Instance.PurchaseConfirmationPanel.IsShowing);
@@ -138,19 +148,22 @@ namespace Game.Tests
         {
             TestGame.RunUntil(() => MainSceneController.Instance.BonusPopup.IsShowing, maxFrames);
             TestGame.Run(95);
-            GamePlay.Instance.Minigames.Windmill.TapToStop();
+            BoardTests.Tap(GamePlay.Instance.Minigames.Windmill, "tapButtonCollider");
             BonusPrizePanel panel = MainSceneController.Instance.BonusPrizePanel;
             TestGame.RunUntil(() => panel.IsShowing);
             return panel;
         }
 
-        [Fact]
-        public void AMetBonusRunsTheWindmillAndAwardsThePrizeItShows()
+        [Theory]
+        [InlineData(MiniGamePrizeType.X1000Confettis)]
+        [InlineData(MiniGamePrizeType.PaperKiteBooster)]
+        public void AMetBonusRunsTheWindmillAndAwardsThePrizeItShows(MiniGamePrizeType prizeType)
         {
             BoardTests.StartLevel(1);
             UserData user = GlobalController.Instance.UserManager.CurrentUser;
-            UserInventory before = new UserInventory { Gold = user.Inventory.Gold, ExtraMoves = user.Inventory.ExtraMoves, PaperKite = user.Inventory.PaperKite, MultiColourBomb = user.Inventory.MultiColourBomb };
-            int lives = user.LifeData.CurrentLives;
+            int kites = user.Inventory.PaperKite;
+            // The windmill stops on this prize alone: points pulse the score label, a booster the booster button.
+            GamePlay.CurrentLevelData.PrizeChances.RemoveAll(c => c.PrizeType != prizeType);
             // Level 1's BONUS line asks for 4000 points; the check after a move finds it met.
             MissionManager.Instance.AddScore(4000, MissionType.Score);
             GamePlay.Instance.StartCoroutine(GamePlay.Instance.CheckObjectives());
@@ -158,24 +171,19 @@ namespace Game.Tests
             WindMill windmill = GamePlay.Instance.Minigames.Windmill;
             int score = MissionManager.GetPlayerMission(MissionType.Score).Amount;
 
-            string[] shown = panel.GetComponentsInChildren<UISprite>(true).Select(s => s.spriteName).ToArray();
-            MiniGamePrize prize = Resources.LoadAll<MiniGamePrize>("MiniGame Prizes").Single(p => shown.Contains(p.SpriteName));
-            switch (prize.PrizeType)
-            {
-                case MiniGamePrizeType.PaperKiteBooster: Assert.Equal(before.PaperKite + 1, user.Inventory.PaperKite); break;
-                case MiniGamePrizeType.MultiColorBomb: Assert.Equal(before.MultiColourBomb + 1, user.Inventory.MultiColourBomb); break;
-                case MiniGamePrizeType.X1GoldCoin: Assert.Equal(before.Gold + 1, user.Inventory.Gold); break;
-                case MiniGamePrizeType.X5GoldCoin: Assert.Equal(before.Gold + 5, user.Inventory.Gold); break;
-                case MiniGamePrizeType.X5ExtraMoves: Assert.Equal(before.ExtraMoves + 1, user.Inventory.ExtraMoves); break;
-                case MiniGamePrizeType.X1000Confettis: Assert.Equal(4000 + 1000, score); break;
-                case MiniGamePrizeType.X3000Confettis: Assert.Equal(4000 + 3000, score); break;
-                case MiniGamePrizeType.X5000Confettis: Assert.Equal(4000 + 5000, score); break;
-                case MiniGamePrizeType.Heart: Assert.Equal(lives + 1, user.LifeData.CurrentLives); break;
-            }
+            string sprite = Resources.LoadAll<MiniGamePrize>("MiniGame Prizes").Single(p => p.PrizeType == prizeType).SpriteName;
+            Assert.Contains(panel.GetComponentsInChildren<UISprite>(true), s => s.spriteName == sprite);
+            if (prizeType == MiniGamePrizeType.PaperKiteBooster)
+                Assert.Equal(kites + 1, user.Inventory.PaperKite);
+            else
+                Assert.Equal(4000 + 1000, score);
             Assert.True(user.GetLevelData(1).PlayedMinigame);
 
-            panel.Hide();
-            TestGame.RunUntil(() => !windmill.Initialized && !MainSceneController.Instance.BonusPopup.IsShowing);
+            TestGame.Run(30);
+            BoardTests.Tap(panel, "closeButton");
+            // The windmill goes, the HUD pulses the part that took the prize and its buttons pop in again.
+            IngameObjectivePanel hud = MainSceneController.Instance.IngameObjectivePanel;
+            TestGame.RunUntil(() => !windmill.Initialized && !MainSceneController.Instance.BonusPopup.IsShowing && hud.PopupButtonsOnShow);
             TestGame.AssertNoExceptions();
         }
 
@@ -193,8 +201,9 @@ namespace Game.Tests
             BoardTests.Drag(grid.GetCell(1, 0).Item, Vector2.right);
             NoMoreMovesPanel noMoreMoves = MainSceneController.Instance.NoMoreMovesPanel;
             TestGame.RunUntil(() => noMoreMoves.IsShowing);
+            TestGame.Run(30);
 
-            noMoreMoves.OnPressKeepPlaying();
+            BoardTests.Tap(noMoreMoves, "keepPlayingPane");
             ItemInfoPanel info = GlobalController.Instance.ItemInfoPanel;
             TestGame.RunUntil(() => info.IsShowing);
             info.OnBuy();

@@ -49,7 +49,7 @@ namespace Game.Tests
             Assert.Equal(twoStars, GamePlay.Instance.StarBar.GetComponentsInChildren<Star>().Select(s => Field<UISprite>(s, "sprite").spriteName));
             Assert.Equal(1, GlobalController.Instance.UserManager.CurrentUser.CurrentLevel);
 
-            complete.OnPressNext();
+            BoardTests.Tap(complete, "OnPressNext");
             TestGame.RunUntil(() => Application.loadedLevelName == "Map Screen");
             TestGame.Run(60);
             Assert.False(MapSceneController.Instance.Map.Buttons[1].LevelLocked);
@@ -92,11 +92,15 @@ namespace Game.Tests
             PlayTheLastMove(grid, 0);
             NoMoreMovesPanel noMoreMoves = MainSceneController.Instance.NoMoreMovesPanel;
             TestGame.RunUntil(() => noMoreMoves.IsShowing);
-            noMoreMoves.OnPressEndGame();
+            TestGame.Run(30);
+            // Level 1's score and bonus objectives.
+            Assert.Equal(new[] { "2000", "4000" }, noMoreMoves.GetComponentsInChildren<NoMoreMovesObjective>().Select(o => o.GetComponentInChildren<UILabel>().text.Split(" / ")[1]));
+            BoardTests.Tap(noMoreMoves, "OnPressEndGame");
             LevelFailedPanel failed = MainSceneController.Instance.LevelFailedPanel;
-            TestGame.RunUntil(() => CurrentPanel == failed);
+            TestGame.RunUntil(() => CurrentPanel == failed && failed.Content.activeSelf);
+            TestGame.Run(30);
 
-            failed.OnPressRetry();
+            BoardTests.Tap(failed, "withHearts");
             TestGame.RunUntil(() => MainSceneController.Instance.LevelFailedPanel != failed && !InputFlags.BlockedInput && Grid.Instance.CellList.Count > 0, 1800);
             Assert.Equal(1, GlobalController.Instance.CurrentLevel);
             Assert.Equal(GamePlay.CurrentLevelData.StartingLimit, GamePlay.Instance.MovesRemaining);
@@ -155,7 +159,7 @@ namespace Game.Tests
             Assert.Equal(Resources.Load<ParsePurchasableItem>("Items/MultiColorBomb").SpriteName, Field<UISprite>(unlocked, "sprite").spriteName);
             Assert.Equal(10, GlobalController.Instance.UserManager.CurrentUser.CurrentLevel);
 
-            unlocked.OnClickedOutsidePanel();
+            BoardTests.Tap(unlocked, "modalCollider");
             TestGame.RunUntil(() => CurrentPanel == MainSceneController.Instance.LevelCompletePanel && CurrentPanel.Content.activeSelf, 300);
             TestGame.AssertNoExceptions();
         }
@@ -171,7 +175,8 @@ namespace Game.Tests
             Assert.True(Field<GameObject>(failed, "withoutHearts").activeSelf);
             Assert.False(Field<GameObject>(failed, "withHearts").activeSelf);
 
-            failed.OnPressReturnToMap();
+            TestGame.Run(30);
+            BoardTests.Tap(failed, "withoutHearts");
             TestGame.RunUntil(() => Application.loadedLevelName == "Map Screen", 1800);
             TestGame.RunUntil(() => CurrentPanel == MapSceneController.Instance.OutOfHeartsPanel && CurrentPanel.Content.activeSelf, 600);
             TestGame.AssertNoExceptions();

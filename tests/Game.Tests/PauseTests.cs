@@ -22,7 +22,7 @@ namespace Game.Tests
         {
             BoardTests.StartLevel(1);
             TestGame.Run(30);
-            MainSceneController.Instance.IngameObjectivePanel.OnPressPause();
+            BoardTests.Tap(MainSceneController.Instance.IngameObjectivePanel, "OnPressPause");
             TestGame.Run(30);
             return MainSceneController.Instance.PausePanel;
         }
@@ -40,6 +40,25 @@ namespace Game.Tests
             Assert.Same(objectives, CurrentPanel);
             Assert.True(objectives.IsShowing && MainSceneController.Instance.BottomPanel.IsShowing);
             Assert.False(InputFlags.BlockedInput);
+            TestGame.AssertNoExceptions();
+        }
+
+        [Fact]
+        public void TheBackKeyPausesATimedLevelWithItsClockAndResumesIt()
+        {
+            BoardTests.StartLevel(6);
+            TestGame.Run(30);
+            Input.PressKey(KeyCode.Escape);
+            TestGame.Run(30);
+            Assert.Same(MainSceneController.Instance.PausePanel, CurrentPanel);
+            int seconds = GamePlay.Instance.MovesRemaining;
+            TestGame.Run(300);
+            Assert.Equal(seconds, GamePlay.Instance.MovesRemaining);
+
+            Input.PressKey(KeyCode.Escape);
+            TestGame.Run(330);
+            Assert.Same(MainSceneController.Instance.IngameObjectivePanel, CurrentPanel);
+            Assert.InRange(GamePlay.Instance.MovesRemaining, seconds - 11, seconds - 9);
             TestGame.AssertNoExceptions();
         }
 

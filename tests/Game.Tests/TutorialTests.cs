@@ -29,8 +29,15 @@ namespace Game.Tests
             UICamera.Release(grid.GetCell(0, 0).Item.MainSprite.gameObject);
             TestGame.Run(60);
             Assert.Equal(20, GamePlay.Instance.MovesRemaining);
+            // A slow slide the wrong way goes back while held, and its release leaves the board open.
+            BoardTests.Hold(grid.GetCell(1, 2).Item, Vector2.left, 1);
+            TestGame.Run(60);
+            UICamera.Release(grid.GetCell(1, 2).Item.MainSprite.gameObject);
+            Assert.False(InputFlags.BlockedInput);
 
             BoardTests.Hold(grid.GetCell(1, 2).Item, Vector2.right, 1);
+            // The items it would line up show the preview.
+            Assert.Contains(grid.CellList, c => c.Item.CurrentAnimation == AnimationType.ItemPreview);
             UICamera.Release(grid.GetCell(1, 2).Item.MainSprite.gameObject);
             // The next play is a timed one: the whole board is locked while it speaks.
             TestGame.RunUntil(() => BalloonText == Localization.Get("Tutorial.Level1.Score"), 1800);
@@ -38,9 +45,19 @@ namespace Game.Tests
             Assert.Equal(19, GamePlay.Instance.MovesRemaining);
             Assert.True(MissionManager.GetPlayerMission(MissionType.Score).Amount >= 3 * ScoreValues.Match);
 
-            Tutorial.OnClickedOutsidePanel();
+            BoardTests.Tap(Tutorial, "modalCollider");
             TestGame.RunUntil(() => !Tutorial.Activated && !InputFlags.BlockedInput, 90);
             Assert.DoesNotContain(grid.CellList, c => c.Item.LockedByTutorial);
+            TestGame.AssertNoExceptions();
+        }
+
+        [Fact]
+        public void AWordPopsUpAndGoesOnRealTimeWhileAWatchedPlayStopsGameTime()
+        {
+            BoardTests.StartLevel(1);
+            TimeKeeper.GameTimeScale = 0f;
+            MainSceneController.Instance.RewardWordPanel.Show(RewardWordIdentifier.Awesome);
+            TestGame.RunUntil(() => !RewardWordPanel.WordShowing, 60);
             TestGame.AssertNoExceptions();
         }
 
