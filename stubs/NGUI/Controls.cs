@@ -2,14 +2,17 @@
 using System.Collections.Generic;
 using UnityEngine;
 
+// Serialized as in NGUI: a copy of a prefab calls its own copy of the target.
+[System.Serializable]
 public class EventDelegate
 {
     public delegate void Callback();
 
     private readonly Callback callback;
-    private readonly MonoBehaviour target;
-    private readonly string methodName;
+    [SerializeField] private MonoBehaviour target;
+    [SerializeField] private string methodName;
 
+    private EventDelegate() { }
     public EventDelegate(Callback call) { this.callback = call; }
     public EventDelegate(MonoBehaviour target, string methodName) { this.target = target; this.methodName = methodName; }
 

@@ -299,8 +299,10 @@ namespace UnityEngine
         private AnimationState playing;
         private float startedAt;
         private int nextEvent;
+        // The default clip, which a copy keeps as a prefab's copies do.
+        [SerializeField] private AnimationClip defaultClip;
 
-        public AnimationClip clip { get; set; }
+        public AnimationClip clip { get { return this.defaultClip; } set { this.defaultClip = value; } }
         public bool playAutomatically { get; set; } = true;
         public WrapMode wrapMode { get; set; }
         public bool animatePhysics { get; set; }

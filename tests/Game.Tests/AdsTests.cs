@@ -49,9 +49,9 @@ namespace Game.Tests
                 for (int game = 1; game <= 2; game++)
                 {
                     Assert.Equal(0, shown);
-                    map.Map.Buttons[0].OnClick();
+                    UICamera.Click(map.Map.Buttons[0].gameObject);
                     TestGame.Run(60);
-                    map.LevelIntroPanel.OnPressPlay();
+                    MapTests.Tap(map.LevelIntroPanel, "OnPressPlay");
                     TestGame.RunUntil(() => Application.loadedLevelName == "Main");
                     LoseLevel().OnPressClose();
                     TestGame.RunUntil(() => Application.loadedLevelName == "Map Screen", 1800);
@@ -76,7 +76,7 @@ namespace Game.Tests
             while (user.LifeData.CurrentLives > 0)
                 user.LifeData.SubtractLife();
 
-            map.MapUIPanel.OnPressHearts();
+            MapTests.Tap(map.MapUIPanel, "OnPressHearts");
             TestGame.RunUntil(() => GlobalController.Instance.PanelManager.CurrentPanel == map.OutOfHeartsPanel);
             TestGame.Run(30);
             RewardPane pane = map.OutOfHeartsPanel.GetComponentInChildren<RewardPane>(true);

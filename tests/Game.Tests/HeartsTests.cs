@@ -56,7 +56,7 @@ namespace Game.Tests
 
         private static void OpenLevel(int level)
         {
-            Object.FindObjectsOfType<SelectLevelButton>().First(b => b.Level == level).OnClick();
+            UICamera.Click(Object.FindObjectsOfType<SelectLevelButton>().First(b => b.Level == level).gameObject);
             TestGame.Run(30);
         }
 
@@ -66,7 +66,7 @@ namespace Game.Tests
             GoToMap(IntroTests.StartAtIntro());
             SetLives(0);
             OpenLevel(1);
-            Map.LevelIntroPanel.OnPressPlay();
+            MapTests.Tap(Map.LevelIntroPanel, "OnPressPlay");
             TestGame.Run(30);
 
             Assert.True(Map.OutOfHeartsPanel.Content.activeInHierarchy);
@@ -119,7 +119,7 @@ namespace Game.Tests
             TestGame.Run(30);
             InviteYourFriendsItem ana = Object.FindObjectsOfType<InviteYourFriendsItem>().First(i => i.User != null && i.User.Id == "100002");
             ana.Selected = true;
-            Map.AskForHeartsPanel.OnAccept();
+            MapTests.Tap(Map.AskForHeartsPanel, "OnAccept");
             TestGame.Run(30);
             JsonNode request = Requests().Single();
             Assert.Equal("100002", (string)request["to"]["id"]);
@@ -127,22 +127,81 @@ namespace Game.Tests
 
             GoToMap(ConnectAs("100002"));
             Assert.Equal(1, Object.FindObjectOfType<MailButton>().NewMessages);
-            Map.MapUIPanel.OnPressMessages();
+            MapTests.Tap(Map.MapUIPanel, "OnPressMessages");
             TestGame.Run(30);
             MessagePanelItem item = Object.FindObjectsOfType<MessagePanelItem>().Single(i => i.Message != null);
             Assert.Equal("100001", item.User.Id);
             item.Selected = true;
-            Map.MessagePanel.OnAccept();
+            MapTests.Tap(Map.MessagePanel, "OnAccept");
             TestGame.Run(30);
 
             GoToMap(ConnectAs("100001"));
             Assert.Equal(2, Users.CurrentUser.LifeData.CurrentLives);
-            Map.MapUIPanel.OnPressMessages();
+            MapTests.Tap(Map.MapUIPanel, "OnPressMessages");
             TestGame.Run(30);
             Object.FindObjectsOfType<MessagePanelItem>().Single(i => i.Message != null).Selected = true;
-            Map.MessagePanel.OnAccept();
+            MapTests.Tap(Map.MessagePanel, "OnAccept");
             TestGame.Run(30);
             Assert.Equal(3, Users.CurrentUser.LifeData.CurrentLives);
+            TestGame.AssertNoExceptions();
+        }
+
+        [Fact]
+        public void FriendsWhoPlayedShowOnTheButtonOfTheLevelTheyReached()
+        {
+            ConnectAs("100001", false);
+            GoToMap(ConnectAs("100002"));
+            Users.CurrentUser.CurrentLevel = 2;
+            Users.SaveData();
+            TestGame.Run(30);
+
+            GoToMap(ConnectAs("100001"));
+            Avatar[] faces = Map.Map.Buttons[2].GetComponentsInChildren<Avatar>(true);
+            Assert.Single(faces, f => f.gameObject.activeSelf);
+            TestGame.AssertNoExceptions();
+        }
+
+        [Fact]
+        public void AHeartIsGiftedToAFriendFromTheLevelIntro()
+        {
+            GoToMap(ConnectAs("100001", false));
+            OpenLevel(1);
+            LevelIntroItem ana = Object.FindObjectsOfType<LevelIntroItem>().First(i => i.User != null && i.User.Id == "100002");
+            MapTests.Tap(ana, "heartButton");
+            TestGame.Run(30);
+
+            JsonNode gift = Requests().Single();
+            Assert.Equal("100002", (string)gift["to"]["id"]);
+            Assert.Equal("HeartGift", (string)gift["data"]);
+            TestGame.AssertNoExceptions();
+        }
+
+        [Fact]
+        public void OutOfHeartsAHeartRefillIsBoughtWithGoldAndFillsTheLives()
+        {
+            GoToMap(IntroTests.StartAtIntro());
+            SetLives(0);
+            Users.CurrentUser.Inventory.Gold = 20;
+            OutOfHeartsPanel outOfHearts = Map.OutOfHeartsPanel;
+            MapTests.Tap(Map.MapUIPanel, "OnPressHearts");
+            TestGame.RunUntil(() => MapTests.Showing(outOfHearts));
+            TestGame.Run(15);
+            MapTests.Tap(outOfHearts, "offStock");
+            PurchaseConfirmationPanel confirm = Map.PurchaseConfirmationPanel;
+            TestGame.RunUntil(() => confirm.IsShowing);
+            TestGame.Run(15);
+            MapTests.Tap(confirm, "preConfirmation");
+            MapTests.Tap(confirm, "postConfirmation");
+            TestGame.RunUntil(() => MapTests.Showing(outOfHearts));
+            TestGame.Run(15);
+
+            MapTests.Tap(outOfHearts, "onStock");
+            TestGame.RunUntil(() => Map.ItemInfoPanel.IsShowing);
+            TestGame.Run(15);
+            MapTests.Tap(Map.ItemInfoPanel, "onStock");
+            TestGame.Run(30);
+            Assert.Equal(5, Users.CurrentUser.LifeData.CurrentLives);
+            Assert.Equal(20 - Resources.Load<ParsePurchasableItem>("Items/HeartRefill").Price, Users.CurrentUser.Inventory.Gold);
             TestGame.AssertNoExceptions();
         }
     }

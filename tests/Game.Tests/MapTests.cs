@@ -1,3 +1,4 @@
+using System.Linq;
 using System.Reflection;
 using UnityEngine;
 using Xunit;
@@ -23,6 +24,12 @@ namespace Game.Tests
             return panel.Content.activeSelf;
         }
 
+        /// <summary>A player's tap on the owner's shown button of that name: its handler's, or its field's where a field holds it.</summary>
+        internal static void Tap(Component owner, string button)
+        {
+            UICamera.Click(owner.GetComponentsInChildren<UIButton>().First(b => b.name == button).gameObject);
+        }
+
         private static T Field<T>(object target, string name)
         {
             return (T)target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(target);
@@ -45,7 +52,7 @@ namespace Game.Tests
         public void SelectingALevelShowsItsIntroAndPlayStartsItWithOneLifeLess()
         {
             ActualMap map = StartAtMap();
-            map.Buttons[0].OnClick();
+            UICamera.Click(map.Buttons[0].gameObject);
             TestGame.Run(30);
 
             LevelIntroPanel intro = MapSceneController.Instance.LevelIntroPanel;
@@ -53,7 +60,7 @@ namespace Game.Tests
             Assert.Equal(1, GlobalController.Instance.CurrentLevel);
             Assert.Equal("1000", Field<UILabel>(intro, "targetScoreLabel").text);
 
-            intro.OnPressPlay();
+            Tap(intro, "OnPressPlay");
             TestGame.RunUntil(() => Application.loadedLevelName == "Main");
             TestGame.Run(60);
             Assert.Equal(4, GlobalController.Instance.UserManager.CurrentUser.LifeData.CurrentLives);
@@ -67,7 +74,7 @@ namespace Game.Tests
             LevelBlockedPanel panel = MapSceneController.Instance.LevelBlockedPanel;
             TestGame.RunUntil(() => Showing(panel), 300);
 
-            panel.OnPressBuy();
+            Tap(panel, "OnPressBuy");
             TestGame.Run(60);
             Assert.Equal(2, user.Inventory.Gold);
             Assert.True(user.UnlockedLevel(20));
@@ -76,7 +83,7 @@ namespace Game.Tests
             user.SetUnlockedLevel(20, false);
             panel.Show(MapSceneController.Instance.MapUIPanel, 20);
             TestGame.Run(30);
-            panel.OnPressBuy();
+            Tap(panel, "OnPressBuy");
             TestGame.Run(30);
             Assert.Equal(2, user.Inventory.Gold);
             Assert.True(Showing(MapSceneController.Instance.GoldPanel));
@@ -86,7 +93,7 @@ namespace Game.Tests
         public void TheBackButtonClosesTheTopPanelThenLeavesTheMap()
         {
             StartAtMap();
-            MapSceneController.Instance.MapUIPanel.OnPressGold();
+            Tap(MapSceneController.Instance.MapUIPanel, "OnPressGold");
             TestGame.Run(30);
             GoldPanel gold = MapSceneController.Instance.GoldPanel;
             Assert.True(Showing(gold));
@@ -98,6 +105,76 @@ namespace Game.Tests
 
             Input.PressKey(KeyCode.Escape);
             TestGame.RunUntil(() => Application.loadedLevelName == "Intro");
+        }
+
+        [Fact]
+        public void ABeatenLevelsIntroShowsTheStarsOfItsScore()
+        {
+            ActualMap map = StartAtMap(1);
+            GlobalController.Instance.UserManager.CurrentUser.GetLevelData(1).Score = GlobalController.Instance.LevelManager.GetLevel(1).StarTargets[1];
+            UICamera.Click(map.Buttons[0].gameObject);
+            TestGame.Run(60);
+
+            UISprite[] stars = Field<UISprite[]>(MapSceneController.Instance.LevelIntroPanel, "stars");
+            Assert.Equal(new[] { "Star", "Star", "Star_Carved" }, stars.Select(s => s.spriteName));
+            TestGame.AssertNoExceptions();
+        }
+
+        [Fact]
+        public void ABoosterBoughtInTheLevelIntroGoesIntoTheLevel()
+        {
+            ActualMap map = StartAtMap(1, 100);
+            UICamera.Click(map.Buttons[1].gameObject);
+            LevelIntroPanel intro = MapSceneController.Instance.LevelIntroPanel;
+            TestGame.RunUntil(() => Showing(intro));
+            TestGame.Run(15);
+            StoreItem booster = intro.GetComponentsInChildren<StoreItem>().Single(i => i.GetComponentsInChildren<UISprite>().Any(s => s.spriteName == "Booster_ExtraMoves"));
+            Assert.Equal(3, intro.GetComponentsInChildren<StoreItem>().Length);
+
+            Tap(booster, "buyButton");
+            ItemInfoPanel info = MapSceneController.Instance.ItemInfoPanel;
+            TestGame.RunUntil(() => info.IsShowing);
+            TestGame.Run(15);
+            Tap(info, "offStock");
+            PurchaseConfirmationPanel confirm = MapSceneController.Instance.PurchaseConfirmationPanel;
+            TestGame.RunUntil(() => confirm.IsShowing);
+            TestGame.Run(15);
+            Tap(confirm, "preConfirmation");
+            Tap(confirm, "postConfirmation");
+            TestGame.RunUntil(() => Showing(intro));
+            TestGame.Run(15);
+            Tap(intro, "OnPressPlay");
+            TestGame.RunUntil(() => Application.loadedLevelName == "Main");
+            TestGame.RunUntil(() => !InputFlags.BlockedInput && Grid.Instance.CellList.Count > 0, 1800);
+
+            // In the level, the moves bought are there to use.
+            int moves = GamePlay.Instance.MovesRemaining;
+            MainSceneController.Instance.IngameObjectivePanel.OnClickAddMoves();
+            info = MainSceneController.Instance.ItemInfoPanel;
+            TestGame.RunUntil(() => info.IsShowing);
+            TestGame.Run(15);
+            Tap(info, "onStock");
+            TestGame.Run(60);
+            Assert.Equal(moves + 5, GamePlay.Instance.MovesRemaining);
+            Assert.Equal(100 - Resources.Load<ParsePurchasableItem>("Items/ExtraMoves").Price, GlobalController.Instance.UserManager.CurrentUser.Inventory.Gold);
+            TestGame.AssertNoExceptions();
+        }
+
+        [Fact]
+        public void AfterAWinTheAvatarWalksToTheNextLevelWithinSeconds()
+        {
+            Intro intro = IntroTests.StartAtIntro();
+            GlobalController.Instance.UserManager.CurrentUser.CurrentLevel = 1;
+            // As a won level leaves it.
+            GlobalController.Instance.UnlockedLevel = true;
+            intro.OnPressPlay();
+            TestGame.RunUntil(() => Application.loadedLevelName == "Map Screen");
+
+            ActualMap map = MapSceneController.Instance.Map;
+            Avatar avatar = Field<Avatar>(map, "userAvatar");
+            TestGame.RunUntil(() => avatar.transform.parent == map.Buttons[1].transform, 300);
+            Assert.False(map.Buttons[1].LevelLocked);
+            TestGame.AssertNoExceptions();
         }
     }
 }
