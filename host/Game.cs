@@ -94,7 +94,7 @@ namespace Host
             return button;
         }
 
-        /// <summary>Each panel's modal collider taps outside it; its close button closes it (cancelling where it can).</summary>
+        /// <summary>Each panel's modal collider taps outside it; its close button closes it (cancelling where it can); a reward pane's button earns its prize.</summary>
         private static void LinkPanels()
         {
             foreach (Panel panel in All<Panel>().ToList())
@@ -106,6 +106,8 @@ namespace Host
                 string close = new[] { "OnPressClose", "OnPressCancel" }.FirstOrDefault(h => panel.GetType().GetMethod(h) != null) ?? "Hide";
                 Link(panel, close, "closeButton");
             }
+            foreach (RewardPane pane in All<RewardPane>().ToList())
+                Link(pane, "OnPressEarn", "earnButton");
         }
 
         /// <summary>Hands the scenes to the engine stand-in and loads the Loading scene.</summary>

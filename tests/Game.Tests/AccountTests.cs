@@ -31,7 +31,7 @@ namespace Game.Tests
 
         private static void Connect(Intro intro)
         {
-            intro.OnPressConnect();
+            TestGame.Tap(intro, "Connect");
             TestGame.RunUntil(() => !Users.CurrentUser.Offline && Users.CurrentUser.InitializedParse);
             TestGame.Run(30);
         }
@@ -44,7 +44,7 @@ namespace Game.Tests
         [Fact]
         public void OfflineScoreAndGoldOutliveARestart()
         {
-            IntroTests.StartAtIntro().OnPressPlay();
+            TestGame.Tap(IntroTests.StartAtIntro(), "Play");
             TestGame.RunUntil(() => Application.loadedLevelName == "Map Screen");
             ReachScore(1234, 77);
 
@@ -86,7 +86,7 @@ namespace Game.Tests
             Assert.Equal(5, items.Length);
             items[0].Selected = true;
             items[1].Selected = true;
-            IntroTests.Tap(panel.Content.transform, "acceptButton");
+            IntroTests.Tap(panel, "acceptButton");
             TestGame.Run(30);
 
             JsonArray requests = JsonNode.Parse(File.ReadAllText(FB.AccountFile))["requests"].AsArray();
@@ -124,14 +124,14 @@ namespace Game.Tests
             anas["UserId"] = "100002";
             anas.SaveAsync();
 
-            intro.OnPressPlay();
+            TestGame.Tap(intro, "Play");
             TestGame.RunUntil(() => Application.loadedLevelName == "Map Screen");
             TestGame.Run(60);
             AskForHeartsPanel ask = MapSceneController.Instance.AskForHeartsPanel;
             ask.Show();
             TestGame.Run(30);
             Object.FindObjectsOfType<InviteYourFriendsItem>().First(i => i.User != null && i.User.Id == "100002").Selected = true;
-            ask.OnAccept();
+            TestGame.Tap(ask, "OnAccept");
             TestGame.Run(30);
             ParseObject push = ParseObject.GetQuery("_Push").WhereEqualTo("installation", anas.ObjectId).FindAsync().Result.Single();
             Assert.Equal("RequestHeart", push.Get<string>("pushType"));
@@ -145,7 +145,7 @@ namespace Game.Tests
             ReachScore(300, 12);
             Intro intro = Restart();
             Connect(intro);
-            intro.OnPressLogout();
+            TestGame.Tap(intro, "Logout");
             TestGame.Run(10);
 
             Assert.True(Users.CurrentUser.Offline);

@@ -29,7 +29,7 @@ namespace Game.Tests
             UserInventory inventory = user.Inventory;
             int before = inventory.Gold + inventory.ExtraMoves + inventory.PaperKite + inventory.MultiColourBomb + user.LifeData.CurrentLives + MissionManager.GetPlayerMission(MissionType.Score).Amount;
 
-            pane.OnPressEarn();
+            TestGame.Tap(pane, "earnButton");
             TestGame.RunUntil(() => !pane.gameObject.activeSelf, 150);
             int after = inventory.Gold + inventory.ExtraMoves + inventory.PaperKite + inventory.MultiColourBomb + user.LifeData.CurrentLives + MissionManager.GetPlayerMission(MissionType.Score).Amount;
             Assert.True(after > before);
@@ -51,9 +51,9 @@ namespace Game.Tests
                     Assert.Equal(0, shown);
                     UICamera.Click(map.Map.Buttons[0].gameObject);
                     TestGame.Run(60);
-                    MapTests.Tap(map.LevelIntroPanel, "OnPressPlay");
+                    TestGame.Tap(map.LevelIntroPanel, "OnPressPlay");
                     TestGame.RunUntil(() => Application.loadedLevelName == "Main");
-                    LoseLevel().OnPressClose();
+                    TestGame.Tap(LoseLevel(), "closeButton");
                     TestGame.RunUntil(() => Application.loadedLevelName == "Map Screen", 1800);
                     TestGame.Run(150);
                     map = MapSceneController.Instance;
@@ -76,12 +76,12 @@ namespace Game.Tests
             while (user.LifeData.CurrentLives > 0)
                 user.LifeData.SubtractLife();
 
-            MapTests.Tap(map.MapUIPanel, "OnPressHearts");
+            TestGame.Tap(map.MapUIPanel, "OnPressHearts");
             TestGame.RunUntil(() => GlobalController.Instance.PanelManager.CurrentPanel == map.OutOfHeartsPanel);
             TestGame.Run(30);
             RewardPane pane = map.OutOfHeartsPanel.GetComponentInChildren<RewardPane>(true);
             Assert.True(pane.gameObject.activeSelf);
-            pane.OnPressEarn();
+            TestGame.Tap(pane, "earnButton");
             TestGame.RunUntil(() => user.LifeData.CurrentLives == 1, 150);
             TestGame.RunUntil(() => GlobalController.Instance.PanelManager.CurrentPanel == map.MapUIPanel);
             Assert.False(pane.gameObject.activeSelf);

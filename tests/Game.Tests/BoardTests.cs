@@ -16,15 +16,15 @@ namespace Game.Tests
         /// </summary>
         public static Grid StartLevel(int level, bool tutorials = false)
         {
-            IntroTests.StartAtIntro().OnPressPlay();
+            TestGame.Tap(IntroTests.StartAtIntro(), "Play");
             typeof(Settings).GetField("launchTutorials", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(Settings.Instance, tutorials);
             TestGame.RunUntil(() => Application.loadedLevelName == "Map Screen");
             TestGame.Run(60);
             if (level == 1)
             {
-                MapSceneController.Instance.Map.Buttons[level - 1].OnClick();
+                UICamera.Click(MapSceneController.Instance.Map.Buttons[level - 1].gameObject);
                 TestGame.Run(60);
-                Object.FindObjectOfType<LevelIntroPanel>().OnPressPlay();
+                TestGame.Tap(Object.FindObjectOfType<LevelIntroPanel>(), "OnPressPlay");
             }
             else
             {
@@ -116,15 +116,6 @@ namespace Game.Tests
                 UICamera.Drag(sprite, direction * (distance / 10f));
                 Engine.Step();
             }
-        }
-
-        /// <summary>A player's tap on the owner's button: the object its serialized field holds (a panel's own too), else the one named after the handler.</summary>
-        internal static void Tap(MonoBehaviour owner, string name)
-        {
-            const BindingFlags flags = BindingFlags.Instance | BindingFlags.NonPublic;
-            object held = (owner.GetType().GetField(name, flags) ?? typeof(Panel).GetField(name, flags))?.GetValue(owner)
-                ?? owner.GetComponentsInChildren<UIButton>(true).Single(b => b.name == name);
-            UICamera.Click(held as GameObject ?? ((Component)held).gameObject);
         }
 
         private static int Score

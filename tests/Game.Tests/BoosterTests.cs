@@ -8,14 +8,24 @@ namespace Game.Tests
     {
         private static ShopPanelItem OpenShopItem(MapSceneController map, string spriteName)
         {
-            map.MapUIPanel.OnPressShop();
+            TestGame.Tap(map.MapUIPanel, "OnPressShop");
             TestGame.Run(30);
             ShopPanelItem item = map.ShopPanel.GetComponentsInChildren<ShopPanelItem>(true)
                 .First(i => i.GetComponentsInChildren<UISprite>(true).Any(s => s.spriteName == spriteName));
-            item.OnClick();
+            TestGame.Tap(item, "buyButton");
             TestGame.RunUntil(() => map.ItemInfoPanel.IsShowing);
             TestGame.Run(15);
             return item;
+        }
+
+        /// <summary>Once the purchase confirmation shows, its confirm and then its OK.</summary>
+        private static void Confirm()
+        {
+            PurchaseConfirmationPanel confirm = GlobalController.Instance.PurchaseConfirmationPanel;
+            TestGame.RunUntil(() => confirm.IsShowing);
+            TestGame.Run(15);
+            TestGame.Tap(confirm, "preConfirmation");
+            TestGame.Tap(confirm, "postConfirmation");
         }
 
         [Fact]
@@ -28,11 +38,8 @@ namespace Game.Tests
             int kites = user.Inventory.PaperKite;
             OpenShopItem(map, "Booster_PaperKite");
 
-            map.ItemInfoPanel.OnBuy();
-            PurchaseConfirmationPanel confirm = GlobalController.Instance.PurchaseConfirmationPanel;
-            TestGame.RunUntil(() => confirm.IsShowing);
-            confirm.OnPressConfirm();
-            confirm.OnPressOK();
+            TestGame.Tap(map.ItemInfoPanel, "offStock");
+            Confirm();
             TestGame.Run(30);
             Assert.Equal(100 - Resources.Load<ParsePurchasableItem>("Items/PaperKite").Price, user.Inventory.Gold);
             Assert.Equal(kites + 1, user.Inventory.PaperKite);
@@ -41,23 +48,22 @@ namespace Game.Tests
         }
 
         /// <summary>The level's booster button, then the booster panel's item whose sprite starts with spriteName.</summary>
-        private static StoreItem OpenBooster(string spriteName)
+        private static void OpenBooster(string spriteName)
         {
             TestGame.Run(30);
-            BoardTests.Tap(MainSceneController.Instance.IngameObjectivePanel, "boosterButton");
-            return PickBooster(spriteName);
+            TestGame.Tap(MainSceneController.Instance.IngameObjectivePanel, "boosterButton");
+            PickBooster(spriteName);
         }
 
-        /// <summary>Once the booster panel shows, its item whose sprite starts with spriteName.</summary>
-        private static StoreItem PickBooster(string spriteName)
+        /// <summary>Once the booster panel shows, a tap on its item whose sprite starts with spriteName.</summary>
+        private static void PickBooster(string spriteName)
         {
             TestGame.RunUntil(() => MainSceneController.Instance.BoosterPanel.IsShowing);
             TestGame.Run(15);
             StoreItem item = MainSceneController.Instance.BoosterPanel.GetComponentsInChildren<StoreItem>(true)
                 .First(i => i.gameObject.activeInHierarchy && i.GetComponentsInChildren<UISprite>(true).Any(s => s.spriteName.StartsWith(spriteName)));
-            item.OnBuy();
-            TestGame.Run(15);
-            return item;
+            TestGame.Tap(item, "buyButton");
+            TestGame.Run(45);
         }
 
         [Fact]
@@ -68,20 +74,15 @@ namespace Game.Tests
             user.CurrentLevel = 1;
             user.Inventory.Gold = 100;
             int moves = GamePlay.Instance.MovesRemaining;
-            StoreItem item = OpenBooster("Booster_ExtraMoves");
+            OpenBooster("Booster_ExtraMoves");
             ItemInfoPanel info = GlobalController.Instance.ItemInfoPanel;
             Assert.True(info.IsShowing);
 
-            info.OnBuy();
-            PurchaseConfirmationPanel confirm = GlobalController.Instance.PurchaseConfirmationPanel;
-            TestGame.RunUntil(() => confirm.IsShowing);
-            confirm.OnPressConfirm();
-            confirm.OnPressOK();
-            TestGame.RunUntil(() => MainSceneController.Instance.BoosterPanel.IsShowing);
+            TestGame.Tap(info, "offStock");
+            Confirm();
             Assert.Equal(1, user.Inventory.ExtraMoves);
-            item.OnBuy();
-            TestGame.RunUntil(() => info.IsShowing);
-            info.OnPressActivate();
+            PickBooster("Booster_ExtraMoves");
+            TestGame.Tap(info, "onStock");
             TestGame.Run(60);
 
             Assert.Equal(100 - Resources.Load<ParsePurchasableItem>("Items/ExtraMoves").Price, user.Inventory.Gold);
@@ -105,9 +106,9 @@ namespace Game.Tests
             user.CurrentLevel = 1;
             // Closing the locked booster's panel goes back to the booster panel.
             TestGame.Run(15);
-            BoardTests.Tap(GlobalController.Instance.LockedBoosterPanel, "closeButton");
+            TestGame.Tap(GlobalController.Instance.LockedBoosterPanel, "closeButton");
             PickBooster("Booster_ExtraMoves");
-            GlobalController.Instance.ItemInfoPanel.OnBuy();
+            TestGame.Tap(GlobalController.Instance.ItemInfoPanel, "offStock");
             TestGame.RunUntil(() => GlobalController.Instance.GoldPanel.IsShowing);
             Assert.False(GlobalController.Instance.PurchaseConfirmationPanel.IsShowing);
             TestGame.AssertNoExceptions();
@@ -122,7 +123,7 @@ namespace Game.Tests
             user.CurrentLevel = 6;
             user.Inventory.PaperKite = 1;
             OpenBooster("Booster_PaperKite");
-            GlobalController.Instance.ItemInfoPanel.OnPressActivate();
+            TestGame.Tap(GlobalController.Instance.ItemInfoPanel, "onStock");
             TestGame.Run(30);
             Cell kite = grid.CellList.Single(c => c.Item.Type == ItemType.PaperKite);
             Cell[] row = grid.CellList.Where(c => c.GridPosition.y == kite.GridPosition.y).ToArray();
@@ -148,7 +149,7 @@ namespace Game.Tests
         {
             TestGame.RunUntil(() => MainSceneController.Instance.BonusPopup.IsShowing, maxFrames);
             TestGame.Run(95);
-            BoardTests.Tap(GamePlay.Instance.Minigames.Windmill, "tapButtonCollider");
+            TestGame.Tap(GamePlay.Instance.Minigames.Windmill, "tapButtonCollider");
             BonusPrizePanel panel = MainSceneController.Instance.BonusPrizePanel;
             TestGame.RunUntil(() => panel.IsShowing);
             return panel;
@@ -180,7 +181,7 @@ namespace Game.Tests
             Assert.True(user.GetLevelData(1).PlayedMinigame);
 
             TestGame.Run(30);
-            BoardTests.Tap(panel, "closeButton");
+            TestGame.Tap(panel, "closeButton");
             // The windmill goes, the HUD pulses the part that took the prize and its buttons pop in again.
             IngameObjectivePanel hud = MainSceneController.Instance.IngameObjectivePanel;
             TestGame.RunUntil(() => !windmill.Initialized && !MainSceneController.Instance.BonusPopup.IsShowing && hud.PopupButtonsOnShow);
@@ -203,14 +204,12 @@ namespace Game.Tests
             TestGame.RunUntil(() => noMoreMoves.IsShowing);
             TestGame.Run(30);
 
-            BoardTests.Tap(noMoreMoves, "keepPlayingPane");
+            TestGame.Tap(noMoreMoves, "keepPlayingPane");
             ItemInfoPanel info = GlobalController.Instance.ItemInfoPanel;
             TestGame.RunUntil(() => info.IsShowing);
-            info.OnBuy();
-            PurchaseConfirmationPanel confirm = GlobalController.Instance.PurchaseConfirmationPanel;
-            TestGame.RunUntil(() => confirm.IsShowing);
-            confirm.OnPressConfirm();
-            confirm.OnPressOK();
+            TestGame.Run(15);
+            TestGame.Tap(info, "offStock");
+            Confirm();
             TestGame.RunUntil(() => !InputFlags.BlockedInput && !info.IsShowing);
             TestGame.Run(30);
 
@@ -230,7 +229,7 @@ namespace Game.Tests
             user.CurrentLevel = 10;
             user.Inventory.MultiColourBomb = 1;
             OpenBooster("Booster_MultiColorBomb");
-            GlobalController.Instance.ItemInfoPanel.OnPressActivate();
+            TestGame.Tap(GlobalController.Instance.ItemInfoPanel, "onStock");
             TestGame.Run(30);
 
             Assert.Single(grid.CellList, c => c.Item.Type == ItemType.Multicolor);

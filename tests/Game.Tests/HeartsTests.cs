@@ -28,7 +28,7 @@ namespace Game.Tests
         /// <summary>From the intro (after a connect, if any) to the map screen.</summary>
         private static void GoToMap(Intro intro)
         {
-            intro.OnPressPlay();
+            TestGame.Tap(intro, "Play");
             TestGame.RunUntil(() => Application.loadedLevelName == "Map Screen" && MapSceneController.Instance != null);
             TestGame.Run(60);
         }
@@ -43,7 +43,7 @@ namespace Game.Tests
                 File.WriteAllText(FB.AccountFile, file.ToJsonString());
             }
             Intro intro = IntroTests.StartAtIntro(restart);
-            intro.OnPressConnect();
+            TestGame.Tap(intro, "Connect");
             TestGame.RunUntil(() => Users.CurrentUser.Id == account && Users.CurrentUser.InitializedParse);
             TestGame.Run(30);
             return intro;
@@ -66,7 +66,7 @@ namespace Game.Tests
             GoToMap(IntroTests.StartAtIntro());
             SetLives(0);
             OpenLevel(1);
-            MapTests.Tap(Map.LevelIntroPanel, "OnPressPlay");
+            TestGame.Tap(Map.LevelIntroPanel, "OnPressPlay");
             TestGame.Run(30);
 
             Assert.True(Map.OutOfHeartsPanel.Content.activeInHierarchy);
@@ -119,7 +119,7 @@ namespace Game.Tests
             TestGame.Run(30);
             InviteYourFriendsItem ana = Object.FindObjectsOfType<InviteYourFriendsItem>().First(i => i.User != null && i.User.Id == "100002");
             ana.Selected = true;
-            MapTests.Tap(Map.AskForHeartsPanel, "OnAccept");
+            TestGame.Tap(Map.AskForHeartsPanel, "OnAccept");
             TestGame.Run(30);
             JsonNode request = Requests().Single();
             Assert.Equal("100002", (string)request["to"]["id"]);
@@ -127,20 +127,20 @@ namespace Game.Tests
 
             GoToMap(ConnectAs("100002"));
             Assert.Equal(1, Object.FindObjectOfType<MailButton>().NewMessages);
-            MapTests.Tap(Map.MapUIPanel, "OnPressMessages");
+            TestGame.Tap(Map.MapUIPanel, "OnPressMessages");
             TestGame.Run(30);
             MessagePanelItem item = Object.FindObjectsOfType<MessagePanelItem>().Single(i => i.Message != null);
             Assert.Equal("100001", item.User.Id);
             item.Selected = true;
-            MapTests.Tap(Map.MessagePanel, "OnAccept");
+            TestGame.Tap(Map.MessagePanel, "OnAccept");
             TestGame.Run(30);
 
             GoToMap(ConnectAs("100001"));
             Assert.Equal(2, Users.CurrentUser.LifeData.CurrentLives);
-            MapTests.Tap(Map.MapUIPanel, "OnPressMessages");
+            TestGame.Tap(Map.MapUIPanel, "OnPressMessages");
             TestGame.Run(30);
             Object.FindObjectsOfType<MessagePanelItem>().Single(i => i.Message != null).Selected = true;
-            MapTests.Tap(Map.MessagePanel, "OnAccept");
+            TestGame.Tap(Map.MessagePanel, "OnAccept");
             TestGame.Run(30);
             Assert.Equal(3, Users.CurrentUser.LifeData.CurrentLives);
             TestGame.AssertNoExceptions();
@@ -167,7 +167,7 @@ namespace Game.Tests
             GoToMap(ConnectAs("100001", false));
             OpenLevel(1);
             LevelIntroItem ana = Object.FindObjectsOfType<LevelIntroItem>().First(i => i.User != null && i.User.Id == "100002");
-            MapTests.Tap(ana, "heartButton");
+            TestGame.Tap(ana, "heartButton");
             TestGame.Run(30);
 
             JsonNode gift = Requests().Single();
@@ -183,22 +183,22 @@ namespace Game.Tests
             SetLives(0);
             Users.CurrentUser.Inventory.Gold = 20;
             OutOfHeartsPanel outOfHearts = Map.OutOfHeartsPanel;
-            MapTests.Tap(Map.MapUIPanel, "OnPressHearts");
+            TestGame.Tap(Map.MapUIPanel, "OnPressHearts");
             TestGame.RunUntil(() => MapTests.Showing(outOfHearts));
             TestGame.Run(15);
-            MapTests.Tap(outOfHearts, "offStock");
+            TestGame.Tap(outOfHearts, "offStock");
             PurchaseConfirmationPanel confirm = Map.PurchaseConfirmationPanel;
             TestGame.RunUntil(() => confirm.IsShowing);
             TestGame.Run(15);
-            MapTests.Tap(confirm, "preConfirmation");
-            MapTests.Tap(confirm, "postConfirmation");
+            TestGame.Tap(confirm, "preConfirmation");
+            TestGame.Tap(confirm, "postConfirmation");
             TestGame.RunUntil(() => MapTests.Showing(outOfHearts));
             TestGame.Run(15);
 
-            MapTests.Tap(outOfHearts, "onStock");
+            TestGame.Tap(outOfHearts, "onStock");
             TestGame.RunUntil(() => Map.ItemInfoPanel.IsShowing);
             TestGame.Run(15);
-            MapTests.Tap(Map.ItemInfoPanel, "onStock");
+            TestGame.Tap(Map.ItemInfoPanel, "onStock");
             TestGame.Run(30);
             Assert.Equal(5, Users.CurrentUser.LifeData.CurrentLives);
             Assert.Equal(20 - Resources.Load<ParsePurchasableItem>("Items/HeartRefill").Price, Users.CurrentUser.Inventory.Gold);

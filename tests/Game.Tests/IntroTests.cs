@@ -17,7 +17,7 @@ namespace Game.Tests
         [Fact]
         public void PlayLoadsTheMapScreen()
         {
-            StartAtIntro().OnPressPlay();
+            TestGame.Tap(StartAtIntro(), "Play");
             TestGame.RunUntil(() => Application.loadedLevelName == "Map Screen");
             TestGame.Run(120);
             Assert.Equal(SceneType.MapScreen, GlobalController.Instance.CurrentScene);
@@ -29,16 +29,16 @@ namespace Game.Tests
             return intro.transform.Find("Content/Play/Label").GetComponent<UILabel>();
         }
 
-        /// <summary>A tap on the object at the path under root.</summary>
-        internal static void Tap(Component root, string path)
+        /// <summary>A tap on the button of that name under root, and the frames its panel takes to open.</summary>
+        internal static void Tap(Component root, string name)
         {
-            UICamera.Click(root.transform.Find(path).gameObject);
+            TestGame.Tap(root, name);
             TestGame.Run(20);
         }
 
         private static SettingsPanel OpenSettings()
         {
-            Tap(IntroSceneController.Instance.IntroScreen, "Content/Settings");
+            Tap(IntroSceneController.Instance.IntroScreen, "Settings");
             return IntroSceneController.Instance.SettingsPanel;
         }
 
@@ -48,8 +48,8 @@ namespace Game.Tests
             Intro intro = StartAtIntro();
             Assert.Equal("Play", PlayLabel(intro).text);
 
-            Tap(OpenSettings(), "Content/Language");
-            Tap(IntroSceneController.Instance.LanguagePanel, "Content/Scroll View/Spanish");
+            Tap(OpenSettings(), "Language");
+            Tap(IntroSceneController.Instance.LanguagePanel, "Spanish");
             Assert.Equal("Jugar", PlayLabel(intro).text);
 
             intro = StartAtIntro(restart: true);
@@ -61,7 +61,7 @@ namespace Game.Tests
         public void TurningTheMusicOffSilencesItAndIsKeptAfterARestart()
         {
             StartAtIntro();
-            Tap(OpenSettings(), "Content/Music/Toggle");
+            Tap(OpenSettings().transform.Find("Content/Music"), "Toggle");
             Assert.Equal(0f, PlayerPrefs.GetFloat("MusicVolume", 1f));
             Assert.All(SoundManager.Instance.FindPlaying(AudioType.MenuIntro), source => Assert.Equal(0f, source.volume));
 
@@ -77,14 +77,14 @@ namespace Game.Tests
             StartAtIntro();
             GlobalController.Instance.UserManager.CurrentUser.GetLevelData(1).Score = 100;
             GlobalController.Instance.UserManager.SaveData();
-            Tap(OpenSettings(), "Content/Show Tutorials/Toggle");
+            Tap(OpenSettings().transform.Find("Content/Show Tutorials"), "Toggle");
 
-            StartAtIntro(restart: true).OnPressPlay();
+            TestGame.Tap(StartAtIntro(restart: true), "Play");
             TestGame.RunUntil(() => Application.loadedLevelName == "Map Screen");
             TestGame.Run(60);
-            MapSceneController.Instance.Map.Buttons[0].OnClick();
+            UICamera.Click(MapSceneController.Instance.Map.Buttons[0].gameObject);
             TestGame.Run(60);
-            Object.FindObjectOfType<LevelIntroPanel>().OnPressPlay();
+            TestGame.Tap(Object.FindObjectOfType<LevelIntroPanel>(), "OnPressPlay");
             TestGame.RunUntil(() => Application.loadedLevelName == "Main");
             TestGame.RunUntil(() => GamePlay.Instance.IngameTutorial.Activated, 1800);
             TestGame.AssertNoExceptions();
@@ -93,7 +93,7 @@ namespace Game.Tests
         [Fact]
         public void TheCreditsShowTheirText()
         {
-            Tap(StartAtIntro(), "Content/Credits");
+            Tap(StartAtIntro(), "Credits");
             Assert.Equal(new[] { "Credits", "Thanks for playing!" }, IntroSceneController.Instance.CreditsPanel.GetComponentsInChildren<UILabel>().Select(l => l.text));
         }
 
@@ -101,7 +101,7 @@ namespace Game.Tests
         public void FollowUsOpensTheGamesPage()
         {
             StartAtIntro();
-            Tap(OpenSettings(), "Content/onMainMenu/Follow Us");
+            Tap(OpenSettings(), "Follow Us");
             Assert.StartsWith("https://www.facebook.com/", Application.OpenedURLs.Last());
         }
 
@@ -109,12 +109,12 @@ namespace Game.Tests
         public void TheMapsSettingsSaveTheMusicAndSwitchTheLanguage()
         {
             MapSceneController map = StoreTests.StartAtMap();
-            map.MapUIPanel.OnPressSettings();
+            TestGame.Tap(map.MapUIPanel, "OnPressSettings");
             TestGame.Run(20);
-            Tap(map.SettingsPanel, "Content/Music/Toggle");
+            Tap(map.SettingsPanel.transform.Find("Content/Music"), "Toggle");
             Assert.Equal(0f, PlayerPrefs.GetFloat("MusicVolume", 1f));
-            Tap(map.SettingsPanel, "Content/Language");
-            Tap(map.LanguagePanel, "Content/Scroll View/Spanish");
+            Tap(map.SettingsPanel, "Language");
+            Tap(map.LanguagePanel, "Spanish");
             Assert.Equal("Spanish", Localization.language);
             TestGame.AssertNoExceptions();
         }
@@ -126,7 +126,7 @@ namespace Game.Tests
             {
                 Intro intro = StartAtIntro(restart: start > 0);
                 typeof(Settings).GetField("gold", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(Settings.Instance, true);
-                intro.OnPressPlay();
+                TestGame.Tap(intro, "Play");
                 Assert.Equal(125, GlobalController.Instance.UserManager.CurrentUser.Inventory.Gold);
             }
         }

@@ -49,11 +49,11 @@ namespace Game.Tests
             Assert.Equal(twoStars, GamePlay.Instance.StarBar.GetComponentsInChildren<Star>().Select(s => Field<UISprite>(s, "sprite").spriteName));
             Assert.Equal(1, GlobalController.Instance.UserManager.CurrentUser.CurrentLevel);
 
-            BoardTests.Tap(complete, "OnPressNext");
+            TestGame.Tap(complete, "OnPressNext");
             TestGame.RunUntil(() => Application.loadedLevelName == "Map Screen");
             TestGame.Run(60);
             Assert.False(MapSceneController.Instance.Map.Buttons[1].LevelLocked);
-            MapSceneController.Instance.Map.Buttons[0].OnClick();
+            UICamera.Click(MapSceneController.Instance.Map.Buttons[0].gameObject);
             TestGame.Run(60);
             Assert.Equal(score.ToString(), Field<UILabel>(Object.FindObjectOfType<LevelIntroPanel>(), "targetScoreLabel").text);
             TestGame.AssertNoExceptions();
@@ -95,12 +95,12 @@ namespace Game.Tests
             TestGame.Run(30);
             // Level 1's score and bonus objectives.
             Assert.Equal(new[] { "2000", "4000" }, noMoreMoves.GetComponentsInChildren<NoMoreMovesObjective>().Select(o => o.GetComponentInChildren<UILabel>().text.Split(" / ")[1]));
-            BoardTests.Tap(noMoreMoves, "OnPressEndGame");
+            TestGame.Tap(noMoreMoves, "OnPressEndGame");
             LevelFailedPanel failed = MainSceneController.Instance.LevelFailedPanel;
             TestGame.RunUntil(() => CurrentPanel == failed && failed.Content.activeSelf);
             TestGame.Run(30);
 
-            BoardTests.Tap(failed, "withHearts");
+            TestGame.Tap(failed, "withHearts");
             TestGame.RunUntil(() => MainSceneController.Instance.LevelFailedPanel != failed && !InputFlags.BlockedInput && Grid.Instance.CellList.Count > 0, 1800);
             Assert.Equal(1, GlobalController.Instance.CurrentLevel);
             Assert.Equal(GamePlay.CurrentLevelData.StartingLimit, GamePlay.Instance.MovesRemaining);
@@ -145,9 +145,9 @@ namespace Game.Tests
         public void WinningTheLevelThatUnlocksABoosterShowsTheBoosterBeforeTheLevelComplete()
         {
             ActualMap map = MapTests.StartAtMap(9);
-            map.Buttons[9].OnClick();
+            UICamera.Click(map.Buttons[9].gameObject);
             TestGame.Run(60);
-            MapSceneController.Instance.LevelIntroPanel.OnPressPlay();
+            TestGame.Tap(MapSceneController.Instance.LevelIntroPanel, "OnPressPlay");
             TestGame.RunUntil(() => Application.loadedLevelName == "Main");
             TestGame.RunUntil(() => !InputFlags.BlockedInput && Grid.Instance.CellList.Count > 0, 1800);
             Random.InitState(10);
@@ -159,7 +159,7 @@ namespace Game.Tests
             Assert.Equal(Resources.Load<ParsePurchasableItem>("Items/MultiColorBomb").SpriteName, Field<UISprite>(unlocked, "sprite").spriteName);
             Assert.Equal(10, GlobalController.Instance.UserManager.CurrentUser.CurrentLevel);
 
-            BoardTests.Tap(unlocked, "modalCollider");
+            TestGame.Tap(unlocked, "modalCollider");
             TestGame.RunUntil(() => CurrentPanel == MainSceneController.Instance.LevelCompletePanel && CurrentPanel.Content.activeSelf, 300);
             TestGame.AssertNoExceptions();
         }
@@ -176,7 +176,7 @@ namespace Game.Tests
             Assert.False(Field<GameObject>(failed, "withHearts").activeSelf);
 
             TestGame.Run(30);
-            BoardTests.Tap(failed, "withoutHearts");
+            TestGame.Tap(failed, "withoutHearts");
             TestGame.RunUntil(() => Application.loadedLevelName == "Map Screen", 1800);
             TestGame.RunUntil(() => CurrentPanel == MapSceneController.Instance.OutOfHeartsPanel && CurrentPanel.Content.activeSelf, 600);
             TestGame.AssertNoExceptions();

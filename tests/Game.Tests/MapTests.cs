@@ -13,7 +13,7 @@ namespace Game.Tests
             UserData user = GlobalController.Instance.UserManager.CurrentUser;
             user.CurrentLevel = levelsBeaten;
             user.Inventory.Gold = gold;
-            intro.OnPressPlay();
+            TestGame.Tap(intro, "Play");
             TestGame.RunUntil(() => Application.loadedLevelName == "Map Screen");
             TestGame.Run(150);
             return MapSceneController.Instance.Map;
@@ -22,12 +22,6 @@ namespace Game.Tests
         public static bool Showing(Panel panel)
         {
             return panel.Content.activeSelf;
-        }
-
-        /// <summary>A player's tap on the owner's shown button of that name: its handler's, or its field's where a field holds it.</summary>
-        internal static void Tap(Component owner, string button)
-        {
-            UICamera.Click(owner.GetComponentsInChildren<UIButton>().First(b => b.name == button).gameObject);
         }
 
         private static T Field<T>(object target, string name)
@@ -60,7 +54,7 @@ namespace Game.Tests
             Assert.Equal(1, GlobalController.Instance.CurrentLevel);
             Assert.Equal("1000", Field<UILabel>(intro, "targetScoreLabel").text);
 
-            Tap(intro, "OnPressPlay");
+            TestGame.Tap(intro, "OnPressPlay");
             TestGame.RunUntil(() => Application.loadedLevelName == "Main");
             TestGame.Run(60);
             Assert.Equal(4, GlobalController.Instance.UserManager.CurrentUser.LifeData.CurrentLives);
@@ -74,7 +68,7 @@ namespace Game.Tests
             LevelBlockedPanel panel = MapSceneController.Instance.LevelBlockedPanel;
             TestGame.RunUntil(() => Showing(panel), 300);
 
-            Tap(panel, "OnPressBuy");
+            TestGame.Tap(panel, "OnPressBuy");
             TestGame.Run(60);
             Assert.Equal(2, user.Inventory.Gold);
             Assert.True(user.UnlockedLevel(20));
@@ -83,7 +77,7 @@ namespace Game.Tests
             user.SetUnlockedLevel(20, false);
             panel.Show(MapSceneController.Instance.MapUIPanel, 20);
             TestGame.Run(30);
-            Tap(panel, "OnPressBuy");
+            TestGame.Tap(panel, "OnPressBuy");
             TestGame.Run(30);
             Assert.Equal(2, user.Inventory.Gold);
             Assert.True(Showing(MapSceneController.Instance.GoldPanel));
@@ -93,7 +87,7 @@ namespace Game.Tests
         public void TheBackButtonClosesTheTopPanelThenLeavesTheMap()
         {
             StartAtMap();
-            Tap(MapSceneController.Instance.MapUIPanel, "OnPressGold");
+            TestGame.Tap(MapSceneController.Instance.MapUIPanel, "OnPressGold");
             TestGame.Run(30);
             GoldPanel gold = MapSceneController.Instance.GoldPanel;
             Assert.True(Showing(gold));
@@ -131,29 +125,29 @@ namespace Game.Tests
             StoreItem booster = intro.GetComponentsInChildren<StoreItem>().Single(i => i.GetComponentsInChildren<UISprite>().Any(s => s.spriteName == "Booster_ExtraMoves"));
             Assert.Equal(3, intro.GetComponentsInChildren<StoreItem>().Length);
 
-            Tap(booster, "buyButton");
+            TestGame.Tap(booster, "buyButton");
             ItemInfoPanel info = MapSceneController.Instance.ItemInfoPanel;
             TestGame.RunUntil(() => info.IsShowing);
             TestGame.Run(15);
-            Tap(info, "offStock");
+            TestGame.Tap(info, "offStock");
             PurchaseConfirmationPanel confirm = MapSceneController.Instance.PurchaseConfirmationPanel;
             TestGame.RunUntil(() => confirm.IsShowing);
             TestGame.Run(15);
-            Tap(confirm, "preConfirmation");
-            Tap(confirm, "postConfirmation");
+            TestGame.Tap(confirm, "preConfirmation");
+            TestGame.Tap(confirm, "postConfirmation");
             TestGame.RunUntil(() => Showing(intro));
             TestGame.Run(15);
-            Tap(intro, "OnPressPlay");
+            TestGame.Tap(intro, "OnPressPlay");
             TestGame.RunUntil(() => Application.loadedLevelName == "Main");
             TestGame.RunUntil(() => !InputFlags.BlockedInput && Grid.Instance.CellList.Count > 0, 1800);
 
             // In the level, the moves bought are there to use.
             int moves = GamePlay.Instance.MovesRemaining;
-            MainSceneController.Instance.IngameObjectivePanel.OnClickAddMoves();
+            TestGame.Tap(GamePlay.Instance.MovesBar, "addMovesButton");
             info = MainSceneController.Instance.ItemInfoPanel;
             TestGame.RunUntil(() => info.IsShowing);
             TestGame.Run(15);
-            Tap(info, "onStock");
+            TestGame.Tap(info, "onStock");
             TestGame.Run(60);
             Assert.Equal(moves + 5, GamePlay.Instance.MovesRemaining);
             Assert.Equal(100 - Resources.Load<ParsePurchasableItem>("Items/ExtraMoves").Price, GlobalController.Instance.UserManager.CurrentUser.Inventory.Gold);
@@ -167,7 +161,7 @@ namespace Game.Tests
             GlobalController.Instance.UserManager.CurrentUser.CurrentLevel = 1;
             // As a won level leaves it.
             GlobalController.Instance.UnlockedLevel = true;
-            intro.OnPressPlay();
+            TestGame.Tap(intro, "Play");
             TestGame.RunUntil(() => Application.loadedLevelName == "Map Screen");
 
             ActualMap map = MapSceneController.Instance.Map;

@@ -49,7 +49,7 @@ namespace Game.Tests
         {
             MapSceneController map = StoreTests.StartAtMap();
             int shown = PlayGamesPlatform.Instance.AchievementsUIShown;
-            map.MapUIPanel.OnPressAchievements();
+            TestGame.Tap(map.MapUIPanel, "OnPressAchievements");
             Assert.Equal(shown + 1, PlayGamesPlatform.Instance.AchievementsUIShown);
             TestGame.AssertNoExceptions();
         }

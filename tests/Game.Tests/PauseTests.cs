@@ -22,7 +22,7 @@ namespace Game.Tests
         {
             BoardTests.StartLevel(1);
             TestGame.Run(30);
-            BoardTests.Tap(MainSceneController.Instance.IngameObjectivePanel, "OnPressPause");
+            TestGame.Tap(MainSceneController.Instance.IngameObjectivePanel, "OnPressPause");
             TestGame.Run(30);
             return MainSceneController.Instance.PausePanel;
         }

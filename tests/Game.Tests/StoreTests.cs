@@ -8,7 +8,7 @@ namespace Game.Tests
     {
         public static MapSceneController StartAtMap()
         {
-            IntroTests.StartAtIntro().OnPressPlay();
+            TestGame.Tap(IntroTests.StartAtIntro(), "Play");
             TestGame.RunUntil(() => Application.loadedLevelName == "Map Screen" && MapSceneController.Instance.MapUIPanel.IsShowing);
             TestGame.Run(30);
             return MapSceneController.Instance;
@@ -16,7 +16,7 @@ namespace Game.Tests
 
         private static GoldPanelItem[] OpenGoldPanel(MapSceneController map)
         {
-            MapTests.Tap(map.MapUIPanel, "OnPressGold");
+            TestGame.Tap(map.MapUIPanel, "OnPressGold");
             TestGame.RunUntil(() => map.GoldPanel.IsShowing);
             TestGame.Run(15);
             return map.GoldPanel.GetComponentsInChildren<GoldPanelItem>(true).Where(i => i.gameObject.activeSelf).ToArray();
@@ -34,7 +34,7 @@ namespace Game.Tests
             Assert.Equal(packs.Length, items.Length);
             Assert.All(packs, p => Assert.False(string.IsNullOrEmpty(p.MarketPriceAndCurrency)));
 
-            MapTests.Tap(items[0], "buyButton");
+            TestGame.Tap(items[0], "buyButton");
             TestGame.RunUntil(() => map.ConnectingStorePanel.IsShowing);
             TestGame.RunUntil(() => map.ConnectionFailedPanel.IsShowing);
             Assert.Equal(gold, user.Inventory.Gold);
@@ -52,7 +52,7 @@ namespace Game.Tests
             Soomla.Store.SoomlaStore.BillingPaidForTests = true;
             try
             {
-                MapTests.Tap(item, "buyButton");
+                TestGame.Tap(item, "buyButton");
                 TestGame.RunUntil(() => map.ConnectingStorePanel.IsShowing);
                 TestGame.RunUntil(() => !map.ConnectingStorePanel.IsShowing);
             }
@@ -75,7 +75,7 @@ namespace Game.Tests
             GlobalController.Instance.CurrentLevel = 5;
             map.RemoveAds.ShowConditional();
             TestGame.RunUntil(() => map.RemoveAds.IsShowing);
-            MapTests.Tap(map.RemoveAds, "OnPressLater");
+            TestGame.Tap(map.RemoveAds, "OnPressLater");
             TestGame.RunUntil(() => !map.RemoveAds.IsShowing);
 
             GlobalController.Instance.CurrentLevel = 6;
@@ -95,7 +95,7 @@ namespace Game.Tests
             GlobalController.Instance.CurrentLevel = 6;
             map.RatePanel.LaunchRatePanel();
             TestGame.RunUntil(() => map.RatePanel.IsShowing);
-            MapTests.Tap(map.RatePanel, "RescheduleRate");
+            TestGame.Tap(map.RatePanel, "RescheduleRate");
             TestGame.RunUntil(() => !map.RatePanel.IsShowing);
 
             map.RatePanel.LaunchRatePanel();
@@ -104,7 +104,7 @@ namespace Game.Tests
             GlobalController.Instance.CurrentLevel = 16;
             map.RatePanel.LaunchRatePanel();
             TestGame.RunUntil(() => map.RatePanel.IsShowing);
-            MapTests.Tap(map.RatePanel, "RateApp");
+            TestGame.Tap(map.RatePanel, "RateApp");
             TestGame.RunUntil(() => !map.RatePanel.IsShowing);
 
             map.RatePanel.LaunchRatePanel();

@@ -1,5 +1,7 @@
 using System;
 using System.IO;
+using System.Linq;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -53,6 +55,14 @@ namespace Game.Tests
         {
             string[] exceptions = Debug.History.FindAll(e => e.Key == LogType.Exception).ConvertAll(e => e.Value).ToArray();
             Assert.True(exceptions.Length == 0, string.Join("\n\n", exceptions));
+        }
+
+        /// <summary>A player's tap on the owner's button: the object the owner's field of that name holds, else the shown one of that name under it.</summary>
+        public static void Tap(Component owner, string name)
+        {
+            const BindingFlags flags = BindingFlags.Instance | BindingFlags.NonPublic;
+            object held = (owner.GetType().GetField(name, flags) ?? typeof(Panel).GetField(name, flags))?.GetValue(owner);
+            UICamera.Click(held as GameObject ?? (held as Component)?.gameObject ?? owner.GetComponentsInChildren<Collider>().First(c => c.name == name).gameObject);
         }
 
         public static void Run(int frames)

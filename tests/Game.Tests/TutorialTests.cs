@@ -45,7 +45,7 @@ namespace Game.Tests
             Assert.Equal(19, GamePlay.Instance.MovesRemaining);
             Assert.True(MissionManager.GetPlayerMission(MissionType.Score).Amount >= 3 * ScoreValues.Match);
 
-            BoardTests.Tap(Tutorial, "modalCollider");
+            TestGame.Tap(Tutorial, "modalCollider");
             TestGame.RunUntil(() => !Tutorial.Activated && !InputFlags.BlockedInput, 90);
             Assert.DoesNotContain(grid.CellList, c => c.Item.LockedByTutorial);
             TestGame.AssertNoExceptions();
