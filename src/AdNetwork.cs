@@ -89,4 +89,10 @@ public abstract class AdNetwork<T> : MonoBehaviour where T : Game.AdRequest {
             Debug.Log(message);
         }
     }
+
+    public enum CacheStatus {
+        NotStarted,
+        Success,
+        Failure
+    }
 }

@@ -44,7 +44,6 @@ public class BonusPrizePanel : Panel {
 	public void SetPrize(MiniGamePrizeType prizeType)
 	{
 		Debug.Log("SetPrize: " + prizeType);
-		Initialize();
 		currentprize = prizeByType[prizeType];
 		prizeSprite.spriteName = currentprize.SpriteName;
 		prizeSprite.MakePixelPerfect();

@@ -64,7 +64,6 @@ public class BoosterPanel : Panel
 
 	public void Unlock(Booster booster)
 	{
-		Initialize();
 		foreach (var purchasableItem in purchasableItems)
 		{
 			if (purchasableItem.Type == booster.BoosterType)

@@ -13,7 +13,6 @@ public class RatePanel : Panel
 
 	public void LaunchRatePanel()
 	{
-		this.Initialize();
 		if (PlayerPreferenceExtension.GetInt(PlayerPreference.RateApp, 0) == 1)
 		{
 			return;

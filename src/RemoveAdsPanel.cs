@@ -29,7 +29,6 @@ public class RemoveAdsPanel : Panel
 
 	public void ShowConditional()
 	{
-		this.Initialize();
 		int currentLevel = this.globalController.CurrentLevel;
 		if (this.showCondition(currentLevel))
 		{
