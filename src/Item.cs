@@ -641,7 +641,7 @@ public class Item : MonoBehaviour
         {
             GamePlay.MovesPlayed++;
 
-            // Normal mode: Movecount management
+            // Move-limit mode: Movecount management
             if (GamePlay.CurrentLevelData.Mode == GameMode.MoveLimit)
             {
                 GamePlay.Instance.MovesRemaining--;

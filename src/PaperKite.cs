@@ -119,7 +119,6 @@ public class PaperKite : ItemBehaviour
 
 	}
 
-	/// <summary>The kite takes along the line of the swipe: its row for a swipe east or west, else its column.</summary>
 	public override List<Cell> GetCollateralByMatch(MatchGroup group)
 	{
 		bool across = InputFlags.DetectedSwipeDirection == CardinalDirection.East || InputFlags.DetectedSwipeDirection == CardinalDirection.West;

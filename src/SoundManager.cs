@@ -43,18 +43,18 @@ public class SoundManager : Singleton<SoundManager>
             return;
         }
 
-        AudioSample sample = GetSample(type);
+        AudioSample sample = this.GetSample(type);
         Channel channel = new Channel();
         channel.Type = type;
         channel.PoolType = sample.PoolType;
         channel.Volume = volume * sample.Volume;
         channel.StartsAt = Time.realtimeSinceStartup + (float)delay;
-        channel.Source = TakeSource();
+        channel.Source = this.TakeSource();
         channel.Source.clip = sample.GetClip(index);
         channel.Source.loop = sample.Loop;
         channel.Source.pitch = speedRatio;
         this.channels.Add(channel);
-        ApplyVolume(channel);
+        this.ApplyVolume(channel);
 
         if (delay > 0)
         {
@@ -68,7 +68,7 @@ public class SoundManager : Singleton<SoundManager>
 
     public void PlayUISelectSound()
     {
-        Play(AudioType.UISelect);
+        this.Play(AudioType.UISelect);
     }
 
     /// <summary>
@@ -76,9 +76,9 @@ public class SoundManager : Singleton<SoundManager>
     /// </summary>
     public void PlayStitched(AudioType intro, AudioType loop)
     {
-        Play(intro);
+        this.Play(intro);
         Channel introChannel = this.channels[this.channels.Count - 1];
-        Play(loop, 1f, -1, introChannel.Source.clip.length / introChannel.Source.pitch);
+        this.Play(loop, 1f, -1, introChannel.Source.clip.length / introChannel.Source.pitch);
     }
 
     /// <summary>
@@ -90,17 +90,17 @@ public class SoundManager : Singleton<SoundManager>
         {
             if (channel.Type == from && !channel.Paused)
             {
-                StartCoroutine(FadeCoroutine(channel, 0f, seconds));
+                this.StartCoroutine(this.FadeCoroutine(channel, 0f, seconds));
             }
         }
 
         if (to != AudioType.None)
         {
-            Play(to);
+            this.Play(to);
             Channel channel = this.channels[this.channels.Count - 1];
             channel.Fade = 0f;
-            ApplyVolume(channel);
-            StartCoroutine(FadeCoroutine(channel, 1f, seconds));
+            this.ApplyVolume(channel);
+            this.StartCoroutine(this.FadeCoroutine(channel, 1f, seconds));
         }
     }
 
@@ -110,7 +110,7 @@ public class SoundManager : Singleton<SoundManager>
         {
             if (this.channels[i].Type == type)
             {
-                Release(i);
+                this.Release(i);
             }
         }
     }
@@ -168,7 +168,7 @@ public class SoundManager : Singleton<SoundManager>
         {
             if (channel.PoolType == poolType)
             {
-                ApplyVolume(channel);
+                this.ApplyVolume(channel);
             }
         }
     }
@@ -197,7 +197,7 @@ public class SoundManager : Singleton<SoundManager>
             Channel channel = this.channels[i];
             if (!channel.Paused && !channel.Source.isPlaying && Time.realtimeSinceStartup >= channel.StartsAt)
             {
-                Release(i);
+                this.Release(i);
             }
         }
 
@@ -249,17 +249,17 @@ public class SoundManager : Singleton<SoundManager>
             }
             elapsed += Time.unscaledDeltaTime;
             channel.Fade = Mathf.Lerp(start, target, elapsed / seconds);
-            ApplyVolume(channel);
+            this.ApplyVolume(channel);
         }
 
         if (target <= 0f && this.channels.Contains(channel))
         {
-            Release(this.channels.IndexOf(channel));
+            this.Release(this.channels.IndexOf(channel));
         }
         else
         {
             channel.Fade = target;
-            ApplyVolume(channel);
+            this.ApplyVolume(channel);
         }
     }
 }

@@ -11,7 +11,6 @@ public abstract class StorePurchasableVirtualItem : StoreVirtualItem {
 
 	public string MarketPriceAndCurrency { get; set; }
 	public string FacebookProductURL { get { return facebookProductURL; } }
-	/// <summary>The item's id in the store: with the "_gold" suffix in the gold edition, as CustomSoomlaStore buys it.</summary>
 	public string StoreItemId { get { return Singleton<Settings>.Instance.Gold ? this.ItemId+"_gold" : this.ItemId; } }
 
 	public abstract T GetInstance<T>() where T : PurchasableVirtualItem;

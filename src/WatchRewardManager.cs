@@ -9,7 +9,14 @@ using UnityEngine;
 public class WatchRewardManager : MonoBehaviour
 {
     private const string LastRewardDateKey = "WatchRewardDate";
-    private const int GoldReward = 1;
+
+    private static readonly Dictionary<UserNotificationType, MiniGamePrizeType> PrizeByReward = new Dictionary<UserNotificationType, MiniGamePrizeType>
+    {
+        { UserNotificationType.BBRewardGold, MiniGamePrizeType.X1GoldCoin },
+        { UserNotificationType.BBReward5Moves, MiniGamePrizeType.X5ExtraMoves },
+        { UserNotificationType.BBRewardPaperKite, MiniGamePrizeType.PaperKiteBooster },
+        { UserNotificationType.BBRewardMulticolor, MiniGamePrizeType.MultiColorBomb }
+    };
 
     [SerializeField]
     private string companionId = "companion";
@@ -75,20 +82,11 @@ public class WatchRewardManager : MonoBehaviour
             case UserNotificationType.BBRewardHeart:
                 user.LifeData.AddLife(false, true);
                 break;
-            case UserNotificationType.BBRewardGold:
-                user.Inventory.Gold += GoldReward;
-                break;
-            case UserNotificationType.BBReward5Moves:
-                user.Inventory.ExtraMoves++;
-                break;
-            case UserNotificationType.BBRewardPaperKite:
-                user.Inventory.PaperKite++;
-                break;
-            case UserNotificationType.BBRewardMulticolor:
-                user.Inventory.MultiColourBomb++;
-                break;
             case UserNotificationType.BBRewardHeartRefill:
                 user.LifeData.CurrentLives = Mathf.Max(user.LifeData.CurrentLives, user.LifeData.MaxLives);
+                break;
+            default:
+                new Booster(null, PrizeByReward[reward.Type]).Award();
                 break;
         }
 
