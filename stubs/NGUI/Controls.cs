@@ -14,7 +14,6 @@ public class EventDelegate
     public EventDelegate(MonoBehaviour target, string methodName) { this.target = target; this.methodName = methodName; }
 
     public bool oneShot { get; set; }
-    public bool isValid { get { return this.callback != null || this.target != null; } }
 
     public void Execute()
     {
@@ -33,10 +32,6 @@ public class EventDelegate
         return d;
     }
 
-    public static void Add(List<EventDelegate> list, EventDelegate ev) { list.Add(ev); }
-    public static void Set(List<EventDelegate> list, Callback callback) { list.Clear(); Add(list, callback); }
-    public static bool Remove(List<EventDelegate> list, Callback callback) { return list.RemoveAll(d => d.callback == callback) > 0; }
-
     public static void Execute(List<EventDelegate> list)
     {
         if (list == null)
@@ -50,27 +45,13 @@ public class EventDelegate
     }
 }
 
-public class UIButtonColor : MonoBehaviour
-{
-    public GameObject tweenTarget;
-    public Color hover = Color.white;
-    public Color pressed = Color.gray;
-    public Color disabledColor = Color.gray;
-    public float duration = 0.2f;
-    public Color defaultColor { get; set; } = Color.white;
-}
-
 /// <summary>OnClick runs the onClick delegates while the button is enabled; isEnabled follows the collider as in NGUI.</summary>
-public class UIButton : UIButtonColor
+public class UIButton : MonoBehaviour
 {
     public static UIButton current;
 
     public List<EventDelegate> onClick = new List<EventDelegate>();
     public string normalSprite = "";
-    public string hoverSprite = "";
-    public string pressedSprite = "";
-    public string disabledSprite = "";
-    public bool dragHighlight;
 
     public bool isEnabled
     {
@@ -112,7 +93,6 @@ public class UIToggle : MonoBehaviour
     public static UIToggle current;
 
     public int group;
-    public bool startsActive;
     public List<EventDelegate> onChange = new List<EventDelegate>();
     [SerializeField] private bool mIsActive;
 
@@ -135,8 +115,6 @@ public class UIToggle : MonoBehaviour
         }
     }
 
-    public bool isChecked { get { return this.value; } set { this.value = value; } }
-
     private void OnClick() { if (this.enabled) this.value = !this.value; }
 }
 
@@ -149,7 +127,6 @@ public class UIProgressBar : MonoBehaviour
     public Transform thumb;
     public UIWidget foregroundWidget;
     public UIWidget backgroundWidget;
-    public int numberOfSteps;
     public List<EventDelegate> onChange = new List<EventDelegate>();
     public OnDragFinished onDragFinished;
     [SerializeField] private float mValue = 1f;
@@ -169,26 +146,14 @@ public class UIProgressBar : MonoBehaviour
             current = previous;
         }
     }
-
-    public float alpha { get; set; } = 1f;
-
-    /// <summary>What a finished drag of the thumb does: the value is set, then onDragFinished runs.</summary>
-    public void DragTo(float newValue)
-    {
-        this.value = newValue;
-        if (this.onDragFinished != null)
-            this.onDragFinished();
-    }
 }
 
 public class UISlider : UIProgressBar
 {
-    public float sliderValue { get { return this.value; } set { this.value = value; } }
 }
 
 public class UIInput : MonoBehaviour
 {
     public UILabel label;
     public string defaultText { get; set; } = "";
-    public string value { get; set; } = "";
 }

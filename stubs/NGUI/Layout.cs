@@ -1,16 +1,10 @@
 // Stand-in for NGUI's panels, scroll views, grids, springs, tweens and its camera (where simulated touches are delivered).
-using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 
 public class UIPanel : MonoBehaviour
 {
-    public enum Clipping { None, TextureMask, SoftClip, ConstrainButDontClip }
-
     public float alpha = 1f;
-    public int depth;
-    public int sortingOrder;
-    public Clipping clipping = Clipping.None;
     public Vector2 clipOffset;
     public Vector4 baseClipRegion = new Vector4(0f, 0f, 720f, 1280f);
 
@@ -42,17 +36,14 @@ public class UIPanel : MonoBehaviour
             return min > areaMin ? areaMin - min : max < areaMax ? areaMax - max : 0f;
         return min < areaMin ? areaMin - min : max > areaMax ? areaMax - max : 0f;
     }
-
-    public void Refresh() { }
 }
 
 [RequireComponent(typeof(UIPanel))]
 public class UIScrollView : MonoBehaviour
 {
-    public enum Movement { Horizontal, Vertical, Unrestricted, Custom }
+    public enum Movement { Horizontal, Vertical }
 
     public Movement movement = Movement.Vertical;
-    public bool restrictWithinPanel = true;
     public Vector3 currentMomentum;
 
     public UIPanel panel { get { return this.GetComponent<UIPanel>(); } }
@@ -67,18 +58,12 @@ public class UIScrollView : MonoBehaviour
             p.clipOffset -= new Vector2(relative.x, relative.y);
     }
 
-    public void MoveAbsolute(Vector3 absolute) { this.MoveRelative(this.transform.InverseTransformPoint(absolute) - this.transform.InverseTransformPoint(Vector3.zero)); }
     public void Scroll(float delta) { this.MoveRelative(this.movement == Movement.Horizontal ? new Vector3(delta, 0f) : new Vector3(0f, delta)); }
     public void ResetPosition() { this.currentMomentum = Vector3.zero; }
-    public void RestrictWithinBounds(bool instant) { }
-    public void UpdatePosition() { }
 }
 
 public class UIGrid : MonoBehaviour
 {
-    public enum Arrangement { Horizontal, Vertical }
-
-    public Arrangement arrangement = Arrangement.Horizontal;
     public int maxPerLine;
     public float cellWidth = 200f;
     public float cellHeight = 200f;
@@ -92,7 +77,7 @@ public class UIGrid : MonoBehaviour
         {
             if (this.hideInactive && !t.gameObject.activeSelf)
                 continue;
-            t.localPosition = this.arrangement == Arrangement.Horizontal ? new Vector3(this.cellWidth * x, -this.cellHeight * y, t.localPosition.z) : new Vector3(this.cellWidth * y, -this.cellHeight * x, t.localPosition.z);
+            t.localPosition = new Vector3(this.cellWidth * x, -this.cellHeight * y, t.localPosition.z);
             if (++x >= this.maxPerLine && this.maxPerLine > 0)
             {
                 x = 0;
@@ -105,35 +90,19 @@ public class UIGrid : MonoBehaviour
 public class UIWrapContent : MonoBehaviour
 {
     public int itemSize = 100;
-    public void SortBasedOnScrollMovement() { }
 }
 
 public abstract class UITweener : MonoBehaviour
 {
     public float duration = 1f;
-    public float delay;
-    public List<EventDelegate> onFinished = new List<EventDelegate>();
-    public void PlayForward() { this.enabled = true; }
-    public void PlayReverse() { this.enabled = true; }
-    public void ResetToBeginning() { }
 }
 
 public class TweenScale : UITweener
 {
-    public Vector3 from = Vector3.one;
-    public Vector3 to = Vector3.one;
 }
 
 public class TweenRotation : UITweener
 {
-    public Vector3 from;
-    public Vector3 to;
-}
-
-public class TweenAlpha : UITweener
-{
-    public float from = 1f;
-    public float to = 1f;
 }
 
 /// <summary>Moves an object's local position towards a target, faster the higher the strength.</summary>
@@ -141,7 +110,6 @@ public class SpringPosition : MonoBehaviour
 {
     public Vector3 target;
     public float strength = 10f;
-    public bool worldSpace;
 
     public static SpringPosition Begin(GameObject go, Vector3 pos, float strength)
     {
@@ -154,17 +122,13 @@ public class SpringPosition : MonoBehaviour
 
     private void Update()
     {
-        Vector3 current = this.worldSpace ? this.transform.position : this.transform.localPosition;
-        Vector3 next = Vector3.Lerp(current, this.target, 1f - Mathf.Exp(-this.strength * Time.unscaledDeltaTime));
+        Vector3 next = Vector3.Lerp(this.transform.localPosition, this.target, 1f - Mathf.Exp(-this.strength * Time.unscaledDeltaTime));
         if ((next - this.target).sqrMagnitude < 0.01f)
         {
             next = this.target;
             this.enabled = false;
         }
-        if (this.worldSpace)
-            this.transform.position = next;
-        else
-            this.transform.localPosition = next;
+        this.transform.localPosition = next;
     }
 }
 
@@ -206,7 +170,6 @@ public class UICamera : MonoBehaviour
     private static int inputSources;
 
     public static Vector2 lastTouchPosition;
-    public static GameObject hoveredObject;
     public static bool isDragging;
 
     public static int CountInputSources() { return inputSources; }
@@ -215,7 +178,6 @@ public class UICamera : MonoBehaviour
     {
         lastTouchPosition = screenPosition;
         inputSources = 1;
-        hoveredObject = go;
         go.SendMessage("OnPress", true);
     }
 
@@ -258,8 +220,6 @@ public static class NGUIMath
                 b.Encapsulate(content.InverseTransformPoint(c));
         return b;
     }
-
-    public static Bounds CalculateRelativeWidgetBounds(Transform relativeTo, Transform content) { return CalculateRelativeWidgetBounds(content); }
 }
 
 public static class NGUITools
@@ -275,23 +235,11 @@ public static class NGUITools
         return go;
     }
 
-    public static GameObject AddChild(GameObject parent)
-    {
-        GameObject go = new GameObject("GameObject");
-        go.transform.SetParent(parent.transform, false);
-        go.layer = parent.layer;
-        return go;
-    }
-
-    public static T AddChild<T>(GameObject parent) where T : Component { return AddChild(parent).AddComponent<T>(); }
-
     public static void SetActive(GameObject go, bool state)
     {
         if (go != null)
             go.SetActive(state);
     }
-
-    public static bool GetActive(GameObject go) { return go != null && go.activeInHierarchy; }
 
     public static T FindInParents<T>(GameObject go) where T : Component { return go == null ? null : go.GetComponentInParent<T>(); }
 
@@ -307,7 +255,4 @@ public static class NGUITools
         foreach (Transform child in t)
             Object.Destroy(child.gameObject);
     }
-
-    public static void Destroy(Object obj) { Object.Destroy(obj); }
-    public static void DestroyImmediate(Object obj) { Object.DestroyImmediate(obj); }
 }

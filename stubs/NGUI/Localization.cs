@@ -10,8 +10,6 @@ public static class Localization
     private static string[] languages;
     private static string currentLanguage;
 
-    public static string[] knownLanguages { get { Load(); return languages; } }
-
     /// <summary>The language in use, kept in PlayerPrefs "Language"; setting it tells every object through OnLocalize.</summary>
     public static string language
     {

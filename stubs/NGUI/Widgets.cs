@@ -20,9 +20,6 @@ public class UIWidget : MonoBehaviour
     public int depth { get { return this.mDepth; } set { this.mDepth = value; } }
     public Pivot pivot { get { return this.mPivot; } set { this.mPivot = value; } }
     public Vector2 pivotOffset { get { return new Vector2((int)this.mPivot % 3 * 0.5f, 1f - (int)this.mPivot / 3 * 0.5f); } }
-    public bool isVisible { get { return this.enabled && this.gameObject.activeInHierarchy && this.mColor.a > 0.001f; } }
-    public Transform cachedTransform { get { return this.transform; } }
-    public GameObject cachedGameObject { get { return this.gameObject; } }
 
     public int width
     {
@@ -83,13 +80,9 @@ public class UIWidget : MonoBehaviour
 
 public class UIBasicSprite : UIWidget
 {
-    public enum Flip { Nothing, Horizontally, Vertically, Both }
-    public enum Type { Simple, Sliced, Tiled, Filled, Advanced }
+    public enum Flip { Nothing }
 
     public Flip flip = Flip.Nothing;
-    public Type type = Type.Simple;
-    public float fillAmount = 1f;
-    public bool invert;
 }
 
 public class UIAtlas : MonoBehaviour
@@ -103,7 +96,6 @@ public class UISprite : UIBasicSprite
 
     public string spriteName { get { return this.mSpriteName; } set { this.mSpriteName = value; } }
     public UIAtlas atlas { get { return this.mAtlas; } set { this.mAtlas = value; } }
-    public Texture mainTexture { get { return null; } }
 }
 
 public class UITexture : UIBasicSprite
@@ -111,13 +103,10 @@ public class UITexture : UIBasicSprite
     [SerializeField] private Texture mTexture;
 
     public Texture mainTexture { get { return this.mTexture; } set { this.mTexture = value; } }
-    public Material material { get; set; }
 }
 
 public class UI2DSprite : UIBasicSprite
 {
-    public Sprite sprite2D { get; set; }
-
     public Bounds CalculateBounds(Transform relativeTo)
     {
         Vector3[] c = this.worldCorners;
@@ -130,26 +119,16 @@ public class UI2DSprite : UIBasicSprite
 
 public static class NGUIText
 {
-    public enum Alignment { Automatic, Left, Center, Right, Justified }
+    public enum Alignment { Automatic, Left, Right }
 }
 
 public class UILabel : UIWidget
 {
-    public enum Overflow { ShrinkContent, ClampContent, ResizeFreely, ResizeHeight }
-
     [SerializeField] private string mText = "";
 
     public string text { get { return this.mText; } set { this.mText = value ?? ""; } }
     public int fontSize = 20;
     public NGUIText.Alignment alignment = NGUIText.Alignment.Automatic;
-    public Overflow overflowMethod = Overflow.ShrinkContent;
-    public int maxLineCount;
-    public Color effectColor = Color.black;
-}
-
-public class UIRoot : MonoBehaviour
-{
-    public int manualHeight = 1280;
 }
 
 public class UIStretch : MonoBehaviour

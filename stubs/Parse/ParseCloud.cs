@@ -43,7 +43,6 @@ namespace Parse
 
         public enum ErrorCode
         {
-            OtherCause = -1,
             ObjectNotFound = 101,
             ScriptFailed = 141,
         }

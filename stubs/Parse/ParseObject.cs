@@ -107,10 +107,7 @@ namespace Parse
     {
         public ParseACL(ParseUser owner)
         {
-            this.Owner = owner;
         }
-
-        public ParseUser Owner { get; private set; }
 
         public bool PublicReadAccess { get; set; }
     }

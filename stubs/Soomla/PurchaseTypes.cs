@@ -32,13 +32,11 @@ namespace Soomla.Store
 	public class MarketItem
 	{
 		public string ProductId;
-		public double Price;
 		public string MarketPriceAndCurrency;
 
 		public MarketItem(string productId, double price)
 		{
 			this.ProductId = productId;
-			this.Price = price;
 			this.MarketPriceAndCurrency = "$" + price.ToString("0.00", CultureInfo.InvariantCulture);
 		}
 	}

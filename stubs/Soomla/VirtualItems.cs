@@ -5,14 +5,10 @@ namespace Soomla.Store
 {
 	public abstract class VirtualItem
 	{
-		public string Name;
-		public string Description;
 		public string ItemId;
 
 		protected VirtualItem(string name, string description, string itemId)
 		{
-			this.Name = name;
-			this.Description = description;
 			this.ItemId = itemId;
 		}
 	}
@@ -88,13 +84,8 @@ namespace Soomla.Store
 
 	public class VirtualCategory
 	{
-		public string Name;
-		public List<string> GoodItemIds;
-
 		public VirtualCategory(string name, List<string> goodItemIds)
 		{
-			this.Name = name;
-			this.GoodItemIds = goodItemIds;
 		}
 	}
 }

@@ -75,8 +75,6 @@ namespace UnionAssets.FLE
         /// <summary>The handlers added, by event name.</summary>
         public Dictionary<string, List<Action>> Listeners { get; } = new Dictionary<string, List<Action>>();
 
-        public bool OneSignalStarted { get; private set; }
-
         public string registrationId { get; private set; } = string.Empty;
 
         public string lastMessage { get; private set; } = string.Empty;
@@ -91,7 +89,6 @@ namespace UnionAssets.FLE
 
         public void InitOneSignalNotifications()
         {
-            this.OneSignalStarted = true;
         }
     }
 

@@ -37,7 +37,7 @@ namespace UnityEngine.Advertisements
                 // A fresh player after Engine.Reset, whose scenes no longer hold the old one.
                 if (player == null || Array.IndexOf(Engine.PersistentScene.GetRootGameObjects(), player.gameObject) < 0)
                 {
-                    GameObject go = new GameObject("UnityAds") { hideFlags = HideFlags.HideAndDontSave };
+                    GameObject go = new GameObject("UnityAds");
                     Object.DontDestroyOnLoad(go);
                     player = go.AddComponent<Player>();
                 }

@@ -12,41 +12,31 @@ namespace UnityEngine
     {
         internal readonly List<GameObject> roots = new List<GameObject>();
 
-        public Scene(string name, int buildIndex) { this.name = name; this.buildIndex = buildIndex; }
+        public Scene(string name) { this.name = name; }
 
         public string name { get; private set; }
-        public int buildIndex { get; private set; }
         public GameObject[] GetRootGameObjects() { return this.roots.Where(g => !g.destroyed).ToArray(); }
     }
 
     /// <summary>What Unity's native side does: the host steps frames and names how each scene is built.</summary>
     public static class Engine
     {
-        internal sealed class Invocation
-        {
-            public Invocation(string methodName, float time, float repeat) { this.MethodName = methodName; this.Time = time; this.Repeat = repeat; }
-            public string MethodName;
-            public float Time;
-            public float Repeat;
-        }
-
         private static readonly Dictionary<(Type, string), MethodInfo> methods = new Dictionary<(Type, string), MethodInfo>();
         private static readonly List<(Object obj, float time)> pendingDestroy = new List<(Object, float)>();
         private static string pendingLevel;
 
-        public static Scene ActiveScene { get; private set; } = new Scene("", -1);
-        public static Scene PersistentScene { get; private set; } = new Scene("DontDestroyOnLoad", -1);
+        public static Scene ActiveScene { get; private set; } = new Scene("");
+        public static Scene PersistentScene { get; private set; } = new Scene("DontDestroyOnLoad");
         public static Scene LoadingScene { get; private set; }
 
         /// <summary>Builds the named scene's objects; set by the host.</summary>
         public static Action<string> SceneBuilder { get; set; }
 
-        /// <summary>Scene names in build order (Application.loadedLevel is the index).</summary>
+        /// <summary>Scene names in build order (the index that OnLevelWasLoaded is given).</summary>
         public static List<string> SceneNames { get; } = new List<string>();
 
         public static int FrameCount { get; private set; }
         public static float FrameStep { get; set; } = 1f / 30f;
-        public static string PendingLevel { get { return pendingLevel; } }
 
         /// <summary>Clears every scene, the clock and cached data, as a fresh start of the player.</summary>
         public static void Reset()
@@ -55,8 +45,8 @@ namespace UnityEngine
                 if (s != null)
                     foreach (GameObject root in s.roots.ToArray())
                         DestroyNow(root);
-            ActiveScene = new Scene("", -1);
-            PersistentScene = new Scene("DontDestroyOnLoad", -1);
+            ActiveScene = new Scene("");
+            PersistentScene = new Scene("DontDestroyOnLoad");
             LoadingScene = null;
             pendingDestroy.Clear();
             pendingLevel = null;
@@ -85,7 +75,7 @@ namespace UnityEngine
                 SceneNames.Add(name);
                 index = SceneNames.Count - 1;
             }
-            Scene scene = new Scene(name, index);
+            Scene scene = new Scene(name);
             LoadingScene = scene;
             try
             {
@@ -262,8 +252,6 @@ namespace UnityEngine
             foreach (MonoBehaviour b in behaviours)
                 if (Runs(b) && b.started)
                     Invoke(b, "Update");
-            foreach (MonoBehaviour b in behaviours)
-                RunInvocations(b);
             foreach (MonoBehaviour b in Behaviours(false))
                 ResumeCoroutines(b, false);
             foreach (MonoBehaviour b in behaviours)
@@ -279,19 +267,6 @@ namespace UnityEngine
 
         private static bool Runs(MonoBehaviour b) { return !b.destroyed && b.enabledValue && b.gameObject.activeInHierarchy; }
 
-        private static void RunInvocations(MonoBehaviour b)
-        {
-            foreach (Invocation i in b.invocations.ToArray())
-            {
-                if (Time.time < i.Time || b.destroyed || !b.gameObject.activeInHierarchy)
-                    continue;
-                if (i.Repeat > 0)
-                    i.Time += i.Repeat;
-                else
-                    b.invocations.Remove(i);
-                Invoke(b, i.MethodName);
-            }
-        }
 
         #endregion
 
@@ -429,7 +404,6 @@ namespace UnityEngine
             if (c is MonoBehaviour b)
             {
                 Sleep(b);
-                b.invocations.Clear();
                 if (b.awoken)
                     Invoke(b, "OnDestroy");
             }
@@ -632,13 +606,8 @@ namespace UnityEngine
     {
     }
 
-    public sealed class WaitForFixedUpdate : YieldInstruction
-    {
-    }
-
     public class AsyncOperation : YieldInstruction
     {
         public bool isDone { get; internal set; } = true;
-        public float progress { get { return this.isDone ? 1f : 0f; } }
     }
 }

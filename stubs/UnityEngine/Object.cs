@@ -20,11 +20,8 @@ namespace UnityEngine
             set { this.objectName = value; }
         }
 
-        public HideFlags hideFlags { get; set; }
-
         internal Object ShallowCopy() { return (Object)this.MemberwiseClone(); }
 
-        public int GetInstanceID() { return this.instanceId; }
 
         public override string ToString() { return this.name + " (" + this.GetType().Name + ")"; }
 
@@ -50,14 +47,6 @@ namespace UnityEngine
         public static implicit operator bool(Object o) { return Alive(o); }
 
         public static Object Instantiate(Object original) { return Engine.Clone(original, null); }
-        public static Object Instantiate(Object original, Transform parent) { return Engine.Clone(original, parent); }
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
-        {
-            Object clone = Engine.Clone(original, null);
-            Transform t = clone is GameObject g ? g.transform : (clone as Component)?.transform;
-            if (t != null) { t.position = position; t.rotation = rotation; }
-            return clone;
-        }
         public static T Instantiate<T>(T original) where T : Object { return (T)Engine.Clone(original, null); }
         public static T Instantiate<T>(T original, Transform parent) where T : Object { return (T)Engine.Clone(original, parent); }
 
@@ -72,9 +61,6 @@ namespace UnityEngine
         public static Object[] FindObjectsOfType(Type type) { return Engine.FindObjects(type).ToArray(); }
     }
 
-    [Flags]
-    public enum HideFlags { None = 0, HideInHierarchy = 1, HideInInspector = 2, DontSave = 52, HideAndDontSave = 61 }
-
     public enum SendMessageOptions { RequireReceiver, DontRequireReceiver }
 
     public sealed class GameObject : Object
@@ -83,7 +69,6 @@ namespace UnityEngine
         internal bool activeSelfValue = true;
         internal Scene scene;
 
-        public GameObject() : this("New Game Object") { }
 
         public GameObject(string name, params Type[] components)
         {
@@ -103,12 +88,10 @@ namespace UnityEngine
         }
 
         public Transform transform { get { return (Transform)this.components[0]; } }
-        public GameObject gameObject { get { return this; } }
         public int layer { get; set; }
         public string tag { get; set; } = "Untagged";
         public bool activeSelf { get { return this.activeSelfValue; } }
         public bool activeInHierarchy { get { return this.activeSelfValue && !this.destroyed && (this.transform.parent == null ? this.scene != null : this.transform.parent.gameObject.activeInHierarchy); } }
-        public bool isStatic { get; set; }
 
         public void SetActive(bool value)
         {
@@ -145,26 +128,15 @@ namespace UnityEngine
 
         public T GetComponent<T>() { return (T)(object)this.GetComponent(typeof(T)); }
         public Component GetComponent(Type type) { return this.components.FirstOrDefault(c => !c.destroyed && type.IsInstanceOfType(c)); }
-        public Component GetComponent(string type) { return this.components.FirstOrDefault(c => !c.destroyed && c.GetType().Name == type); }
         public T[] GetComponents<T>() { return this.components.Where(c => !c.destroyed && c is T).Cast<T>().ToArray(); }
-        public Component[] GetComponents(Type type) { return this.components.Where(c => !c.destroyed && type.IsInstanceOfType(c)).ToArray(); }
         public T GetComponentInChildren<T>(bool includeInactive = false) { return this.GetComponentsInChildren<T>(includeInactive).FirstOrDefault(); }
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) { return this.transform.GetComponentsInChildren<T>(includeInactive); }
         public T GetComponentInParent<T>() { return this.transform.GetComponentInParent<T>(); }
 
         public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) { Engine.SendMessage(this, methodName, value, false); }
-        public void SendMessage(string methodName, SendMessageOptions options) { Engine.SendMessage(this, methodName, null, false); }
         public void BroadcastMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) { Engine.SendMessage(this, methodName, value, true); }
-        public void BroadcastMessage(string methodName, SendMessageOptions options) { Engine.SendMessage(this, methodName, null, true); }
-        public void SendMessageUpwards(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-        {
-            for (Transform t = this.transform; t != null; t = t.parent)
-                Engine.SendMessage(t.gameObject, methodName, value, false);
-        }
 
         public static GameObject Find(string name) { return Engine.AllGameObjects().FirstOrDefault(g => g.name == name && g.activeInHierarchy); }
-        public static GameObject FindWithTag(string tag) { return Engine.AllGameObjects().FirstOrDefault(g => g.tag == tag && g.activeInHierarchy); }
-        public static GameObject[] FindGameObjectsWithTag(string tag) { return Engine.AllGameObjects().Where(g => g.tag == tag && g.activeInHierarchy).ToArray(); }
     }
 
     public class Component : Object
@@ -173,18 +145,15 @@ namespace UnityEngine
 
         public GameObject gameObject { get { return this.gameObjectValue; } }
         public Transform transform { get { return this.gameObjectValue?.transform; } }
-        public string tag { get { return this.gameObject.tag; } set { this.gameObject.tag = value; } }
 
         public T GetComponent<T>() { return this.gameObject.GetComponent<T>(); }
         public Component GetComponent(Type type) { return this.gameObject.GetComponent(type); }
-        public Component GetComponent(string type) { return this.gameObject.GetComponent(type); }
         public T[] GetComponents<T>() { return this.gameObject.GetComponents<T>(); }
         public T GetComponentInChildren<T>(bool includeInactive = false) { return this.gameObject.GetComponentInChildren<T>(includeInactive); }
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) { return this.gameObject.GetComponentsInChildren<T>(includeInactive); }
         public T GetComponentInParent<T>() { return this.gameObject.GetComponentInParent<T>(); }
         public bool CompareTag(string t) { return this.gameObject.CompareTag(t); }
         public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) { this.gameObject.SendMessage(methodName, value, options); }
-        public void BroadcastMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) { this.gameObject.BroadcastMessage(methodName, value, options); }
     }
 
     public class Transform : Component, IEnumerable
@@ -239,11 +208,6 @@ namespace UnityEngine
         public Transform root { get { Transform t = this; while (t.parent != null) t = t.parent; return t; } }
         public int childCount { get { return this.children.Count; } }
         public Transform GetChild(int index) { return this.children[index]; }
-        public int GetSiblingIndex() { return this.parent == null ? 0 : this.parent.children.IndexOf(this); }
-        public void SetAsLastSibling() { if (this.parent != null) { this.parent.children.Remove(this); this.parent.children.Add(this); } }
-        public void SetAsFirstSibling() { if (this.parent != null) { this.parent.children.Remove(this); this.parent.children.Insert(0, this); } }
-        public void DetachChildren() { foreach (Transform c in this.children.ToArray()) c.parent = null; }
-        public bool IsChildOf(Transform p) { for (Transform t = this; t != null; t = t.parent) if (t == p) return true; return false; }
 
         public Transform Find(string n)
         {
@@ -301,12 +265,8 @@ namespace UnityEngine
             set { this.localPosition = this.parent == null ? value : this.parent.InverseTransformPoint(value); }
         }
 
-        public Vector3 right { get { return this.rotation * Vector3.right; } }
-        public Vector3 up { get { return this.rotation * Vector3.up; } }
-        public Vector3 forward { get { return this.rotation * Vector3.forward; } }
 
         public Vector3 TransformPoint(Vector3 p) { return this.position + this.rotation * Vector3.Scale(this.lossyScale, p); }
-        public Vector3 TransformPoint(float x, float y, float z) { return this.TransformPoint(new Vector3(x, y, z)); }
 
         public Vector3 InverseTransformPoint(Vector3 p)
         {
@@ -315,15 +275,8 @@ namespace UnityEngine
             return new Vector3(s.x == 0 ? 0 : local.x / s.x, s.y == 0 ? 0 : local.y / s.y, s.z == 0 ? 0 : local.z / s.z);
         }
 
-        public Vector3 TransformDirection(Vector3 d) { return this.rotation * d; }
-        public Vector3 InverseTransformDirection(Vector3 d) { return Quaternion.Inverse(this.rotation) * d; }
 
-        public void Translate(Vector3 d) { this.localPosition += this.localRotation * d; }
-        public void Translate(float x, float y, float z) { this.Translate(new Vector3(x, y, z)); }
-        public void Translate(Vector3 d, Space space) { if (space == Space.World) this.position += d; else this.Translate(d); }
         public void Rotate(Vector3 euler) { this.localRotation = this.localRotation * Quaternion.Euler(euler); }
-        public void Rotate(float x, float y, float z) { this.Rotate(new Vector3(x, y, z)); }
-        public void Rotate(Vector3 axis, float angle) { this.localRotation = this.localRotation * Quaternion.AngleAxis(angle, axis); }
 
         public void RotateAround(Vector3 point, Vector3 axis, float angle)
         {
@@ -331,11 +284,7 @@ namespace UnityEngine
             this.position = point + q * (this.position - point);
             this.rotation = q * this.rotation;
         }
-
-        public void LookAt(Vector3 target) { }
     }
-
-    public enum Space { World, Self }
 
     public class Behaviour : Component
     {
@@ -353,18 +302,14 @@ namespace UnityEngine
             }
         }
 
-        public bool isActiveAndEnabled { get { return this.enabledValue && this.gameObject != null && this.gameObject.activeInHierarchy; } }
     }
 
     public class MonoBehaviour : Behaviour
     {
         internal readonly List<Coroutine> coroutines = new List<Coroutine>();
-        internal readonly List<Engine.Invocation> invocations = new List<Engine.Invocation>();
         internal bool awoken;
         internal bool started;
         internal bool onEnableCalled;
-
-        public bool useGUILayout { get; set; }
 
         public Coroutine StartCoroutine(IEnumerator routine) { return Engine.StartCoroutine(this, routine, null); }
 
@@ -376,34 +321,11 @@ namespace UnityEngine
         }
 
         public void StopCoroutine(IEnumerator routine) { Engine.StopCoroutines(this, c => c.Routine == routine); }
-        public void StopCoroutine(Coroutine routine) { Engine.StopCoroutines(this, c => c == routine); }
         public void StopCoroutine(string methodName) { Engine.StopCoroutines(this, c => c.MethodName == methodName); }
         public void StopAllCoroutines() { Engine.StopCoroutines(this, c => true); }
-
-        public void Invoke(string methodName, float time) { this.invocations.Add(new Engine.Invocation(methodName, Time.time + time, -1f)); }
-        public void InvokeRepeating(string methodName, float time, float repeatRate) { this.invocations.Add(new Engine.Invocation(methodName, Time.time + time, repeatRate)); }
-        public void CancelInvoke() { this.invocations.Clear(); }
-        public void CancelInvoke(string methodName) { this.invocations.RemoveAll(i => i.MethodName == methodName); }
-        public bool IsInvoking(string methodName) { return this.invocations.Any(i => i.MethodName == methodName); }
-        public bool IsInvoking() { return this.invocations.Count > 0; }
-
-        public static void print(object message) { Debug.Log(message); }
     }
 
     public class ScriptableObject : Object
     {
-        public static T CreateInstance<T>() where T : ScriptableObject { return (T)CreateInstance(typeof(T)); }
-
-        public static ScriptableObject CreateInstance(Type type)
-        {
-            ScriptableObject so = (ScriptableObject)Activator.CreateInstance(type, true);
-            so.name = type.Name;
-            Serialization.Normalize(so);
-            Engine.Invoke(so, "Awake");
-            Engine.Invoke(so, "OnEnable");
-            return so;
-        }
-
-        public static ScriptableObject CreateInstance(string className) { return CreateInstance(Serialization.FindType(className)); }
     }
 }

@@ -15,10 +15,7 @@ namespace UnityEngine
         public static float unscaledTime { get; private set; }
         public static float unscaledDeltaTime { get; private set; }
         public static float realtimeSinceStartup { get { return unscaledTime; } }
-        public static float timeSinceLevelLoad { get { return time; } }
         public static float timeScale { get; set; } = 1f;
-        public static float fixedDeltaTime { get; set; } = 0.02f;
-        public static int frameCount { get { return Engine.FrameCount; } }
 
         internal static void Advance(float step)
         {
@@ -35,7 +32,7 @@ namespace UnityEngine
         }
     }
 
-    public enum LogType { Error, Assert, Warning, Log, Exception }
+    public enum LogType { Error, Warning, Log, Exception }
 
     public static class Debug
     {
@@ -57,17 +54,9 @@ namespace UnityEngine
         }
 
         public static void Log(object message) { Write(LogType.Log, message); }
-        public static void Log(object message, Object context) { Write(LogType.Log, message); }
-        public static void LogFormat(string format, params object[] args) { Write(LogType.Log, string.Format(format, args)); }
         public static void LogWarning(object message) { Write(LogType.Warning, message); }
-        public static void LogWarning(object message, Object context) { Write(LogType.Warning, message); }
-        public static void LogWarningFormat(string format, params object[] args) { Write(LogType.Warning, string.Format(format, args)); }
         public static void LogError(object message) { Write(LogType.Error, message); }
-        public static void LogError(object message, Object context) { Write(LogType.Error, message); }
-        public static void LogErrorFormat(string format, params object[] args) { Write(LogType.Error, string.Format(format, args)); }
         public static void LogException(Exception exception) { Write(LogType.Exception, exception); }
-        public static void DrawLine(Vector3 start, Vector3 end, Color color = default(Color), float duration = 0f) { }
-        public static void Break() { }
     }
 
     public static class PlayerPrefs
@@ -114,7 +103,6 @@ namespace UnityEngine
 
         public static bool HasKey(string key) { return Values.ContainsKey(key); }
         public static void DeleteKey(string key) { Values.Remove(key); }
-        public static void DeleteAll() { Values.Clear(); }
 
         public static void Save()
         {
@@ -125,10 +113,8 @@ namespace UnityEngine
 
     public class TextAsset : Object
     {
-        public TextAsset() { }
         public TextAsset(string text) { this.text = text; }
         public string text { get; internal set; }
-        public byte[] bytes { get { return System.Text.Encoding.UTF8.GetBytes(this.text ?? ""); } }
     }
 
     /// <summary>Reads src/Resources as copied beside the program: text files are TextAssets, JSON files fill ScriptableObjects, art and sound are blank placeholders.</summary>
@@ -156,7 +142,6 @@ namespace UnityEngine
         }
 
         public static T[] LoadAll<T>(string path) where T : Object { return LoadAll(path, typeof(T)).Cast<T>().ToArray(); }
-        public static Object[] LoadAll(string path) { return LoadAll(path, typeof(Object)); }
 
         public static Object[] LoadAll(string path, Type type)
         {
@@ -166,8 +151,6 @@ namespace UnityEngine
             return Directory.GetFiles(dir, "*", SearchOption.AllDirectories).OrderBy(f => f, StringComparer.Ordinal)
                 .Select(f => LoadFile(f, type)).Where(a => a != null && type.IsInstanceOfType(a)).ToArray();
         }
-
-        public static void UnloadUnusedAssets() { }
 
         private static Object LoadFile(string file, Type type)
         {
@@ -258,9 +241,7 @@ namespace UnityEngine
         }
     }
 
-    public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
-
-    public enum RuntimePlatform { OSXEditor, OSXPlayer, WindowsPlayer, WindowsEditor, IPhonePlayer, Android, LinuxPlayer, LinuxEditor, WebGLPlayer }
+    public enum NetworkReachability { NotReachable, ReachableViaLocalAreaNetwork }
 
     public static class Application
     {
@@ -279,13 +260,8 @@ namespace UnityEngine
 
         public static string dataPath { get { return AppContext.BaseDirectory; } }
         public static string productName { get; set; } = "Game";
-        public static string version { get; set; } = "1.0";
         public static bool isWebPlayer { get { return false; } }
-        public static bool isEditor { get { return false; } }
-        public static bool isMobilePlatform { get { return true; } }
-        public static RuntimePlatform platform { get { return RuntimePlatform.Android; } }
         public static bool runInBackground { get; set; }
-        public static int targetFrameRate { get; set; }
         public static NetworkReachability internetReachability { get; set; } = NetworkReachability.ReachableViaLocalAreaNetwork;
 
         /// <summary>The URLs the game asked to open, latest last.</summary>
@@ -293,25 +269,20 @@ namespace UnityEngine
         public static bool QuitRequested { get; private set; }
 
         public static string loadedLevelName { get { return Engine.ActiveScene.name; } }
-        public static int loadedLevel { get { return Engine.ActiveScene.buildIndex; } }
 
         public static void LoadLevel(string name) { Engine.RequestLoad(name); }
-        public static void LoadLevel(int index) { Engine.RequestLoad(Engine.SceneNames[index]); }
         public static void OpenURL(string url) { OpenedURLs.Add(url); Debug.Log("OpenURL " + url); }
         public static void Quit() { QuitRequested = true; }
     }
 
-    public enum KeyCode { None = 0, Backspace = 8, Return = 13, Escape = 27, Space = 32, Menu = 319 }
+    public enum KeyCode { Escape = 27 }
 
-    public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
+    public enum TouchPhase { Began, Ended, Canceled }
 
     public struct Touch
     {
-        public int fingerId { get; set; }
         public Vector2 position { get; set; }
-        public Vector2 deltaPosition { get; set; }
         public TouchPhase phase { get; set; }
-        public int tapCount { get; set; }
     }
 
     /// <summary>Input that a test or the host gives for the next frame.</summary>
@@ -321,16 +292,8 @@ namespace UnityEngine
 
         public static Touch[] touches { get; set; } = new Touch[0];
         public static int touchCount { get { return touches.Length; } }
-        public static Vector3 mousePosition { get; set; }
-        public static bool multiTouchEnabled { get; set; }
 
-        public static Touch GetTouch(int index) { return touches[index]; }
         public static bool GetKeyDown(KeyCode key) { return keysDown.Contains(key); }
-        public static bool GetKeyUp(KeyCode key) { return false; }
-        public static bool GetKey(KeyCode key) { return keysDown.Contains(key); }
-        public static bool GetMouseButton(int button) { return false; }
-        public static bool GetMouseButtonDown(int button) { return false; }
-        public static bool GetMouseButtonUp(int button) { return false; }
 
         /// <summary>The key counts as pressed during the next frame.</summary>
         public static void PressKey(KeyCode key) { keysDown.Add(key); }
@@ -339,15 +302,10 @@ namespace UnityEngine
         internal static void Reset() { keysDown.Clear(); touches = new Touch[0]; }
     }
 
-    public enum ScreenOrientation { Unknown, Portrait, PortraitUpsideDown, LandscapeLeft, LandscapeRight, AutoRotation }
-
     public static class Screen
     {
         public static int width { get; set; } = 720;
         public static int height { get; set; } = 1280;
-        public static float dpi { get { return 320f; } }
-        public static ScreenOrientation orientation { get; set; } = ScreenOrientation.Portrait;
-        public static int sleepTimeout { get; set; }
     }
 
     public static class Random
@@ -355,11 +313,9 @@ namespace UnityEngine
         private static System.Random rng = new System.Random();
 
         public static void InitState(int seed) { rng = new System.Random(seed); }
-        public static int seed { set { InitState(value); } }
         public static float value { get { return (float)rng.NextDouble(); } }
         public static int Range(int min, int max) { return max <= min ? min : rng.Next(min, max); }
         public static float Range(float min, float max) { return min + (float)rng.NextDouble() * (max - min); }
-        public static Vector2 insideUnitCircle { get { float a = Range(0f, Mathf.PI * 2f), r = Mathf.Sqrt(value); return new Vector2(Mathf.Cos(a) * r, Mathf.Sin(a) * r); } }
     }
 
     public static class LayerMask
@@ -373,31 +329,23 @@ namespace UnityEngine
             return layers.IndexOf(name);
         }
 
-        public static string LayerToName(int layer) { return layer >= 0 && layer < layers.Count ? layers[layer] : ""; }
     }
 
     public static class Gizmos
     {
         public static Color color { get; set; }
         public static void DrawLine(Vector3 from, Vector3 to) { }
-        public static void DrawSphere(Vector3 center, float radius) { }
     }
 
     /// <summary>No network here: a download finishes at once with an empty body; a picture is a blank texture.</summary>
-    public class WWW : IDisposable
+    public class WWW
     {
         public WWW(string url)
         {
-            this.url = url;
         }
 
-        public string url { get; private set; }
         public string error { get; private set; }
         public bool isDone { get { return true; } }
-        public float progress { get { return 1f; } }
-        public string text { get { return ""; } }
-        public byte[] bytes { get { return new byte[0]; } }
         public Texture2D texture { get { return new Texture2D(2, 2); } }
-        public void Dispose() { }
     }
 }

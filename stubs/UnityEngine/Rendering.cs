@@ -8,45 +8,23 @@ namespace UnityEngine
     {
         public virtual int width { get; set; } = 2;
         public virtual int height { get; set; } = 2;
-        public FilterMode filterMode { get; set; }
-        public TextureWrapMode wrapMode { get; set; }
     }
 
-    public enum FilterMode { Point, Bilinear, Trilinear }
-    public enum TextureWrapMode { Repeat, Clamp }
 
     public class Texture2D : Texture
     {
         public Texture2D(int width, int height) { this.width = width; this.height = height; }
-        public void Apply() { }
-        public bool LoadImage(byte[] data) { return true; }
     }
 
     public class Sprite : Object
     {
-        public Rect rect { get; set; } = new Rect(0, 0, 2, 2);
-        public Texture2D texture { get; set; } = new Texture2D(2, 2);
-        public Bounds bounds { get; set; }
-    }
-
-    public class Shader : Object
-    {
-        public static Shader Find(string name) { return new Shader { name = name }; }
     }
 
     public class Material : Object
     {
         public Material() { }
-        public Material(Material source) { this.color = source.color; this.mainTexture = source.mainTexture; this.shader = source.shader; }
-        public Material(Shader shader) { this.shader = shader; }
         public Color color { get; set; } = Color.white;
         public Texture mainTexture { get; set; }
-        public Shader shader { get; set; }
-        public int renderQueue { get; set; }
-        public void SetColor(string propertyName, Color value) { this.color = value; }
-        public Color GetColor(string propertyName) { return this.color; }
-        public void SetFloat(string propertyName, float value) { }
-        public void SetTexture(string propertyName, Texture value) { this.mainTexture = value; }
     }
 
     public class Renderer : Component
@@ -55,11 +33,6 @@ namespace UnityEngine
         public bool enabled { get; set; } = true;
         public Material material { get { return this.materialValue ?? (this.materialValue = new Material()); } set { this.materialValue = value; } }
         public Material sharedMaterial { get { return this.material; } set { this.material = value; } }
-        public Material[] materials { get { return new[] { this.material }; } set { this.material = value.FirstOrDefault(); } }
-        public int sortingOrder { get; set; }
-        public string sortingLayerName { get; set; }
-        public Bounds bounds { get { return new Bounds(this.transform.position, this.transform.lossyScale); } }
-        public bool isVisible { get { return this.enabled && this.gameObject.activeInHierarchy; } }
     }
 
     public class MeshRenderer : Renderer
@@ -68,7 +41,6 @@ namespace UnityEngine
 
     public class SpriteRenderer : Renderer
     {
-        public Sprite sprite { get; set; }
         public Color color { get; set; } = Color.white;
     }
 
@@ -77,7 +49,6 @@ namespace UnityEngine
     {
         public string text { get; set; } = "";
         public Color color { get; set; } = Color.white;
-        public int fontSize { get; set; }
     }
 
     public class GUIElement : Behaviour
@@ -87,16 +58,12 @@ namespace UnityEngine
     public class GUITexture : GUIElement
     {
         public Color color { get; set; } = Color.gray;
-        public Texture texture { get; set; }
     }
 
     public class GUIText : GUIElement
     {
-        public string text { get; set; } = "";
         public Color color { get; set; } = Color.white;
     }
-
-    public enum CameraClearFlags { Skybox = 1, SolidColor = 2, Depth = 3, Nothing = 4 }
 
     /// <summary>An orthographic camera: screen, viewport and world points map onto each other by its position and size.</summary>
     public class Camera : Behaviour
@@ -110,22 +77,8 @@ namespace UnityEngine
             }
         }
 
-        public static Camera current { get { return main; } }
-        public static Camera[] allCameras { get { return FindObjectsOfType<Camera>(); } }
-
         public float aspect { get { return Screen.width / (float)Screen.height; } }
-        public bool orthographic { get; set; } = true;
         public float orthographicSize { get; set; } = 1f;
-        public float fieldOfView { get; set; } = 60f;
-        public float depth { get; set; }
-        public int cullingMask { get; set; } = -1;
-        public Color backgroundColor { get; set; }
-        public CameraClearFlags clearFlags { get; set; }
-        public float nearClipPlane { get; set; } = 0.3f;
-        public float farClipPlane { get; set; } = 1000f;
-        public Rect rect { get; set; } = new Rect(0, 0, 1, 1);
-        public int pixelWidth { get { return Screen.width; } }
-        public int pixelHeight { get { return Screen.height; } }
 
         public Vector3 ViewportToWorldPoint(Vector3 p)
         {
@@ -140,15 +93,10 @@ namespace UnityEngine
         }
 
         public Vector3 ScreenToWorldPoint(Vector3 p) { return this.ViewportToWorldPoint(new Vector3(p.x / Screen.width, p.y / Screen.height, p.z)); }
-        public Vector3 WorldToScreenPoint(Vector3 p) { Vector3 v = this.WorldToViewportPoint(p); return new Vector3(v.x * Screen.width, v.y * Screen.height, v.z); }
-        public Vector3 ScreenToViewportPoint(Vector3 p) { return new Vector3(p.x / Screen.width, p.y / Screen.height, p.z); }
-        public Vector3 ViewportToScreenPoint(Vector3 p) { return new Vector3(p.x * Screen.width, p.y * Screen.height, p.z); }
     }
 
     public class Collider : Behaviour
     {
-        public Bounds bounds { get { return new Bounds(this.transform.position, this.transform.lossyScale); } }
-        public bool isTrigger { get; set; }
     }
 
     public class BoxCollider : Collider
@@ -157,41 +105,18 @@ namespace UnityEngine
         public Vector3 center { get; set; }
     }
 
-    public class BoxCollider2D : Collider
-    {
-        public Vector2 size { get; set; } = Vector2.one;
-        public Vector2 offset { get; set; }
-    }
-
     public class ParticleSystem : Component
     {
-        private float startedAt = float.NegativeInfinity;
-
         public float duration { get; set; } = 1f;
-        public bool loop { get; set; }
         public Color startColor { get; set; } = Color.white;
-        public float startSize { get; set; } = 1f;
-        public float startLifetime { get; set; } = 1f;
-        public float playbackSpeed { get; set; } = 1f;
-        public bool isPlaying { get { return this.loop ? this.startedAt > float.NegativeInfinity : Time.time < this.startedAt + this.duration; } }
-        public bool isStopped { get { return !this.isPlaying; } }
-        public int particleCount { get { return this.isPlaying ? 1 : 0; } }
 
-        public void Play() { this.Play(true); }
-        public void Play(bool withChildren) { this.startedAt = Time.time; }
-        public void Stop() { this.Stop(true); }
-        public void Stop(bool withChildren) { this.startedAt = float.NegativeInfinity; }
-        public void Clear() { }
-        public void Emit(int count) { this.Play(); }
-        public bool IsAlive() { return this.isPlaying; }
-        public bool IsAlive(bool withChildren) { return this.isPlaying; }
+        public void Play() { }
+        public void Stop() { }
     }
 
     public class AudioClip : Object
     {
         public float length { get; set; } = 1f;
-        public int samples { get { return (int)(this.length * this.frequency); } }
-        public int frequency { get; set; } = 44100;
     }
 
     /// <summary>Plays nothing: keeps the clip, volume and play state, and reports a clip as playing for its length.</summary>
@@ -204,9 +129,7 @@ namespace UnityEngine
         public float volume { get; set; } = 1f;
         public float pitch { get; set; } = 1f;
         public bool loop { get; set; }
-        public bool mute { get; set; }
         public bool playOnAwake { get; set; } = true;
-        public int priority { get; set; } = 128;
 
         public float time
         {
@@ -226,35 +149,18 @@ namespace UnityEngine
         }
 
         public void Play() { this.pausedAt = -1f; this.startedAt = Time.realtimeSinceStartup; }
-        public void Play(ulong delay) { this.Play(); }
         public void PlayDelayed(float delay) { this.pausedAt = -1f; this.startedAt = Time.realtimeSinceStartup + delay; }
-        public void PlayScheduled(double time) { this.PlayDelayed((float)(time - AudioSettings.dspTime)); }
-        public void PlayOneShot(AudioClip c, float volumeScale = 1f) { }
         public void Stop() { this.pausedAt = -1f; this.startedAt = float.NegativeInfinity; }
         public void Pause() { if (this.isPlaying) this.pausedAt = this.time; }
         public void UnPause() { if (this.pausedAt >= 0) { this.startedAt = Time.realtimeSinceStartup - this.pausedAt; this.pausedAt = -1f; } }
     }
 
-    public static class AudioSettings
-    {
-        public static double dspTime { get { return Time.realtimeSinceStartup; } }
-    }
-
-    public class AudioListener : Behaviour
-    {
-        public static float volume { get; set; } = 1f;
-        public static bool pause { get; set; }
-    }
-
-    public enum WrapMode { Default = 0, Once = 1, Clamp = 1, Loop = 2, PingPong = 4, ClampForever = 8 }
+    public enum WrapMode { Default = 0, Loop = 2, PingPong = 4, ClampForever = 8 }
 
     public sealed class AnimationEvent
     {
         public float time { get; set; }
         public string functionName { get; set; } = "";
-        public string stringParameter { get; set; } = "";
-        public float floatParameter { get; set; }
-        public int intParameter { get; set; }
         public Object objectReferenceParameter { get; set; }
     }
 
@@ -263,13 +169,10 @@ namespace UnityEngine
         private readonly List<AnimationEvent> eventList = new List<AnimationEvent>();
 
         public float length { get; set; } = 0.5f;
-        public float frameRate { get; set; } = 30f;
         public WrapMode wrapMode { get; set; }
-        public bool legacy { get; set; } = true;
         /// <summary>The clip's events in time order.</summary>
         public AnimationEvent[] events { get { return this.eventList.ToArray(); } set { this.eventList.Clear(); this.eventList.AddRange(value.OrderBy(e => e.time)); } }
         public void AddEvent(AnimationEvent e) { this.eventList.Insert(this.eventList.Count(x => x.time <= e.time), e); }
-        public void SampleAnimation(GameObject go, float time) { }
     }
 
     public class AnimationState
@@ -286,13 +189,13 @@ namespace UnityEngine
         public WrapMode wrapMode { get; set; }
     }
 
-    public enum PlayMode { StopSameLayer = 0, StopAll = 4 }
+    public enum PlayMode { StopSameLayer = 0 }
 
     /// <summary>
     /// Legacy animation: no curves are sampled; a clip counts as playing for its length, and its events
     /// reach the object's scripts as messages once their time has passed.
     /// </summary>
-    public class Animation : MonoBehaviour, System.Collections.IEnumerable
+    public class Animation : MonoBehaviour
     {
         // A copy of the object shares the clips' states, as a prefab's copies share its clip list.
         [SerializeField] private List<AnimationState> states = new List<AnimationState>();
@@ -303,7 +206,6 @@ namespace UnityEngine
         public AnimationClip clip { get; set; }
         public bool playAutomatically { get; set; } = true;
         public WrapMode wrapMode { get; set; }
-        public bool animatePhysics { get; set; }
 
         public AnimationState this[string name] { get { return this.GetState(name); } }
 
@@ -321,11 +223,8 @@ namespace UnityEngine
             this.states.Add(new AnimationState(c, name));
         }
 
-        public void RemoveClip(string name) { this.states.RemoveAll(x => x.name == name); }
-        public int GetClipCount() { return this.states.Count; }
 
         public bool Play() { return this.clip != null && this.Play(this.clip.name); }
-        public bool Play(PlayMode mode) { return this.Play(); }
         public bool Play(string name, PlayMode mode = PlayMode.StopSameLayer)
         {
             AnimationState s = this.GetState(name);
@@ -351,8 +250,6 @@ namespace UnityEngine
             }
         }
 
-        public AnimationState CrossFade(string name, float fadeLength = 0.3f) { this.Play(name); return this.playing; }
-        public AnimationState PlayQueued(string name) { this.Play(name); return this.playing; }
 
         public bool isPlaying
         {
@@ -367,16 +264,7 @@ namespace UnityEngine
 
         public bool IsPlaying(string name) { return this.isPlaying && this.playing.name == name; }
         public void Stop() { this.playing = null; }
-        public void Stop(string name) { if (this.IsPlaying(name)) this.playing = null; }
         public void Rewind() { this.startedAt = Time.time; }
-        public void Rewind(string name) { this.Rewind(); }
         public void Sample() { }
-        public System.Collections.IEnumerator GetEnumerator() { return this.states.GetEnumerator(); }
-    }
-
-    public class Rigidbody : Component
-    {
-        public bool isKinematic { get; set; }
-        public Vector3 velocity { get; set; }
     }
 }

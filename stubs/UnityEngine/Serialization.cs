@@ -140,7 +140,7 @@ namespace UnityEngine
                 return Convert.ChangeType(json.GetDouble(), t);
             if (typeof(Object).IsAssignableFrom(t))
                 return json.ValueKind == JsonValueKind.String ? Resources.Load(json.GetString(), t) : null;
-            if (t == typeof(Vector2) || t == typeof(Vector3) || t == typeof(Vector4) || t == typeof(Color) || t == typeof(Quaternion) || t == typeof(Color32) || t == typeof(Rect))
+            if (t == typeof(Vector2) || t == typeof(Vector3) || t == typeof(Vector4) || t == typeof(Color) || t == typeof(Quaternion) || t == typeof(Color32))
                 return ReadStruct(json, t);
             if (t.IsArray)
             {

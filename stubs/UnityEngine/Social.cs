@@ -70,12 +70,8 @@ namespace UnityEngine.SocialPlatforms.GameCenter
 {
     public class GameCenterPlatform : Local
     {
-        /// <summary>The last value asked for: whether to show the system banner on completion.</summary>
-        public static bool CompletionBannerShown { get; private set; }
-
         public static void ShowDefaultAchievementCompletionBanner(bool value)
         {
-            CompletionBannerShown = value;
         }
     }
 }
@@ -92,11 +88,6 @@ namespace UnityEngine
         public static void ReportProgress(string achievementID, double progress, Action<bool> callback)
         {
             Active.ReportProgress(achievementID, progress, callback);
-        }
-
-        public static void ShowAchievementsUI()
-        {
-            Active.ShowAchievementsUI();
         }
     }
 }

@@ -4,7 +4,7 @@ using UnityEngine;
 
 public class iTween : MonoBehaviour
 {
-    public enum EaseType { linear, easeInQuad, easeOutQuad, easeInOutQuad, easeInSine, easeOutSine, easeInOutSine, easeInExpo, easeOutExpo, easeInOutExpo, easeOutBack, easeInBack, easeInOutBack, spring, punch }
+    public enum EaseType { linear, easeOutQuad, easeInOutSine, easeOutExpo, easeInOutExpo, easeOutBack, punch }
 
     private enum Kind { ScaleTo, ScaleFrom, ScaleBy, PunchScale, PunchRotation, ValueTo }
 
@@ -109,8 +109,6 @@ public class iTween : MonoBehaviour
         {
             case EaseType.linear:
                 return t;
-            case EaseType.easeInQuad:
-                return t * t;
             case EaseType.easeOutQuad:
                 return t * (2f - t);
             case EaseType.easeInOutSine:
