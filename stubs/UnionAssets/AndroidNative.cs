@@ -77,8 +77,6 @@ namespace UnionAssets.FLE
         /// <summary>The handlers added, by event name.</summary>
         public Dictionary<string, List<Action>> Listeners { get; } = new Dictionary<string, List<Action>>();
 
-        public bool OneSignalStarted { get; private set; }
-
         public string registrationId { get; private set; } = string.Empty;
 
         public string lastMessage { get; private set; } = string.Empty;
@@ -93,7 +91,6 @@ namespace UnionAssets.FLE
 
         public void InitOneSignalNotifications()
         {
-            this.OneSignalStarted = true;
         }
     }
 
