@@ -182,9 +182,6 @@ namespace UnityEngine
         public string name { get; private set; }
         public float time { get; set; }
         public float speed { get; set; } = 1f;
-        public float normalizedTime { get; set; }
-        public float weight { get; set; } = 1f;
-        public bool enabled { get; set; }
         public float length { get { return this.clip.length; } }
         public WrapMode wrapMode { get; set; }
     }
