@@ -19,7 +19,7 @@ namespace Game.Tests
         }
 
         /// <summary>Once the purchase confirmation shows, its confirm and then its OK.</summary>
-        private static void Confirm()
+        internal static void Confirm()
         {
             PurchaseConfirmationPanel confirm = GlobalController.Instance.PurchaseConfirmationPanel;
             TestGame.RunUntil(() => confirm.IsShowing);

@@ -187,11 +187,7 @@ namespace Game.Tests
             TestGame.RunUntil(() => MapTests.Showing(outOfHearts));
             TestGame.Run(15);
             TestGame.Tap(outOfHearts, "offStock");
-            PurchaseConfirmationPanel confirm = Map.PurchaseConfirmationPanel;
-            TestGame.RunUntil(() => confirm.IsShowing);
-            TestGame.Run(15);
-            TestGame.Tap(confirm, "preConfirmation");
-            TestGame.Tap(confirm, "postConfirmation");
+            BoosterTests.Confirm();
             TestGame.RunUntil(() => MapTests.Showing(outOfHearts));
             TestGame.Run(15);
 

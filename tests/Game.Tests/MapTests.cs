@@ -130,11 +130,7 @@ namespace Game.Tests
             TestGame.RunUntil(() => info.IsShowing);
             TestGame.Run(15);
             TestGame.Tap(info, "offStock");
-            PurchaseConfirmationPanel confirm = MapSceneController.Instance.PurchaseConfirmationPanel;
-            TestGame.RunUntil(() => confirm.IsShowing);
-            TestGame.Run(15);
-            TestGame.Tap(confirm, "preConfirmation");
-            TestGame.Tap(confirm, "postConfirmation");
+            BoosterTests.Confirm();
             TestGame.RunUntil(() => Showing(intro));
             TestGame.Run(15);
             TestGame.Tap(intro, "OnPressPlay");
