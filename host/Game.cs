@@ -3,7 +3,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using UnityEngine;
 
 namespace Host
@@ -78,7 +77,7 @@ namespace Host
         /// </summary>
         public static UIButton Link(MonoBehaviour owner, string handler, string field = null)
         {
-            object held = field == null ? null : Serialization.SerializedFields(owner.GetType()).First(f => f.Name == field).GetValue(owner);
+            object held = field == null ? null : MapScene.Get<object>(owner, field);
             GameObject go = held as GameObject ?? (held as Component)?.gameObject;
             if (go == null && field != null)
                 return null;
@@ -100,8 +99,7 @@ namespace Host
             foreach (Panel panel in All<Panel>().ToList())
             {
                 // The modal collider lies beside the panel, out of the buttons that pop in with it.
-                Collider modal = (Collider)typeof(Panel).GetField("modalCollider", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(panel);
-                modal?.transform.SetParent(panel.transform.parent, false);
+                MapScene.Get<Collider>(panel, "modalCollider")?.transform.SetParent(panel.transform.parent, false);
                 Link(panel, "OnClickedOutsidePanel", "modalCollider");
                 string close = new[] { "OnPressClose", "OnPressCancel" }.FirstOrDefault(h => panel.GetType().GetMethod(h) != null) ?? "Hide";
                 Link(panel, close, "closeButton");

@@ -35,7 +35,7 @@ namespace Game.Tests
             Assert.Same(pause, CurrentPanel);
             Assert.False(objectives.IsShowing);
 
-            pause.Hide();
+            TestGame.Tap(pause, "closeButton");
             TestGame.Run(30);
             Assert.Same(objectives, CurrentPanel);
             Assert.True(objectives.IsShowing && MainSceneController.Instance.BottomPanel.IsShowing);
@@ -65,7 +65,7 @@ namespace Game.Tests
         [Fact]
         public void QuittingFromPauseFailsTheLevel()
         {
-            UICamera.Click(Pause().Content.transform.Find("Quit").gameObject);
+            TestGame.Tap(Pause(), "Quit");
             LevelFailedPanel failed = MainSceneController.Instance.LevelFailedPanel;
             TestGame.RunUntil(() => CurrentPanel == failed && failed.Content.activeSelf);
             TestGame.AssertNoExceptions();
@@ -74,7 +74,7 @@ namespace Game.Tests
         [Fact]
         public void TheTutorialsMenuPagesThroughTheMechanicsAndClosesBackToThePauseMenu()
         {
-            UICamera.Click(Pause().Content.transform.Find("Tutorials").gameObject);
+            TestGame.Tap(Pause(), "Tutorials");
             TestGame.Run(30);
             Tutorial tutorial = GamePlay.Instance.IngameTutorial.TutorialPanels;
             UILabel name = Field<UILabel>(tutorial, "tutorialName");
@@ -83,15 +83,15 @@ namespace Game.Tests
             Assert.Equal("Match three", name.text);
             Assert.False(Field<GameObject>(tutorial, "backButton").activeSelf);
 
-            UICamera.Click(Field<GameObject>(tutorial, "nextButton"));
-            UICamera.Click(Field<GameObject>(tutorial, "nextButton"));
+            TestGame.Tap(tutorial, "nextButton");
+            TestGame.Tap(tutorial, "nextButton");
             Assert.Equal("Confetti", name.text);
             Assert.Equal("Tutorial_Confetti", sprite.spriteName);
-            UICamera.Click(Field<GameObject>(tutorial, "backButton"));
+            TestGame.Tap(tutorial, "backButton");
             Assert.Equal("Tutorial_VerticalMatch", sprite.spriteName);
             Assert.True(Field<GameObject>(tutorial, "backButton").activeSelf);
 
-            tutorial.Hide();
+            TestGame.Tap(tutorial, "closeButton");
             TestGame.Run(60);
             Assert.Same(MainSceneController.Instance.PausePanel, CurrentPanel);
             Assert.True(MainSceneController.Instance.PausePanel.IsShowing);
