@@ -72,10 +72,10 @@ namespace Host
         }
 
         /// <summary>
-        /// A tap on the owner's button calls its handler, as a scene file links them: the button is the object the
+        /// A tap on the owner's button calls its handler (the target's, if given), as a scene file links them: the button is the object the
         /// field holds (none when the scene leaves it empty), or, with no field, a new one; a panel's buttons lie under its content.
         /// </summary>
-        public static UIButton Link(MonoBehaviour owner, string handler, string field = null)
+        public static UIButton Link(MonoBehaviour owner, string handler, string field = null, MonoBehaviour target = null)
         {
             object held = field == null ? null : MapScene.Get<object>(owner, field);
             GameObject go = held as GameObject ?? (held as Component)?.gameObject;
@@ -89,11 +89,11 @@ namespace Host
             UIButton button = go.GetComponent<UIButton>() ?? go.AddComponent<UIButton>();
             if (go.GetComponent<Collider>() == null)
                 go.AddComponent<BoxCollider>();
-            button.onClick.Add(new EventDelegate(owner, handler));
+            button.onClick.Add(new EventDelegate(target ?? owner, handler));
             return button;
         }
 
-        /// <summary>Each panel's modal collider taps outside it; its close button closes it (cancelling where it can); a reward pane's button earns its prize.</summary>
+        /// <summary>Each panel's modal collider taps outside it; its close button closes it (cancelling where it can); a reward pane, in its panel's content, earns its prize.</summary>
         private static void LinkPanels()
         {
             foreach (Panel panel in All<Panel>().ToList())
@@ -105,7 +105,11 @@ namespace Host
                 Link(panel, close, "closeButton");
             }
             foreach (RewardPane pane in All<RewardPane>().ToList())
+            {
+                if (pane.transform.parent.GetComponent<Panel>() is Panel owner)
+                    pane.transform.SetParent(owner.Content.transform, false);
                 Link(pane, "OnPressEarn", "earnButton");
+            }
         }
 
         /// <summary>Hands the scenes to the engine stand-in and loads the Loading scene.</summary>

@@ -217,6 +217,11 @@ namespace Host
             Game.Link(scene.LevelFailedPanel, "OnPressReturnToMap", "withoutHearts");
             Game.Link(scene.NoMoreMovesPanel, "OnPressKeepPlaying", "keepPlayingPane");
             Game.Link(scene.NoMoreMovesPanel, "OnPressEndGame");
+            // The in-game tutorial's panel button moves its plays on; the tutorial, its balloon and its animal lie over the HUD.
+            TutorialInGame tutorial = scene.Gameplay.IngameTutorial;
+            Game.Link(tutorial.TutorialPanels, "ProcessTutorialPanelButtonAction", "inGameTutorialButton", tutorial);
+            foreach (Panel overlay in new[] { tutorial, MapScene.Get<Panel>(tutorial, "balloon"), MapScene.Get<Panel>(tutorial, "animalPopup") })
+                MapScene.Set(overlay, "modal", false);
         }
     }
 }

@@ -67,6 +67,7 @@ public class AndroidBackButtonHandler : MonoBehaviour
                         break;
                     case SceneType.MapScreen:
                         // if no panel is open, go back to the title screen
+                        Singleton<SoundManager>.Instance.Crossfade(AudioType.MapMusic, AudioType.None, 2f);
                         globalController.LoadIntroScene();
                         break;
                 }

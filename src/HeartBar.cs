@@ -27,6 +27,7 @@ public class HeartBar : MonoBehaviour
 	public void AddHeart()
 	{
 		LifeData.AddLife(true, true);
+		UpdateHearts();
 	}
 
 	void Awake()

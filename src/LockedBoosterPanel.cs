@@ -26,7 +26,7 @@ public class LockedBoosterPanel : Panel
     
     private static string ValidateBooster(ParsePurchasableItem item)
     {
-        if (item.Type == MiniGamePrizeType.X5ExtraMoves && GamePlay.CurrentLevelData.Mode != GameMode.MoveLimit)
+        if (item.Type == MiniGamePrizeType.X5ExtraMoves && GamePlay.CurrentLevelData != null && GamePlay.CurrentLevelData.Mode != GameMode.MoveLimit)
         {
             return Localization.Get(unusableItemDescriptionKey);
         }

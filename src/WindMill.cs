@@ -357,6 +357,11 @@ public class WindMill : MiniGame
             ingameObjectivePanel.LockedInterfaceLock = false;
             ingameObjectivePanel.SetLockedInterface(false, true);
         }
+        else
+        {
+            // the level completes: Stop opened input, which stays closed while the moves left turn into bombs
+            InputFlags.BlockedInput = true;
+        }
         
         if ((Settings.Instance.LaunchTutorials() && GamePlay.CurrentLevelData.LevelNumber == 14))
         {

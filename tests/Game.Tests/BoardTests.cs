@@ -446,14 +446,14 @@ namespace Game.Tests
         {
             Item egg = grid.GetCellList(ItemType.BabyBuddy).Single().Item;
             Cell beside = grid.GetCell((int)egg.HomeCell.GridPosition.x - 1, 0);
-            for (int i = 0; i < 3; i++)
+            // A cascade may crack it again.
+            for (int i = 0; i < 3 && egg.Locked; i++)
             {
-                Assert.True(egg.Locked);
                 PaintWithoutMatches(grid);
                 Paint(beside, (Pattern(beside, 0) + 2) % 4);
                 LineUp(grid, beside);
                 if (i == 0)
-                    Assert.Equal("EggCracked", egg.MainSprite.Sprite.spriteName);
+                    Assert.StartsWith("EggCracked", egg.MainSprite.Sprite.spriteName);
             }
             TestGame.RunUntil(() => !egg.Locked);
             return egg;

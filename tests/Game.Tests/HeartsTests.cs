@@ -77,20 +77,25 @@ namespace Game.Tests
         [Fact]
         public void ALifeComesBackAfterTheRefillPeriod()
         {
-            GoToMap(IntroTests.StartAtIntro());
-            SetLives(3);
+            Intro intro = IntroTests.StartAtIntro();
+            SetLives(4);
+            GoToMap(intro);
+            // The bar's five hearts: the missing one carved, then filled when the timer brings it.
+            Heart[] hearts = Map.HeartSystem.GetComponentsInChildren<Heart>(true).Take(5).ToArray();
+            Assert.Equal("Heart_Carved", hearts[4].GetComponent<UISprite>().spriteName);
             Engine.FrameStep = 10f;
             try
             {
                 TestGame.Run(170);
-                Assert.Equal(3, Users.CurrentUser.LifeData.CurrentLives);
+                Assert.Equal(4, Users.CurrentUser.LifeData.CurrentLives);
                 TestGame.Run(20);
             }
             finally
             {
                 Engine.FrameStep = 1f / 30f;
             }
-            Assert.Equal(4, Users.CurrentUser.LifeData.CurrentLives);
+            Assert.Equal(5, Users.CurrentUser.LifeData.CurrentLives);
+            Assert.All(hearts, h => Assert.Equal("Heart", h.GetComponent<UISprite>().spriteName));
             TestGame.AssertNoExceptions();
         }
 

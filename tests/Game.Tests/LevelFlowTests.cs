@@ -85,6 +85,26 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void ADragRightAfterTheWindmillsPrizeOnAWonLevelStillEndsOnTheCompletePanel()
+        {
+            Grid grid = BoardTests.StartLevel(5);
+            foreach (Mission mission in GamePlay.CurrentLevelData.MainMissions)
+                MissionManager.Instance.AddScore(mission.Amount, mission.Type);
+            MissionManager.Instance.AddScore(9000, MissionType.Score);
+            GamePlay.Instance.StartCoroutine(GamePlay.Instance.CheckObjectives());
+            BonusPrizePanel prize = BoosterTests.StopTheWindmill();
+            TestGame.Run(30);
+            TestGame.Tap(prize, "closeButton");
+            TestGame.Run(30);
+
+            Item item = grid.GetCellList(ItemType.ColorItem).First(c => c.Item.Draggable).Item;
+            BoardTests.Hold(item, Vector2.right, 1);
+            UICamera.Release(item.MainSprite.gameObject);
+            TestGame.RunUntil(() => CurrentPanel == MainSceneController.Instance.LevelCompletePanel, 1800);
+            TestGame.AssertNoExceptions();
+        }
+
+        [Fact]
         public void RunningOutOfMovesFailsAndRetryCostsALife()
         {
             Grid grid = BoardTests.StartLevel(1);

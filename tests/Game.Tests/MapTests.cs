@@ -53,6 +53,13 @@ namespace Game.Tests
             Assert.True(Showing(intro));
             Assert.Equal(1, GlobalController.Instance.CurrentLevel);
             Assert.Equal("1000", Field<UILabel>(intro, "targetScoreLabel").text);
+            // Its mission's info opens over it and closes by its button.
+            Tutorial info = MapSceneController.Instance.TutorialPanel;
+            TestGame.Tap(intro, "missionIcon");
+            TestGame.RunUntil(() => info.IsShowing);
+            TestGame.Run(15);
+            TestGame.Tap(info, "inGameTutorialButton");
+            TestGame.RunUntil(() => !info.IsShowing && Showing(intro));
 
             TestGame.Tap(intro, "OnPressPlay");
             TestGame.RunUntil(() => Application.loadedLevelName == "Main");
@@ -99,6 +106,12 @@ namespace Game.Tests
 
             Input.PressKey(KeyCode.Escape);
             TestGame.RunUntil(() => Application.loadedLevelName == "Intro");
+            // The map music faded out: back on the map, one plays.
+            TestGame.Run(60);
+            TestGame.Tap(Object.FindObjectOfType<Intro>(), "Play");
+            TestGame.RunUntil(() => Application.loadedLevelName == "Map Screen");
+            TestGame.Run(150);
+            Assert.Single(SoundManager.Instance.FindPlaying(AudioType.MapMusic));
         }
 
         [Fact]
@@ -111,6 +124,22 @@ namespace Game.Tests
 
             UISprite[] stars = Field<UISprite[]>(MapSceneController.Instance.LevelIntroPanel, "stars");
             Assert.Equal(new[] { "Star", "Star", "Star_Carved" }, stars.Select(s => s.spriteName));
+            TestGame.AssertNoExceptions();
+        }
+
+        [Fact]
+        public void ANewPlayerTappingTheLockedFiveMovesInTheLevelIntroSeesItLocked()
+        {
+            // No level played yet, as on a fresh start.
+            typeof(GamePlay).GetProperty("CurrentLevelData").SetValue(null, null);
+            ActualMap map = StartAtMap();
+            UICamera.Click(map.Buttons[0].gameObject);
+            LevelIntroPanel intro = MapSceneController.Instance.LevelIntroPanel;
+            TestGame.RunUntil(() => Showing(intro));
+            TestGame.Run(15);
+
+            TestGame.Tap(intro.GetComponentsInChildren<StoreItem>().Single(i => i.name == "ExtraMoves"), "buyButton");
+            TestGame.RunUntil(() => GlobalController.Instance.LockedBoosterPanel.IsShowing);
             TestGame.AssertNoExceptions();
         }
 

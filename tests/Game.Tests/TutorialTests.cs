@@ -48,6 +48,16 @@ namespace Game.Tests
             TestGame.Tap(Tutorial, "modalCollider");
             TestGame.RunUntil(() => !Tutorial.Activated && !InputFlags.BlockedInput, 90);
             Assert.DoesNotContain(grid.CellList, c => c.Item.LockedByTutorial);
+
+            // The HUD is back: its pause button and the back key open the pause menu.
+            SettingsPanel pause = MainSceneController.Instance.PausePanel;
+            TestGame.Tap(MainSceneController.Instance.IngameObjectivePanel, "OnPressPause");
+            TestGame.RunUntil(() => pause.IsShowing, 60);
+            TestGame.Tap(pause, "closeButton");
+            TestGame.RunUntil(() => !pause.IsShowing, 60);
+            TestGame.Run(30);
+            Input.PressKey(KeyCode.Escape);
+            TestGame.RunUntil(() => pause.IsShowing, 60);
             TestGame.AssertNoExceptions();
         }
 
@@ -79,7 +89,7 @@ namespace Game.Tests
             {
                 TestGame.RunUntil(() => Tutorial.TutorialPanels.IsShowing, 600);
                 Assert.Equal(Localization.Get("TutorialPanel." + panel + ".Description"), PanelText);
-                Tutorial.ProcessTutorialPanelButtonAction();
+                TestGame.Tap(Tutorial.TutorialPanels, "inGameTutorialButton");
             }
             TestGame.RunUntil(() => !Tutorial.Activated && !InputFlags.BlockedInput);
             TestGame.AssertNoExceptions();
@@ -93,7 +103,7 @@ namespace Game.Tests
             Assert.Equal(Localization.Get("TutorialPanel.BabyBuddy1.Description"), PanelText);
             Assert.True(InputFlags.BlockedInput);
 
-            Tutorial.ProcessTutorialPanelButtonAction();
+            TestGame.Tap(Tutorial.TutorialPanels, "inGameTutorialButton");
             TestGame.RunUntil(() => !Tutorial.Activated && !InputFlags.BlockedInput);
             Assert.False(Tutorial.TutorialPanels.IsShowing);
 
