@@ -208,7 +208,7 @@ namespace Host
             MapScene.Set(hud, "closeOnOutsideClick", false);
             Game.Link(hud, "OnPressPause");
             Game.Link(hud, "OnPressBooster", "boosterButton");
-            MapScene.Get<UIButton>(scene.Gameplay.MovesBar, "addMovesButton").onClick.Add(new EventDelegate(hud, "OnClickAddMoves"));
+            Game.Link(scene.Gameplay.MovesBar, "OnClickAddMoves", "addMovesButton", hud);
             Game.Link(scene.Gameplay.Minigames.Windmill, "TapToStop", "tapButtonCollider");
             Game.Link(scene.LevelCompletePanel, "OnPressNext");
             Game.Link(scene.LevelCompletePanel, "OnPressRetry");

@@ -26,7 +26,7 @@ namespace Game.Tests
         }
 
         /// <summary>From the intro (after a connect, if any) to the map screen.</summary>
-        private static void GoToMap(Intro intro)
+        internal static void GoToMap(Intro intro)
         {
             TestGame.Tap(intro, "Play");
             TestGame.RunUntil(() => Application.loadedLevelName == "Map Screen" && MapSceneController.Instance != null);

@@ -108,9 +108,7 @@ namespace Game.Tests
             TestGame.RunUntil(() => Application.loadedLevelName == "Intro");
             // The map music faded out: back on the map, one plays.
             TestGame.Run(60);
-            TestGame.Tap(Object.FindObjectOfType<Intro>(), "Play");
-            TestGame.RunUntil(() => Application.loadedLevelName == "Map Screen");
-            TestGame.Run(150);
+            HeartsTests.GoToMap(Object.FindObjectOfType<Intro>());
             Assert.Single(SoundManager.Instance.FindPlaying(AudioType.MapMusic));
         }
 
