@@ -83,6 +83,7 @@ public class BabyBuddy : ItemBehaviour, IBreakable
 
 		hatched = false;
     hatching = false;
+		strength = 3;
 		ScoreValue = 1000;
 		RefreshSprite();
 	}
@@ -232,7 +233,7 @@ public class BabyBuddy : ItemBehaviour, IBreakable
 		
 		int currentPlayerBirds = MissionManager.GetPlayerMission(MissionType.ExpelBird).Amount;
 		
-		if (currentPlayerBirds < GamePlay.CurrentLevelData.BirdsNeeded - 1)
+		if (currentPlayerBirds < GamePlay.CurrentLevelData.BirdsNeeded)
 		{
 			// More birds are needed, queue a new egg
 			string itemType = 5.ToString();

@@ -42,9 +42,9 @@ public static class CardinalDirectionExtension
 
     public static CardinalDirection GetDirection(this Vector2 vector)
     {
-        // The vector is normalized first, so (0,3) matches (0,1). Array.IndexOf compares with
-        // exact equality and returns -1 when nothing matches.
-        int index = Array.IndexOf(offsets, vector.normalized);
+        // Both sides are normalized, so (0,3) matches (0,1) and (2,2) matches (1,1). Returns -1
+        // when nothing matches.
+        int index = Array.FindIndex(offsets, offset => offset.normalized == vector.normalized);
         return (CardinalDirection)index;
     }
 

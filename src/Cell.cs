@@ -180,7 +180,7 @@ public class Cell : MonoBehaviour {
 
 		rule = null;
 		foreach (Cell perpendicular in perpendicularChain) {
-			if (ruleBook.Matches(Item.ContentType, perpendicular.Item.ContentType, out rule))
+			if (perpendicular.Item != null && ruleBook.Matches(Item.ContentType, perpendicular.Item.ContentType, out rule))
 				return perpendicular;
 		}
 
@@ -212,7 +212,7 @@ public class Cell : MonoBehaviour {
 				break;
 			
 			// Normal check if it matches
-			if (ruleBook.Matches(currentCell.Item.ContentType, possibleMatch.Item.ContentType, out rule)) {
+			if (possibleMatch.Item != null && ruleBook.Matches(currentCell.Item.ContentType, possibleMatch.Item.ContentType, out rule)) {
 				// Adjust minimum if forcing minimum matches
 				if (rule.Minimum > minimumMatches)
 					minimumMatches = rule.Minimum;
@@ -293,7 +293,7 @@ public class Cell : MonoBehaviour {
 					}
 
 					// Normal check if it matches
-					if (ruleBook.Matches(currentCell.Item.ContentType, possibleMatch.Item.ContentType, out rule)) {
+					if (possibleMatch.Item != null && ruleBook.Matches(currentCell.Item.ContentType, possibleMatch.Item.ContentType, out rule)) {
 						currentCell = possibleMatch;
 						possibleMatches.Add(currentCell);
 						

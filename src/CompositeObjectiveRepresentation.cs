@@ -30,7 +30,7 @@ public class CompositeObjectiveRepresentation : MonoBehaviour, IObjectiveReprese
             Debug.LogError("Not enough representations for the provided missions: " + this.representations.Length + " representations for " + missions.Length + " missions");
         }
         
-        for (int i = 0; i < missions.Length; i++)
+        for (int i = 0; i < missions.Length && i < this.representations.Length; i++)
         {
             this.representations[i].SetMissions(missions[i]);
         }

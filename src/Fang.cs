@@ -109,6 +109,7 @@ public class Fang : CompositeItem<Fang>
     Item.SetDraggingEnabled(false);
 
     ScoreValue = 9000;
+    currentState = FangState.Normal;
 		RefreshSprite();
     this.disposed = false;
 	}
@@ -227,11 +228,12 @@ public class Fang : CompositeItem<Fang>
   /// <summary>Defines the coroutine that will grow this fang</summary>
   private IEnumerator EatNeighbors()
   {
-		Singleton<GamePlay>.Instance.onMoveFinishedHandler += LaunchTutorial;
     List<Cell> edibleNeighbors = GetEdibleNeighbors();
 
     if (edibleNeighbors == null)
       yield break;
+
+		Singleton<GamePlay>.Instance.onMoveFinishedHandler += LaunchTutorial;
 
     currentState = FangState.Big;
     this.Item.ContentType = new ContentType(MainContentType.Fang, SubContentType.Typeless);
@@ -494,7 +496,7 @@ public class Fang : CompositeItem<Fang>
 	{
 		int currentPlayerLions = MissionManager.GetPlayerMission(MissionType.ExpelLion).Amount;
 		
-		if (currentPlayerLions < GamePlay.CurrentLevelData.LionsNeeded - 1)
+		if (this.Leader == this && currentPlayerLions < GamePlay.CurrentLevelData.LionsNeeded)
 		{
 			// More lions are needed, queue a new one
 			string itemType = 4.ToString();

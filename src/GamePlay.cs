@@ -376,6 +376,8 @@ public class GamePlay : Singleton<GamePlay>
             {
                 noMoreMovesPanel.Show();
             }
+
+            yield break;
         }
         else if (Singleton<GamePlay>.Instance.MovesRemaining >= 0
             && Singleton<MissionManager>.Instance.IsWin())

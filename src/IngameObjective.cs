@@ -38,8 +38,8 @@ public class IngameObjective : MonoBehaviour
         if (objectiveHeader != null)
         {
             this.objectiveHeader.color = new Color(Mathf.Clamp(color.r, 0, 157f / 255f),
-                                                   Mathf.Clamp(color.b, 0, 239f / 255f),
-                                                   Mathf.Clamp(color.g, 0, 227f / 255f),
+                                                   Mathf.Clamp(color.g, 0, 239f / 255f),
+                                                   Mathf.Clamp(color.b, 0, 227f / 255f),
                                                    color.a);
         }
         

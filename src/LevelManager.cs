@@ -235,7 +235,7 @@ public class LevelManager : MonoBehaviour
                     {
                         Debug.LogWarning("Bad column data on line " + row + " of level " + levelData.name);
                     }
-                    for (var c = 0; c < level.Columns; c++)
+                    for (var c = 0; c < level.Columns && c < elements.Length; c++)
                     {
                         level.Map[c, readRow] = elements[c].Trim();
                     }
@@ -264,7 +264,7 @@ public class LevelManager : MonoBehaviour
             }
             row++;
         }
-        if (readRow > 0)
+        if (readRow >= 0)
         {
             Debug.LogWarning("Missing row data on line " + row + " of level " + levelData.name);
         }

@@ -177,11 +177,9 @@ public class MovesBar : MonoBehaviour
 
 	public void StopAlarm()
 	{		
+		// The alarm's loop ends on its next step and puts the button back to its scale.
 		ongoingAlarm = false;
-        if (alarmEnumerator != null)
-        {
-            StopCoroutine(alarmEnumerator);
-        }
+        alarmEnumerator = null;
 	}
 
 	public void StopTimer()

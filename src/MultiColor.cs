@@ -89,7 +89,7 @@ public class MultiColor : ItemBehaviour
 				string spriteName = InputFlags.MovementOrientation == Orientation.Horizontal ? "Hor" : "Vert";
 				spriteName = actualTypeData.SpriteName + spriteName;
 
-				var colorItemItems = Grid.GetCellList(new ContentType(MainContentType.Color, group.GroupType.SubType), actualType);
+				var colorItemItems = Grid.GetCellList(new ContentType(MainContentType.Color, subType), actualType);
 				var bombIndirectMatch = new List<Cell>();
 				foreach (Cell cell in colorItemItems)
 				{

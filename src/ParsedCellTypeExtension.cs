@@ -38,6 +38,7 @@ public static class ParsedCellTypeExtension
 		if (!cellEnumType.TryGetValue(type, out etype))
 		{
 			Debug.LogError("ParsedCellType not defined: " + type);
+			etype = ParsedCellType.None;
 		}
 
 		return etype;

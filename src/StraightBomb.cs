@@ -79,7 +79,10 @@ public class StraightBomb : ItemBehaviour
 			SubContentType subType = (SubContentType)(int.Parse(parameters[0]) + 1);
 			this.Item.ContentType = new ContentType(MainContentType.Bomb, subType);
 			ContentTypeOverride = new ContentType(this.Item.ContentType);
-			Orientation = (Orientation)int.Parse(parameters[1]);
+			if (parameters.Length > 1)
+			{
+				Orientation = (Orientation)int.Parse(parameters[1]);
+			}
 		}
 	}
 

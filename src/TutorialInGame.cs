@@ -757,9 +757,9 @@ public class TutorialInGame : Panel
 
         yield return StartCoroutine(this.FadeScreen(1f, 0.5f));
 
-        this.ChangeDialogue();
-
         InputFlags.BlockedInput = false;
+
+        this.ChangeDialogue();
     }
 
     /// <summary>
@@ -905,7 +905,7 @@ public class TutorialInGame : Panel
             for (int i = 0; i < this.PlayInfo.Unlocked.Length; i++)
             {
                 unlockCell = this.grid.GetCell(this.PlayInfo.Unlocked[i]);
-                if (unlockCell)
+                if (unlockCell && unlockCell.Item != null)
                 {
                     unlockCell.Item.LockedByTutorial = false;
                 }

@@ -12,7 +12,7 @@ public class WeightedReference<T>
 
     public WeightedReference( T target, float weight )
     {
-        if ( this.weight < 0 )
+        if ( weight < 0 )
         {
             throw new ArgumentOutOfRangeException( "weight" );
         }

@@ -136,6 +136,14 @@ namespace Game.Tests
             List<MatchGroup> groups;
             Assert.False(grid.FindMatches(out groups));
             TestGame.AssertNoExceptions();
+
+            // A level file with a short row: warned of, its missing cell a hole.
+            TextAsset file = new TextAsset("ROWS 2\nCOLS 3\nMAP\n1 1 1\n1 1\n") { name = "99" };
+            LevelData level = (LevelData)typeof(LevelManager).GetMethod("LoadLevel", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic, null, new[] { typeof(TextAsset) }, null)
+                .Invoke(GlobalController.Instance.LevelManager, new object[] { file });
+            Assert.Equal("1", level.Map[1, 0]);
+            Assert.Null(level.Map[2, 0]);
+            Assert.Contains(Debug.History, e => e.Key == LogType.Warning && e.Value.StartsWith("Bad column data"));
         }
 
         [Fact]
@@ -285,6 +293,29 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void ABombsLineThroughAMultiColorMakesBombsOfItsColour()
+        {
+            Grid grid = StartLevel(3);
+            Cell multi = grid.GetCellList(ItemType.Multicolor).Single();
+            Cell bombCell = grid.GetCell(1, (int)multi.GridPosition.y);
+            PaintWithoutSpecialMatches(grid);
+            // A blue bomb across the multicolor's row, made as the end of a level makes them.
+            bombCell.Item.Type = ItemType.StraightBomb;
+            bombCell.Item.ContentType = new ContentType(MainContentType.Bomb, SubContentType.Blue);
+            bombCell.Item.GetBehaviour<StraightBomb>(ItemType.StraightBomb).Orientation = Orientation.Horizontal;
+            bombCell.Item.RefreshSprite();
+            int sameColour = grid.GetCellList(new ContentType(MainContentType.Color, SubContentType.Blue)).Count;
+            int score = Score;
+
+            LineUp(grid, bombCell);
+
+            // The multicolor hit by its line sets off every blue item as a bomb along the move: far more cells than the blue ones.
+            Assert.True(Score - score >= (3 + 2 * sameColour) * ScoreValues.Match, "score " + (Score - score));
+            Assert.Empty(grid.GetCellList(ItemType.Multicolor));
+            TestGame.AssertNoExceptions();
+        }
+
+        [Fact]
         public void ALotusSinksAsMatchesClearBelowItAndLeavesOnTheSouthArrows()
         {
             Grid grid = StartLevel(2);
@@ -310,6 +341,8 @@ namespace Game.Tests
         public void ThreeMatchesBesideAnEggHatchItAndTheBirdLeavesOnTheNorthArrows()
         {
             Grid grid = StartLevel(4);
+            // Two birds needed: the first one out queues the next egg.
+            GamePlay.CurrentLevelData.MainMissions.Find(m => m.Type == MissionType.ExpelBird).Amount = 2;
             Item egg = Hatch(grid);
             Assert.Equal("Idle_BabyBuddy0", egg.MainSprite.Sprite.spriteName);
 
@@ -327,7 +360,9 @@ namespace Game.Tests
             Drag(grid.GetCell(x, 1).Item, Vector2.up);
 
             Assert.Equal(1, MissionManager.GetPlayerMission(MissionType.ExpelBird).Amount);
-            Assert.Empty(grid.GetCellList(ItemType.BabyBuddy));
+            Item next = grid.GetCellList(ItemType.BabyBuddy).Single().Item;
+            Assert.True(next.Locked);
+            Assert.Equal("Egg", next.MainSprite.Sprite.spriteName);
             TestGame.AssertNoExceptions();
         }
 
@@ -335,6 +370,8 @@ namespace Game.Tests
         public void ALionEatsThreeNeighboursOnAMatchAndLeavesOnTheArrowsItIsSwipedOnto()
         {
             Grid grid = StartLevel(3);
+            // Two lions needed: the first one out queues the next.
+            GamePlay.CurrentLevelData.MainMissions.Find(m => m.Type == MissionType.ExpelLion).Amount = 2;
             Item lion = grid.GetCellList(ItemType.Fang).Single().Item;
             Assert.Equal(new Vector2(2, 3), lion.HomeCell.GridPosition);
             PaintWithoutSpecialMatches(grid);
@@ -354,7 +391,9 @@ namespace Game.Tests
 
             Assert.Equal(1, MissionManager.GetPlayerMission(MissionType.ExpelLion).Amount);
             Assert.True(Score >= 6 * ScoreValues.Match + 9000, "score " + Score);
-            Assert.Empty(grid.GetCellList(ItemType.Fang));
+            // One lion comes next, on the item the last one left: a new lion, it grows on its first drop.
+            Assert.Equal(4, grid.GetCellList(ItemType.Fang).Count);
+            Assert.Equal("LionFat", lion.MainSprite.Sprite.spriteName);
             TestGame.AssertNoExceptions();
         }
 
@@ -404,12 +443,15 @@ namespace Game.Tests
             int collectables = grid.GetCellList(ItemType.Collectable).Count;
             PaintWithoutSpecialMatches(grid);
             Paint(grid.GetCell(0, 0), 4);
+            // A queued bomb given its colour alone ("7:2 0").
+            GamePlay.CurrentLevelData.ItemQueue.AddToFront(new QueuedLevelItem("7:2", 0));
 
             LineUp(grid, grid.GetCell(0, 0));
 
             // Level 2's QUEUE line "11:6 1": a red collectable after one move.
             Assert.Equal(collectables + 1, grid.GetCellList(ItemType.Collectable).Count);
             Assert.Single(GamePlay.CurrentLevelData.ItemQueue);
+            Assert.Contains(grid.GetCellList(ItemType.StraightBomb), c => c.Item.ContentType.SubType == (SubContentType)3);
             TestGame.AssertNoExceptions();
         }
 
@@ -431,6 +473,11 @@ namespace Game.Tests
                 Paint(cell, (int)(cell.GridPosition.x + cell.GridPosition.y) % 4);
             List<Cell> possible;
             Assert.False(grid.HasPossibleMatches(out possible));
+            // A cell emptied in a cascade matches nothing and stops no scan.
+            Item taken = grid.GetCell(1, 1).Item;
+            grid.GetCell(1, 1).RemoveItem();
+            Assert.False(grid.HasPossibleMatches(out possible));
+            grid.GetCell(1, 1).Item = taken;
 
             Drag(grid.GetCell(0, 0).Item, Vector2.right);
 

@@ -21,7 +21,9 @@ namespace Game.Tests
         public void TheFirstLevelLetsOnlyItsScriptedRowSlideThenATapHandsTheBoardBack()
         {
             Grid grid = BoardTests.StartLevel(1, true);
-            TestGame.RunUntil(() => grid.GetCell(0, 0).Item.LockedByTutorial && !InputFlags.BlockedInput);
+            // Input opens once the first step is staged: only its row is free.
+            TestGame.RunUntil(() => Tutorial.Activated && !InputFlags.BlockedInput);
+            Assert.True(grid.GetCell(0, 0).Item.LockedByTutorial);
             Assert.False(grid.GetCell(0, 2).Item.LockedByTutorial);
             Assert.Equal(Localization.Get("Tutorial.Level1.Slide"), BalloonText);
 
