@@ -65,12 +65,12 @@ public class AchievementManager : MonoBehaviour
 
         if (userData.UnlockedLevel(20))
         {
-            RefreshAchievements(userData.CurrentLevel, new[] { AchievementType.BreakBarrier });
+            RefreshAchievements(21, new[] { AchievementType.BreakBarrier });
         }
 
         if (userData.UnlockedLevel(33))
         {
-            RefreshAchievements(userData.CurrentLevel, new[] { AchievementType.BreakBarrier });
+            RefreshAchievements(34, new[] { AchievementType.BreakBarrier });
         }
     }
 
@@ -175,6 +175,7 @@ public class AchievementManager : MonoBehaviour
 
     private void OnCurrentUserChanged(object sender, UserDataChangedArgs args)
     {
+        userManager.CurrentUser.UnregisterUserChangedListener(OnUserChanged);
         userManager.CurrentUser.RegisterUserChangedListener(OnUserChanged);
 
         if (args.User.CurrentLevel <= 0)
@@ -185,6 +186,12 @@ public class AchievementManager : MonoBehaviour
 
     private void OnUserChanged(object sender, UserDataChangedArgs args)
     {
+        if (!args.User.IsCurrentUser)
+        {
+            args.User.UnregisterUserChangedListener(OnUserChanged);
+            return;
+        }
+
         if (args.User.CurrentLevel <= 0)
             return;
 

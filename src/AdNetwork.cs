@@ -59,7 +59,7 @@ public abstract class AdNetwork<T> : MonoBehaviour where T : Game.AdRequest {
     public abstract bool IsReady(AdLocation location);
 
     protected virtual void OnCacheFail() {
-        if(this.currentCacheRetries > AdManager.MaxCacheRetries) {
+        if(this.currentCacheRetries >= AdManager.MaxCacheRetries) {
             Debug.Log(this.name + ": Cache Failed - Max Retries Reached");
             return;
         }

@@ -399,6 +399,7 @@ public class FacebookWrapper : MonoBehaviour
             }
 
             yield return null;
+            www = new WWW(url);
             i++;
         }
         while (i < maxTries);
@@ -514,6 +515,10 @@ public class FacebookWrapper : MonoBehaviour
 
     private void OnInvitableFriendsRetrieved(FBResult result)
     {
+        if (result.Error != null)
+        {
+            return;
+        }
         this.OnInvitableFriendsRetrieved(result.Text);
     }
 
@@ -659,7 +664,8 @@ public class FacebookWrapper : MonoBehaviour
     }
 
     /// <summary>
-    /// Refetches only invitable friends (up to 150) and replaces the current invitable list.
+    /// Refetches only invitable friends (up to 150) and, when the call succeeds, replaces the
+    /// current invitable list.
     /// </summary>
     public void RefreshInvitableFriends()
     {
@@ -748,15 +754,16 @@ public class FacebookWrapper : MonoBehaviour
     }
 
     /// <summary>
-    /// The text is parsed even when the call failed; the error is only logged afterwards.
+    /// A failed call is only logged; its text is not parsed.
     /// </summary>
     public void OnLoadedNotifications(FBResult result)
     {
-        OnLoadedNotifications(result.Text);
         if (result.Error != null)
         {
             Debug.Log("Error loading notifications!");
+            return;
         }
+        OnLoadedNotifications(result.Text);
     }
 
     /// <summary>
@@ -792,11 +799,16 @@ public class FacebookWrapper : MonoBehaviour
 
     private void OnRetrievedHeartControls(FBResult result)
     {
+        if (result.Error != null)
+        {
+            return;
+        }
         this.OnRetrievedHeartControls(result.Text);
     }
 
     /// <summary>
-    /// The answer replaces CurrentUser.HeartControls through OnRetrievedHeartControls.
+    /// A successful answer replaces CurrentUser.HeartControls through OnRetrievedHeartControls; a
+    /// failed one leaves them.
     /// </summary>
     public void RetrieveHeartControls()
     {
@@ -806,8 +818,8 @@ public class FacebookWrapper : MonoBehaviour
     /// <summary>
     /// Recipients that CanSendMessage rejects are dropped, and each remaining one gets a heart
     /// control. All of them then share one app request whose data is the type name, which
-    /// OnLoadedNotifications parses back into the enum. HeartRequest goes out as AskFor, every
-    /// other type as Send.
+    /// OnLoadedNotifications parses back into the enum; with none left, nothing is sent.
+    /// HeartRequest goes out as AskFor, every other type as Send.
     /// </summary>
     public void SendMessage(string[] recipientIds, UserNotificationType type, string message)
     {
@@ -821,6 +833,10 @@ public class FacebookWrapper : MonoBehaviour
             }
             this.CreateHeartControl(id, type);
             idToSend.Add(id);
+        }
+        if (idToSend.Count == 0)
+        {
+            return;
         }
         OGActionType actiontype = type == UserNotificationType.HeartRequest ? OGActionType.AskFor : OGActionType.Send;
 

@@ -63,6 +63,7 @@ public class HeartSystem : MonoBehaviour
 		}
 		else
 		{			
+			args.User.UnregisterUserChangedListener(OnUserDataChanged);
 			args.User.RegisterUserChangedListener(OnUserDataChanged);
 			UpdateStructure();
 		}
@@ -70,7 +71,7 @@ public class HeartSystem : MonoBehaviour
 	
 	void OnUserDataChanged(object sender, UserDataChangedArgs args)
 	{
-		if (this == null)
+		if (this == null || !args.User.IsCurrentUser)
 		{
 			args.User.UnregisterUserChangedListener(OnUserDataChanged);
 		}

@@ -101,7 +101,8 @@ public class Metrics : MonoBehaviour
         }
         else if (task.IsFaulted)
         {
-            yield return null;
+            Debug.LogError("Load failed: " + task.Exception.InnerException.Message);
+            yield break;
         }
         else
         {

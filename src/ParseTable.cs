@@ -148,7 +148,7 @@ public abstract class ParseTable
 
             if (task.IsCanceled || task.IsFaulted)
             {
-                foreach (Exception exception in task.Exception.InnerExceptions)
+                foreach (Exception exception in (task.Exception ?? new AggregateException()).InnerExceptions)
                 {
                     string message = "Could not save: " + exception.Message;
                     Debug.LogError(message);

@@ -59,7 +59,7 @@ public class ParseWrapper : MonoBehaviour
             if (task.IsCanceled || task.IsFaulted)
             {
                 string message = string.Empty;
-                foreach (Exception exception in task.Exception.InnerExceptions)
+                foreach (Exception exception in (task.Exception ?? new AggregateException()).InnerExceptions)
                 {
                     message += exception.Message + "\n";
                 }

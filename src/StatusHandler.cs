@@ -143,6 +143,6 @@ public class StatusHandler : MonoBehaviour
 
 	public override string ToString()
 	{
-		return string.Format("[Status] Offline: {0}; Scene: {1}; Type: {2}", status[PlayerPreference.StatusOffline], (SceneType)(int)status[PlayerPreference.StatusScene], (StatusType)(int)status[PlayerPreference.StatusType]);
+		return string.Format("[Status] Offline: {0}; Scene: {1}; Type: {2}", status == null || IsOffline(), Scene, Type);
 	}
 }

@@ -135,7 +135,7 @@ public static class FB
 
     /// <summary>
     /// Stores one request per recipient, with id "&lt;request&gt;_&lt;recipient&gt;"; no recipients
-    /// answers as a dialog closed without sending.
+    /// opens the dialog to pick them (logged) and answers as closed without sending.
     /// </summary>
     private static void Request(string message, OGActionType actionType, string objectId, string[] to, string data, string title, FacebookDelegate callback)
     {
@@ -146,6 +146,7 @@ public static class FB
         }
         if (to == null || to.Length == 0)
         {
+            UnityEngine.Debug.Log("App request dialog: pick the recipients");
             Answer(callback, new JsonObject { ["cancelled"] = true });
             return;
         }

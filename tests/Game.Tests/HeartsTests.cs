@@ -129,6 +129,15 @@ namespace Game.Tests
             JsonNode request = Requests().Single();
             Assert.Equal("100002", (string)request["to"]["id"]);
             Assert.Equal("HeartRequest", (string)request["data"]);
+            // The session lost, the map's reload of the heart controls fails: Ana stays asked for today.
+            FB.Logout();
+            Input.PressKey(KeyCode.Escape);
+            TestGame.RunUntil(() => Application.loadedLevelName == "Intro");
+            TestGame.Run(60);
+            GoToMap(Object.FindObjectOfType<Intro>());
+            Map.AskForHeartsPanel.Show();
+            TestGame.Run(30);
+            Assert.DoesNotContain(Object.FindObjectsOfType<InviteYourFriendsItem>(), i => i.User != null && i.User.Id == "100002");
 
             GoToMap(ConnectAs("100002"));
             Assert.Equal(1, Object.FindObjectOfType<MailButton>().NewMessages);
@@ -169,15 +178,32 @@ namespace Game.Tests
         [Fact]
         public void AHeartIsGiftedToAFriendFromTheLevelIntro()
         {
-            GoToMap(ConnectAs("100001", false));
+            ConnectAs("100001", false);
+            GoToMap(ConnectAs("100002"));
+            Map.AskForHeartsPanel.Show();
+            TestGame.Run(30);
+            Object.FindObjectsOfType<InviteYourFriendsItem>().First(i => i.User != null && i.User.Id == "100001").Selected = true;
+            TestGame.Tap(Map.AskForHeartsPanel, "OnAccept");
+            TestGame.Run(30);
+
+            GoToMap(ConnectAs("100001"));
             OpenLevel(1);
             LevelIntroItem ana = Object.FindObjectsOfType<LevelIntroItem>().First(i => i.User != null && i.User.Id == "100002");
             TestGame.Tap(ana, "heartButton");
             TestGame.Run(30);
 
-            JsonNode gift = Requests().Single();
-            Assert.Equal("100002", (string)gift["to"]["id"]);
+            JsonNode gift = Requests().Single(r => (string)r["to"]["id"] == "100002");
             Assert.Equal("HeartGift", (string)gift["data"]);
+            // Answering her request the same day sends her no second heart, nor a dialog to pick others.
+            Input.PressKey(KeyCode.Escape);
+            TestGame.Run(30);
+            TestGame.Tap(Map.MapUIPanel, "OnPressMessages");
+            TestGame.Run(30);
+            Object.FindObjectsOfType<MessagePanelItem>().Single(i => i.Message != null).Selected = true;
+            TestGame.Tap(Map.MessagePanel, "OnAccept");
+            TestGame.Run(30);
+            Assert.Single(Requests(), r => (string)r["to"]["id"] == "100002");
+            Assert.DoesNotContain(Debug.History, e => e.Value.StartsWith("App request dialog"));
             TestGame.AssertNoExceptions();
         }
 
