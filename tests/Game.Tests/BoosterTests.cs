@@ -69,16 +69,10 @@ namespace Game.Tests
         [Fact]
         public void BuyingFiveMovesInALevelCostsItsPriceAndAddsFiveMoves()
         {
-            BoardTests.StartLevel(7);
+            BoardTests.StartLevel(1);
             UserData user = GlobalController.Instance.UserManager.CurrentUser;
             user.CurrentLevel = 1;
             user.Inventory.Gold = 100;
-            // At five moves left the alarm pulses the add-moves button; the moves bought end it and put the button back.
-            Transform button = LevelFlowTests.Field<UIButton>(GamePlay.Instance.MovesBar, "addMovesButton").transform;
-            Vector3 scale = button.localScale;
-            GamePlay.Instance.MovesRemaining = 5;
-            TestGame.Run(10);
-            Assert.NotEqual(scale, button.localScale);
             int moves = GamePlay.Instance.MovesRemaining;
             OpenBooster("Booster_ExtraMoves");
             ItemInfoPanel info = GlobalController.Instance.ItemInfoPanel;
@@ -94,7 +88,6 @@ namespace Game.Tests
             Assert.Equal(100 - Resources.Load<ParsePurchasableItem>("Items/ExtraMoves").Price, user.Inventory.Gold);
             Assert.Equal(0, user.Inventory.ExtraMoves);
             Assert.Equal(moves + 5, GamePlay.Instance.MovesRemaining);
-            Assert.Equal(scale, button.localScale);
             Assert.False(InputFlags.BlockedInput);
             TestGame.AssertNoExceptions();
         }

@@ -8,7 +8,7 @@ namespace Game.Tests
     /// <summary>A level from its start to its end: won, lost, retried, and what the map shows after.</summary>
     public class LevelFlowTests
     {
-        internal static T Field<T>(object target, string name)
+        private static T Field<T>(object target, string name)
         {
             return (T)target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(target);
         }
