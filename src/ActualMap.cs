@@ -606,6 +606,12 @@ public class ActualMap : Panel
 
     private void OnCurrentUserChanged(object sender, UserDataChangedArgs args)
     {
+        if (this == null)
+        {
+            userManager.UnregisterCurrentUserChangedListener(this.OnCurrentUserChanged);
+            return;
+        }
+
         OnUserDataChanged(sender, args);
         args.User.RegisterUserChangedListener(this.OnUserDataChanged);
     }
@@ -737,7 +743,8 @@ public class ActualMap : Panel
             }
             else
             {
-                buttons[blocker.Level].Deactivate();
+                if (blocker.Level < buttons.Length)
+                    buttons[blocker.Level].Deactivate();
 
                 if (user.CurrentLevel < blocker.Level)
                 {

@@ -93,13 +93,13 @@ public class AskForHeartsPanel : Panel {
 	}
 	
 	public void Show(int minimum) {
-		Show();
 		this.minimum = minimum;
+		Show();
 	}
 	
 	public void Show(Panel parent, int minimum, Facebook.FacebookDelegate callback) {
-		Show(parent); 
 		this.minimum = minimum;
+		Show(parent); 
 	}
 	
 	/// <summary>

@@ -134,6 +134,11 @@ public class BinarySlider : MonoBehaviour
 	
 	private void OnLocalize()
 	{
+		if (!sliderLabel)
+		{
+			return;
+		}
+
 		offText = !string.IsNullOrEmpty(offTextKey) ? Localization.Get(offTextKey) : sliderLabel.text;
 		onText = !string.IsNullOrEmpty(onTextKey) ? Localization.Get(onTextKey) : sliderLabel.text;
 		

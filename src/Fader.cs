@@ -1,11 +1,10 @@
 using UnityEngine;
 using System.Collections;
 using System;
+using System.Reflection;
 
 public class Fader : MonoBehaviour
 {
-	System.Action onFadeFinishHandler;
-
 	public enum EaseType
 	{
 		None,
@@ -26,11 +25,6 @@ public class Fader : MonoBehaviour
 			float t = 0;
 
 			Type objectType = objectToFade.GetType();
-
-			if (onFadeFinish != null)
-			{
-				onFadeFinishHandler = onFadeFinish;
-			}
 
 			while(t < 1)
 			{
@@ -59,18 +53,19 @@ public class Fader : MonoBehaviour
 				}
 				else
 				{
-					Material materialObject = objectToFade as Material;
-					Color newColor = materialObject.color;
+					// A Material, SpriteRenderer, GUIText or TextMesh: each has a color property.
+					PropertyInfo colorProperty = objectType.GetProperty("color");
+					Color newColor = (Color)colorProperty.GetValue(objectToFade, null);
 					newColor.a = Mathf.Lerp(startAlpha, endAlpha, Ease(t, easeType));
-					materialObject.color = newColor;
+					colorProperty.SetValue(objectToFade, newColor, null);
 				}
 
 				yield return null;
 			}
 
-            if (onFadeFinishHandler != null)
+            if (onFadeFinish != null)
 			{
-				onFadeFinishHandler();
+				onFadeFinish();
 			}
 		}
 	}
@@ -87,11 +82,6 @@ public class Fader : MonoBehaviour
 			float t = 0;
 
 			Type objectType = objectToFade.GetType();
-
-			if (onFadeFinish != null)
-			{
-				onFadeFinishHandler = onFadeFinish;
-			}
 
 			while(t < 1)
 			{
@@ -123,17 +113,16 @@ public class Fader : MonoBehaviour
 				}
 				else
 				{
-					Material materialObject = objectToFade as Material;
 					Color newColor = Color.Lerp(startColor, endColor, Ease(t, easeType));
-					materialObject.color = newColor;
+					objectType.GetProperty("color").SetValue(objectToFade, newColor, null);
 				}
 				
 				yield return null;
 			}
 
-            if (onFadeFinishHandler != null)
+            if (onFadeFinish != null)
 			{
-				onFadeFinishHandler();
+				onFadeFinish();
 			}
 		}
 	}
@@ -168,9 +157,8 @@ public class Fader : MonoBehaviour
 					}
 					else
 					{
-						Material materialObject = objectToFade as Material;
 						Color newColor = Color.Lerp(colorRange[i], colorRange[(i+1)%colorRange.Length], t);
-						materialObject.color = newColor;
+						objectType.GetProperty("color").SetValue(objectToFade, newColor, null);
 					}
 					
 					yield return null;

@@ -63,6 +63,12 @@ public class Intro : MonoBehaviour
 
     private void OnCurrentUserChanged(object sender, UserDataChangedArgs args)
     {
+        if (this == null)
+        {
+            userManager.UnregisterCurrentUserChangedListener(OnCurrentUserChanged);
+            return;
+        }
+
         OnUserDataChanged(sender, args);
 
         args.User.RegisterUserChangedListener(OnUserDataChanged);
@@ -73,6 +79,7 @@ public class Intro : MonoBehaviour
     {
         if (this == null)
         {
+            userManager.FacebookWrapper.UnregisterLoginListener(OnLoggedIn);
             return;
         }
         if (!args.Success)

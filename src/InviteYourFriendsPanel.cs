@@ -126,15 +126,15 @@ public class InviteYourFriendsPanel : Panel
 
     public void Show(int minimum)
     {
-        this.Show();
         this.minimum = minimum;
+        this.Show();
         this.acceptCallback = null;
     }
 
     public void Show(Panel parent, int minimum, Facebook.FacebookDelegate callback, string callbackObjectName)
     {
-        this.Show(parent);
         this.minimum = minimum;
+        this.Show(parent);
         this.acceptCallback = callback;
         this.acceptCallbackObjectName = callbackObjectName;
     }
@@ -154,9 +154,6 @@ public class InviteYourFriendsPanel : Panel
             inviteYourFriendsItem.SetUser(friend);
             this.items.Add(inviteYourFriendsItem);
         }
-        if (friends.Count < this.minimum)
-        {
-            this.acceptButton.isEnabled = false;
-        }
+        this.acceptButton.isEnabled = friends.Count >= this.minimum;
     }
 }

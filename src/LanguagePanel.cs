@@ -47,6 +47,7 @@ public class LanguagePanel : Panel
     public void SetLanguage(FlagLanguage flagLanguage)
     {
         Localization.language = flagLanguage.ToString();
+        this.currentLanguage = flagLanguage;
         NGUITools.Broadcast("OnLocalize", this.currentLanguage);
     }
 }

@@ -76,6 +76,7 @@ public class MailButton : MonoBehaviour
     void Start()
     {
         Initialize();
+        StartCoroutine(AnimateMail());
     }
 
     void UpdateMail()

@@ -97,6 +97,8 @@ public class NoMoreMovesPanel : Panel
             }
         }
 
+        UpdateStock();
+
         if (GamePlay.CurrentLevelData.Mode == GameMode.TimeLimit)
         {
             // Disable the Keep playing pane
@@ -105,8 +107,6 @@ public class NoMoreMovesPanel : Panel
             // SetActive false to Offstock/bank page
             Offstock.SetActive(false);
         }
-        
-        UpdateStock();
         
         Singleton<SoundManager>.Instance.Play(AudioType.PanelOpen);
         

@@ -46,6 +46,7 @@ public class OutOfHeartsPanel : Panel {
 
 	protected override void OnBeforeShow () {
 		Initialize();
+		base.OnBeforeShow();
 		int buyHeartsQuantity = heartRefillItem.GetQuantity(userManager.CurrentUser);
 		if(heartTimer.HeartBar.IsFull) {
 			full.SetActive(true);

@@ -49,6 +49,11 @@ public class ShopPanelItem : MonoBehaviour
 
 	private void OnCurrentUserChanged(object sender, UserDataChangedArgs args)
 	{
+		if (this == null)
+		{
+			this.userManager.UnregisterCurrentUserChangedListener(new UserManager.CurrentUserChangedHandler(this.OnCurrentUserChanged));
+			return;
+		}
 		this.OnUserDataChanged(sender, args);
 		args.User.RegisterUserChangedListener(new UserData.UserDataChangedHandler(this.OnUserDataChanged));
 	}

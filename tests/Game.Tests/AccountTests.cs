@@ -95,6 +95,18 @@ namespace Game.Tests
             Assert.Equal(new[] { items[0].User.Id, items[1].User.Id }.OrderBy(id => id), to);
             Assert.Equal((string)requests[0]["id"].ToString().Split('_')[0], (string)requests[1]["id"].ToString().Split('_')[0]);
             Assert.All(requests, r => Assert.Equal("100001", (string)r["from"]["id"]));
+
+            // Shown without a transition: asking for more friends than there are locks the accept button until a showing asks no more.
+            panel.PopupButtonsOnShow = false;
+            panel.Show(6);
+            TestGame.Run(30);
+            panel.Hide();
+            TestGame.Run(30);
+            panel.Show(0);
+            TestGame.Run(30);
+            Object.FindObjectsOfType<InviteYourFriendsItem>().First(i => i.User != null).Selected = true;
+            IntroTests.Tap(panel, "acceptButton");
+            Assert.Equal(3, JsonNode.Parse(File.ReadAllText(FB.AccountFile))["requests"].AsArray().Count);
             TestGame.AssertNoExceptions();
         }
 

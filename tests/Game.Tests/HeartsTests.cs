@@ -70,6 +70,7 @@ namespace Game.Tests
             TestGame.Run(30);
 
             Assert.True(Map.OutOfHeartsPanel.Content.activeInHierarchy);
+            Assert.True(Map.OutOfHeartsPanel.IsShowing);
             Assert.Equal("Map Screen", Application.loadedLevelName);
             TestGame.AssertNoExceptions();
         }
@@ -141,6 +142,8 @@ namespace Game.Tests
 
             GoToMap(ConnectAs("100002"));
             Assert.Equal(1, Object.FindObjectOfType<MailButton>().NewMessages);
+            // The new message shakes the mail icon.
+            Assert.Contains(Object.FindObjectOfType<MailButton>().GetComponentsInChildren<iTween>(), t => t.tweenName == "MailShake");
             TestGame.Tap(Map.MapUIPanel, "OnPressMessages");
             TestGame.Run(30);
             MessagePanelItem item = Object.FindObjectsOfType<MessagePanelItem>().Single(i => i.Message != null);

@@ -70,6 +70,16 @@ namespace Game.Tests
             Assert.All(SoundManager.Instance.FindPlaying(AudioType.MenuIntro), source => Assert.Equal(0f, source.volume));
             Assert.Equal(0f, OpenSettings().Content.transform.Find("Music").GetComponent<UISlider>().value);
         }
+
+        [Fact]
+        public void ASettingsSliderWithoutALabelOpensAndToggles()
+        {
+            StartAtIntro();
+            Object.DestroyImmediate(IntroSceneController.Instance.SettingsPanel.transform.Find("Content/Music/Label").gameObject);
+            Tap(OpenSettings().transform.Find("Content/Music"), "Toggle");
+            Assert.Equal(0f, PlayerPrefs.GetFloat("MusicVolume", 1f));
+            TestGame.AssertNoExceptions();
+        }
     
         [Fact]
         public void TurningTutorialsOnReplaysABeatenLevelsTutorialAfterARestart()

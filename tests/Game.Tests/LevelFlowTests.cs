@@ -162,6 +162,18 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void OnATimeLevelTheNoMoreMovesPanelHidesTheKeepPlayingAndBankPages()
+        {
+            BoardTests.StartLevel(6);
+            NoMoreMovesPanel noMoreMoves = MainSceneController.Instance.NoMoreMovesPanel;
+            noMoreMoves.Show();
+            TestGame.RunUntil(() => noMoreMoves.IsShowing);
+            Assert.False(Field<GameObject>(noMoreMoves, "keepPlayingPane").activeSelf);
+            Assert.False(Field<GameObject>(noMoreMoves, "offStock").activeSelf);
+            TestGame.AssertNoExceptions();
+        }
+
+        [Fact]
         public void WinningTheLevelThatUnlocksABoosterShowsTheBoosterBeforeTheLevelComplete()
         {
             ActualMap map = MapTests.StartAtMap(9);

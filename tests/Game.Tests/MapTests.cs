@@ -91,6 +91,27 @@ namespace Game.Tests
         }
     
         [Fact]
+        public void AnUnreleasedChapterLeavesItsLevelsAndBlockerOffTheMap()
+        {
+            System.Action link = Host.Game.Spec.Linked[Host.Game.Map];
+            // The last chapter (level 21 and the blocker before it) is not out yet.
+            Host.Game.Spec.Linked[Host.Game.Map] = () =>
+            {
+                link();
+                Host.MapScene.Set(Host.Game.All<MapChapter>().Last(), "released", false);
+            };
+            try
+            {
+                Assert.Equal(20, StartAtMap().Buttons.Length);
+                TestGame.AssertNoExceptions();
+            }
+            finally
+            {
+                Host.Game.Spec.Linked[Host.Game.Map] = link;
+            }
+        }
+
+        [Fact]
         public void TheBackButtonClosesTheTopPanelThenLeavesTheMap()
         {
             StartAtMap();
