@@ -44,7 +44,8 @@ public static class CardinalDirectionExtension
     {
         // Both sides are normalized, so (0,3) matches (0,1) and (2,2) matches (1,1). Returns -1
         // when nothing matches.
-        int index = Array.FindIndex(offsets, offset => offset.normalized == vector.normalized);
+        Vector2 direction = vector.normalized;
+        int index = Array.FindIndex(offsets, offset => offset.normalized == direction);
         return (CardinalDirection)index;
     }
 

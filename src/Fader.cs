@@ -25,6 +25,8 @@ public class Fader : MonoBehaviour
 			float t = 0;
 
 			Type objectType = objectToFade.GetType();
+			// A Material, SpriteRenderer, GUIText, TextMesh, UISprite or UITexture: each has a color property.
+			PropertyInfo colorProperty = objectType.GetProperty("color");
 
 			while(t < 1)
 			{
@@ -53,8 +55,6 @@ public class Fader : MonoBehaviour
 				}
 				else
 				{
-					// A Material, SpriteRenderer, GUIText or TextMesh: each has a color property.
-					PropertyInfo colorProperty = objectType.GetProperty("color");
 					Color newColor = (Color)colorProperty.GetValue(objectToFade, null);
 					newColor.a = Mathf.Lerp(startAlpha, endAlpha, Ease(t, easeType));
 					colorProperty.SetValue(objectToFade, newColor, null);
@@ -82,6 +82,7 @@ public class Fader : MonoBehaviour
 			float t = 0;
 
 			Type objectType = objectToFade.GetType();
+			PropertyInfo colorProperty = objectType.GetProperty("color");
 
 			while(t < 1)
 			{
@@ -114,7 +115,7 @@ public class Fader : MonoBehaviour
 				else
 				{
 					Color newColor = Color.Lerp(startColor, endColor, Ease(t, easeType));
-					objectType.GetProperty("color").SetValue(objectToFade, newColor, null);
+					colorProperty.SetValue(objectToFade, newColor, null);
 				}
 				
 				yield return null;
@@ -140,6 +141,7 @@ public class Fader : MonoBehaviour
 			int i = 0;
 
 			Type objectType = objectToFade.GetType();
+			PropertyInfo colorProperty = objectType.GetProperty("color");
 
 			while(true)
 			{
@@ -158,7 +160,7 @@ public class Fader : MonoBehaviour
 					else
 					{
 						Color newColor = Color.Lerp(colorRange[i], colorRange[(i+1)%colorRange.Length], t);
-						objectType.GetProperty("color").SetValue(objectToFade, newColor, null);
+						colorProperty.SetValue(objectToFade, newColor, null);
 					}
 					
 					yield return null;

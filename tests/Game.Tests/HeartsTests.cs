@@ -54,6 +54,29 @@ namespace Game.Tests
             return JsonNode.Parse(File.ReadAllText(FB.AccountFile))["requests"].AsArray();
         }
 
+        /// <summary>On the map: the ask-for-hearts panel sent to that friend.</summary>
+        private static void AskForAHeart(string friend)
+        {
+            Map.AskForHeartsPanel.Show();
+            TestGame.Run(30);
+            Object.FindObjectsOfType<InviteYourFriendsItem>().First(i => i.User != null && i.User.Id == friend).Selected = true;
+            TestGame.Tap(Map.AskForHeartsPanel, "OnAccept");
+            TestGame.Run(30);
+        }
+
+        /// <summary>On the map: the mailbox's one message accepted; the id of its sender.</summary>
+        private static string AcceptTheMessage()
+        {
+            TestGame.Tap(Map.MapUIPanel, "OnPressMessages");
+            TestGame.Run(30);
+            MessagePanelItem item = Object.FindObjectsOfType<MessagePanelItem>().Single(i => i.Message != null);
+            string sender = item.User.Id;
+            item.Selected = true;
+            TestGame.Tap(Map.MessagePanel, "OnAccept");
+            TestGame.Run(30);
+            return sender;
+        }
+
         private static void OpenLevel(int level)
         {
             UICamera.Click(Object.FindObjectsOfType<SelectLevelButton>().First(b => b.Level == level).gameObject);
@@ -121,12 +144,7 @@ namespace Game.Tests
             GoToMap(ConnectAs("100001", false));
             SetLives(2);
             Users.SaveData();
-            Map.AskForHeartsPanel.Show();
-            TestGame.Run(30);
-            InviteYourFriendsItem ana = Object.FindObjectsOfType<InviteYourFriendsItem>().First(i => i.User != null && i.User.Id == "100002");
-            ana.Selected = true;
-            TestGame.Tap(Map.AskForHeartsPanel, "OnAccept");
-            TestGame.Run(30);
+            AskForAHeart("100002");
             JsonNode request = Requests().Single();
             Assert.Equal("100002", (string)request["to"]["id"]);
             Assert.Equal("HeartRequest", (string)request["data"]);
@@ -144,21 +162,11 @@ namespace Game.Tests
             Assert.Equal(1, Object.FindObjectOfType<MailButton>().NewMessages);
             // The new message shakes the mail icon.
             Assert.Contains(Object.FindObjectOfType<MailButton>().GetComponentsInChildren<iTween>(), t => t.tweenName == "MailShake");
-            TestGame.Tap(Map.MapUIPanel, "OnPressMessages");
-            TestGame.Run(30);
-            MessagePanelItem item = Object.FindObjectsOfType<MessagePanelItem>().Single(i => i.Message != null);
-            Assert.Equal("100001", item.User.Id);
-            item.Selected = true;
-            TestGame.Tap(Map.MessagePanel, "OnAccept");
-            TestGame.Run(30);
+            Assert.Equal("100001", AcceptTheMessage());
 
             GoToMap(ConnectAs("100001"));
             Assert.Equal(2, Users.CurrentUser.LifeData.CurrentLives);
-            TestGame.Tap(Map.MapUIPanel, "OnPressMessages");
-            TestGame.Run(30);
-            Object.FindObjectsOfType<MessagePanelItem>().Single(i => i.Message != null).Selected = true;
-            TestGame.Tap(Map.MessagePanel, "OnAccept");
-            TestGame.Run(30);
+            AcceptTheMessage();
             Assert.Equal(3, Users.CurrentUser.LifeData.CurrentLives);
             TestGame.AssertNoExceptions();
         }
@@ -183,11 +191,7 @@ namespace Game.Tests
         {
             ConnectAs("100001", false);
             GoToMap(ConnectAs("100002"));
-            Map.AskForHeartsPanel.Show();
-            TestGame.Run(30);
-            Object.FindObjectsOfType<InviteYourFriendsItem>().First(i => i.User != null && i.User.Id == "100001").Selected = true;
-            TestGame.Tap(Map.AskForHeartsPanel, "OnAccept");
-            TestGame.Run(30);
+            AskForAHeart("100001");
 
             GoToMap(ConnectAs("100001"));
             OpenLevel(1);
@@ -200,11 +204,7 @@ namespace Game.Tests
             // Answering her request the same day sends her no second heart, nor a dialog to pick others.
             Input.PressKey(KeyCode.Escape);
             TestGame.Run(30);
-            TestGame.Tap(Map.MapUIPanel, "OnPressMessages");
-            TestGame.Run(30);
-            Object.FindObjectsOfType<MessagePanelItem>().Single(i => i.Message != null).Selected = true;
-            TestGame.Tap(Map.MessagePanel, "OnAccept");
-            TestGame.Run(30);
+            AcceptTheMessage();
             Assert.Single(Requests(), r => (string)r["to"]["id"] == "100002");
             Assert.DoesNotContain(Debug.History, e => e.Value.StartsWith("App request dialog"));
             TestGame.AssertNoExceptions();
