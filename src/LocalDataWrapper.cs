@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using SI.Components;
+using System.Linq;
 using UnityEngine;
 
 public class LocalDataWrapper : MonoBehaviour

@@ -1,9 +1,9 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Linq;
 using System.Threading.Tasks;
 using Parse;
-using SI.Components;
 using UnionAssets.FLE;
 using UnityEngine;
 
