@@ -304,10 +304,10 @@ public class FacebookWrapper : MonoBehaviour
                 userFacebookPermissions = new Dictionary<string, bool>();
                 foreach (object item in list)
                 {
-                    Dictionary<string, object> dictionary2 = item as Dictionary<string, object>;
-                    string key = dictionary2["permission"].ToString();
-                    string text = dictionary2["status"].ToString();
-                    bool value = text.Equals("granted");
+                    Dictionary<string, object> permission = item as Dictionary<string, object>;
+                    string key = permission["permission"].ToString();
+                    string status = permission["status"].ToString();
+                    bool value = status.Equals("granted");
                     userFacebookPermissions.Add(key, value);
                 }
             }
@@ -350,15 +350,15 @@ public class FacebookWrapper : MonoBehaviour
     /// </summary>
     public void InviteFriends(UserData[] friends, FacebookDelegate callback = null, string callbackObjectName = "")
     {
-        var recipiendIds = new List<string>();
+        var recipientIds = new List<string>();
         foreach (var friend in friends)
         {
-            recipiendIds.Add(friend.Id);
+            recipientIds.Add(friend.Id);
         }
         
         FacebookDelegate delegate3 = callback;
         string callbackObject = callbackObjectName;
-        this.FBAppRequest("Come play with me!",  recipiendIds.ToArray(), null, null, null, "", "", delegate3, callbackObject);
+        this.FBAppRequest("Come play with me!",  recipientIds.ToArray(), null, null, null, "", "", delegate3, callbackObject);
     }
 
     /// <summary>
@@ -374,8 +374,8 @@ public class FacebookWrapper : MonoBehaviour
                 Debug.LogError(result.Error);
                 return;
             }
-            string url2 = this.DeserializePictureURLString(result.Text);
-            base.StartCoroutine(this.LoadPictureEnumerator(url2, callback));
+            string pictureUrl = this.DeserializePictureURLString(result.Text);
+            base.StartCoroutine(this.LoadPictureEnumerator(pictureUrl, callback));
         });
     }
 
@@ -731,22 +731,22 @@ public class FacebookWrapper : MonoBehaviour
         List<object> list = dictionary["data"] as List<object>;
         foreach (object item in list)
         {
-            Dictionary<string, object> item2 = item as Dictionary<string, object>;
-            if (item2 == null)
+            Dictionary<string, object> request = item as Dictionary<string, object>;
+            if (request == null)
             {
                 continue;
             }
-            if (!item2.ContainsKey("from") || !item2.ContainsKey("to"))
+            if (!request.ContainsKey("from") || !request.ContainsKey("to"))
             {
                 continue;
             }
-            if (!item2.ContainsKey("data"))
+            if (!request.ContainsKey("data"))
             {
                 continue;
             }
-            Dictionary<string, object> fromDictionary = item2["from"] as Dictionary<string, object>;
-            Dictionary<string, object> toDictionary = item2["to"] as Dictionary<string, object>;
-            UserNotification userNotification = UserNotification.Create((string)item2["id"], (string)fromDictionary["id"], (string)toDictionary["id"], (UserNotificationType)((int)Enum.Parse(typeof(UserNotificationType), (string)item2["data"], true)));
+            Dictionary<string, object> fromDictionary = request["from"] as Dictionary<string, object>;
+            Dictionary<string, object> toDictionary = request["to"] as Dictionary<string, object>;
+            UserNotification userNotification = UserNotification.Create((string)request["id"], (string)fromDictionary["id"], (string)toDictionary["id"], (UserNotificationType)((int)Enum.Parse(typeof(UserNotificationType), (string)request["data"], true)));
             userManager.CurrentUser.AddExclusive(userNotification);
         }
 
@@ -783,16 +783,16 @@ public class FacebookWrapper : MonoBehaviour
         List<object> list = dictionary["data"] as List<object>;
         foreach (object item in list)
         {
-            Dictionary<string, object> dictionary2 = item as Dictionary<string, object>;
-            Dictionary<string, object> dictionary3 = dictionary2["data"] as Dictionary<string, object>;
-            string timestamp = (string)dictionary3["timestamp"];
+            Dictionary<string, object> heartControl = item as Dictionary<string, object>;
+            Dictionary<string, object> data = heartControl["data"] as Dictionary<string, object>;
+            string timestamp = (string)data["timestamp"];
             if (DateTime.UtcNow.CalculateTimeSpan(timestamp).TotalHours > 24)
             {
-                this.DeleteObject((string)dictionary2["id"]);
+                this.DeleteObject((string)heartControl["id"]);
             }
             else
             {
-                userManager.CurrentUser.HeartControls.Add(new HeartControl((string)dictionary3["receiverid"], (string)dictionary3["type"], timestamp));
+                userManager.CurrentUser.HeartControls.Add(new HeartControl((string)data["receiverid"], (string)data["type"], timestamp));
             }
         }
     }

@@ -31,14 +31,14 @@ public class LocalDataWrapper : MonoBehaviour
 
     public void LoadCompanionNotifications(UserData user)
     {
-        int[] intArray = PlayerPreferenceExtension.GetIntArray(PlayerPreference.CompanionNotifications);
-        string[] stringArray = PlayerPreferenceExtension.GetStringArray(PlayerPreference.CompanionNotificationIds);
-        for (int i = 0; i < intArray.Length; ++i)
+        int[] types = PlayerPreferenceExtension.GetIntArray(PlayerPreference.CompanionNotifications);
+        string[] ids = PlayerPreferenceExtension.GetStringArray(PlayerPreference.CompanionNotificationIds);
+        for (int i = 0; i < types.Length; ++i)
         {
             UserNotification userNotification = UserNotification.Create(
-                stringArray.Count() > i ? stringArray[i] : "no_id",
+                ids.Count() > i ? ids[i] : "no_id",
                 Singleton<MapSceneController>.Instance.RewardManager.CompanionId,
-                Singleton<GlobalController>.Instance.UserManager.CurrentUser.Id, (UserNotificationType)intArray[i]);
+                Singleton<GlobalController>.Instance.UserManager.CurrentUser.Id, (UserNotificationType)types[i]);
             user.AddExclusive(userNotification);
         }
     }
@@ -93,31 +93,31 @@ public class LocalDataWrapper : MonoBehaviour
 
     public void LoadLevelData(UserData user)
     {
-        int[] intArray = PlayerPreferenceExtension.GetIntArray(PlayerPreference.Scores);
-        bool[] boolArray = PlayerPreferenceExtension.GetBoolArray(PlayerPreference.MiniGame);
-        for (int i = 0; i < intArray.Length; i++)
+        int[] scores = PlayerPreferenceExtension.GetIntArray(PlayerPreference.Scores);
+        bool[] miniGame = PlayerPreferenceExtension.GetBoolArray(PlayerPreference.MiniGame);
+        for (int i = 0; i < scores.Length; i++)
         {
             UserLevelData levelData = user.GetLevelData(i + 1);
-            levelData.Score = intArray[i];
-            levelData.PlayedMinigame = boolArray[i];
+            levelData.Score = scores[i];
+            levelData.PlayedMinigame = miniGame[i];
         }
     }
 
     public void SaveCompanionNotifications(UserData user)
     {
-        List<int> list = new List<int>();
-        List<string> list2 = new List<string>();
+        List<int> types = new List<int>();
+        List<string> ids = new List<string>();
         foreach (UserNotification item in user.UserNotifications)
         {
             if (item.Type >= UserNotificationType.BBRewardHeart)
             {
-                list.Add((int)item.Type);
-                list2.Add(item.NotificationId);
+                types.Add((int)item.Type);
+                ids.Add(item.NotificationId);
             }
         }
 
-        PlayerPreferenceExtension.SetIntArray(PlayerPreference.CompanionNotifications, list.ToArray());
-        PlayerPreferenceExtension.SetStringArray(PlayerPreference.CompanionNotificationIds, list2.ToArray());
+        PlayerPreferenceExtension.SetIntArray(PlayerPreference.CompanionNotifications, types.ToArray());
+        PlayerPreferenceExtension.SetStringArray(PlayerPreference.CompanionNotificationIds, ids.ToArray());
     }
 
     public void SaveData(UserData user)

@@ -17,9 +17,9 @@ public class Metrics : MonoBehaviour
     private void CalculateTopPlayers(ref Dictionary<int, List<UserLevelData>> levelData, int count)
     {
         Dictionary<string, int> scorePerPlayer = new Dictionary<string, int>();
-        foreach (int userId in levelData.Keys)
+        foreach (int level in levelData.Keys)
         {
-            foreach (UserLevelData data in levelData[userId])
+            foreach (UserLevelData data in levelData[level])
             {
                 if (!scorePerPlayer.ContainsKey(data.UserId))
                 {

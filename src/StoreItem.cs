@@ -79,18 +79,18 @@ public class StoreItem : MonoBehaviour
 
 	private bool IsLocked()
 	{
-		bool flag = this.userManager.CurrentUser.CurrentLevel < this.purchasableItem.UnlockedAtLevel;
+		bool belowUnlockLevel = this.userManager.CurrentUser.CurrentLevel < this.purchasableItem.UnlockedAtLevel;
 		if (this.boosterPanel != null && this.boosterPanel.IsForcefullyUnlocked(this.purchasableItem))
 		{
-			flag = false;
+			belowUnlockLevel = false;
 		}
-		bool flag2 = Singleton<MainSceneController>.Instance != null && GamePlay.CurrentLevelData != null;
-		if (flag2)
+		bool extraMovesInTimedLevel = Singleton<MainSceneController>.Instance != null && GamePlay.CurrentLevelData != null;
+		if (extraMovesInTimedLevel)
 		{
-			flag2 &= (this.purchasableItem.Type == MiniGamePrizeType.X5ExtraMoves);
-			flag2 &= (GamePlay.CurrentLevelData.Mode == GameMode.TimeLimit);
+			extraMovesInTimedLevel &= (this.purchasableItem.Type == MiniGamePrizeType.X5ExtraMoves);
+			extraMovesInTimedLevel &= (GamePlay.CurrentLevelData.Mode == GameMode.TimeLimit);
 		}
-		return (flag2 || flag) ? true : flag;
+		return (extraMovesInTimedLevel || belowUnlockLevel) ? true : belowUnlockLevel;
 	}
 
 	public void OnBuy()
@@ -145,10 +145,10 @@ public class StoreItem : MonoBehaviour
 		}
 		this.price.text = this.purchasableItem.Price.ToString();
 		this.unlockedAtLevel.text = this.purchasableItem.UnlockedAtLevel.ToString();
-		bool flag = this.IsLocked();
-		this.locked.SetActive(flag);
-		this.unlocked.SetActive(!flag);
-		if (flag)
+		bool isLocked = this.IsLocked();
+		this.locked.SetActive(isLocked);
+		this.unlocked.SetActive(!isLocked);
+		if (isLocked)
 		{
 			this.sprite.spriteName = this.purchasableItem.DisabledSpriteName;
 		}
