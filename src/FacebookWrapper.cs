@@ -209,8 +209,7 @@ public class FacebookWrapper : MonoBehaviour
 
     private void FBAppRequest(string message, string[] to = null, List<object> filters = null, string[] excludeIds = null, int? maxRecipients = null, string data = "", string title = "", FacebookDelegate callback = null, string callbackObjectName = "")
     {
-        FacebookDelegate delegate2 = callback;
-        FB.AppRequest(message, to, null, null, null, "", "", delegate2); 
+        FB.AppRequest(message, to, null, null, null, "", "", callback); 
     }
 
     private void FBAppRequest(string message, OGActionType actionType, string objectId, string[] to, string data = "", string title = "", FacebookDelegate callback = null, string callbackObject = "")
@@ -220,8 +219,7 @@ public class FacebookWrapper : MonoBehaviour
 
     private void FBFeed(string toId = "", string link = "", string linkName = "", string linkCaption = "", string linkDescription = "", string picture = "", string mediaSource = "", string actionName = "", string actionLink = "", string reference = "", Dictionary<string, string[]> properties = null, FacebookDelegate callback = null)
     {
-        FacebookDelegate delegate2 = callback;
-        FB.Feed("", link, linkName, linkCaption, linkDescription, picture, "", "", "", "", null, delegate2);
+        FB.Feed("", link, linkName, linkCaption, linkDescription, picture, "", "", "", "", null, callback);
     }
 
     private void FBInit(InitDelegate onInitComplete, HideUnityDelegate onHideUnity = null, string authResponse = null)
@@ -356,9 +354,7 @@ public class FacebookWrapper : MonoBehaviour
             recipientIds.Add(friend.Id);
         }
         
-        FacebookDelegate delegate3 = callback;
-        string callbackObject = callbackObjectName;
-        this.FBAppRequest("Come play with me!",  recipientIds.ToArray(), null, null, null, "", "", delegate3, callbackObject);
+        this.FBAppRequest("Come play with me!",  recipientIds.ToArray(), null, null, null, "", "", callback, callbackObjectName);
     }
 
     /// <summary>
@@ -690,11 +686,11 @@ public class FacebookWrapper : MonoBehaviour
     {
         if (user.PictureURL == "me")
         {
-            this.LoadPicture(this.GetPictureURL(user.Id, new int?(128), new int?(128), null), new LoadPictureCallback(user.OnPictureRetrieved));
+            this.LoadPicture(this.GetPictureURL(user.Id, 128, 128, null), user.OnPictureRetrieved);
         }
         else
         {
-            base.StartCoroutine(this.LoadPictureEnumerator(user.PictureURL, new LoadPictureCallback(user.OnPictureRetrieved)));
+            base.StartCoroutine(this.LoadPictureEnumerator(user.PictureURL, user.OnPictureRetrieved));
         }
     }
 
@@ -746,7 +742,7 @@ public class FacebookWrapper : MonoBehaviour
             }
             Dictionary<string, object> fromDictionary = request["from"] as Dictionary<string, object>;
             Dictionary<string, object> toDictionary = request["to"] as Dictionary<string, object>;
-            UserNotification userNotification = UserNotification.Create((string)request["id"], (string)fromDictionary["id"], (string)toDictionary["id"], (UserNotificationType)((int)Enum.Parse(typeof(UserNotificationType), (string)request["data"], true)));
+            UserNotification userNotification = UserNotification.Create((string)request["id"], (string)fromDictionary["id"], (string)toDictionary["id"], (UserNotificationType)Enum.Parse(typeof(UserNotificationType), (string)request["data"], true));
             userManager.CurrentUser.AddExclusive(userNotification);
         }
 
@@ -870,7 +866,7 @@ public class FacebookWrapper : MonoBehaviour
         }
         if (!hasFound)
         {
-            userManager.CurrentUser.HeartControls.Add(new HeartControl(recipientId, type.ToString(), timestamp));
+            userManager.CurrentUser.HeartControls.Add(new HeartControl(recipientId, type, timestamp));
         }
     }
 }

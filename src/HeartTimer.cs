@@ -132,11 +132,9 @@ public class HeartTimer : MonoBehaviour
 				TimeToNextHeart -= Time.deltaTime;
 				
 				int minutes = Mathf.FloorToInt(Mathf.Clamp(TimeToNextHeart / 60f, 0, float.PositiveInfinity));
-				int seconds = (int)Mathf.FloorToInt(Mathf.Clamp(TimeToNextHeart - (minutes * 60), 0, float.PositiveInfinity));
+				int seconds = Mathf.FloorToInt(Mathf.Clamp(TimeToNextHeart - (minutes * 60), 0, float.PositiveInfinity));
 				
-				string timerString = string.Format("{0:0}:{1:00}", minutes, seconds);
-				
-				TimerText = timerString;
+				TimerText = string.Format("{0:0}:{1:00}", minutes, seconds);
 			}
 			else
 			{

@@ -133,8 +133,7 @@ public class StatusHandler : MonoBehaviour
 			Debug.LogWarning("Current User not found, skipping StatusHandler.Save");
 			return;
 		}
-		bool value = ((statusType == StatusType.Connect) ? false : userManager.CurrentUser.Offline);
-		PlayerPreferenceExtension.SetBool(PlayerPreference.StatusOffline, value);
+		PlayerPreferenceExtension.SetBool(PlayerPreference.StatusOffline, (statusType == StatusType.Connect) ? false : userManager.CurrentUser.Offline);
 		PlayerPreferenceExtension.SetInt(PlayerPreference.StatusScene, (int)globalController.CurrentScene);
 		PlayerPreferenceExtension.SetInt(PlayerPreference.StatusType, (int)statusType);
 		PlayerPrefs.Save();
