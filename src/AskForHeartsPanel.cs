@@ -114,7 +114,7 @@ public class AskForHeartsPanel : Panel {
 		foreach(UserData friend in friends) {
 			if(userManager.IsRequestable(friend)) {
 				// Create list item.
-				InviteYourFriendsItem item = Instantiate(listItemPrefab) as InviteYourFriendsItem;
+				InviteYourFriendsItem item = Instantiate(listItemPrefab);
 				item.transform.parent = friendsListTransform;
 				item.transform.position = Vector3.zero;
 				item.transform.localScale = Vector3.one;

@@ -125,7 +125,7 @@ public class BoosterPanel : Panel
 		// Each row holds up to two items.
 		for (int i = 0; i < purchasableItems.Length; i += 2)
 		{
-			var item = Instantiate(itemPrefab) as BoosterPanelItem;
+			var item = Instantiate(itemPrefab);
 			item.transform.parent = grid.transform;
 			item.transform.position = Vector3.zero;
 			item.transform.localScale = itemPrefab.transform.localScale;

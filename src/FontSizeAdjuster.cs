@@ -5,6 +5,6 @@ public class FontSizeAdjuster : MonoBehaviour
 	void Awake()
 	{
 		UILabel label = GetComponent<UILabel>();
-		label.fontSize = (int)(Screen.height/(float)Settings.ScreenSizeReference.y * label.fontSize);
+		label.fontSize = (int)(Screen.height/Settings.ScreenSizeReference.y * label.fontSize);
 	}
 }

@@ -99,7 +99,7 @@ public class GoldPanel : Panel {
 		foreach (var storeItem in goldPacks)
 		{
 			// Create a new item in the grid
-			var item = Instantiate(itemPrefab) as GoldPanelItem;
+			var item = Instantiate(itemPrefab);
 			item.transform.parent = grid.transform;
 			item.transform.position = Vector3.zero;
 			item.transform.localScale = itemPrefab.transform.localScale;

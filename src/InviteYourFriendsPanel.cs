@@ -147,7 +147,7 @@ public class InviteYourFriendsPanel : Panel
         transforms.DestroyChildren(true);
         foreach (UserData friend in friends)
         {
-            InviteYourFriendsItem inviteYourFriendsItem = (InviteYourFriendsItem)UnityEngine.Object.Instantiate(this.listItemPrefab);
+            InviteYourFriendsItem inviteYourFriendsItem = UnityEngine.Object.Instantiate(this.listItemPrefab);
             inviteYourFriendsItem.transform.parent = transforms;
             inviteYourFriendsItem.transform.position = Vector3.zero;
             inviteYourFriendsItem.transform.localScale = Vector3.one;

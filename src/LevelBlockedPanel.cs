@@ -56,7 +56,7 @@ public class LevelBlockedPanel : Panel
 
     protected override void OnBeforeShow()
     {
-        this.inviteFriendsLabel.text = string.Format(Localization.Get("LevelBlockedPanel.InviteFriends"), (object)3);
+        this.inviteFriendsLabel.text = string.Format(Localization.Get("LevelBlockedPanel.InviteFriends"), 3);
         this.rewardPane.OnBeforeShow();
     }
 

@@ -51,7 +51,7 @@ public class LevelCompletePanel : Panel
     {
         base.OnActivate();
         Star[] starArray = this.stars;
-        for (int i = 0; i < (int)starArray.Length; i++)
+        for (int i = 0; i < starArray.Length; i++)
         {
             starArray[i].Empty();
         }
@@ -127,7 +127,7 @@ public class LevelCompletePanel : Panel
     {
         int amount = MissionManager.GetPlayerMission(MissionType.Score).Amount;
         LevelData currentLevelData = GamePlay.CurrentLevelData;
-        for (int i = 0; i < (int)this.stars.Length; i++)
+        for (int i = 0; i < this.stars.Length; i++)
         {
             if (amount < currentLevelData.StarTargets[i])
             {

@@ -135,7 +135,7 @@ public class LevelIntroPanel : Panel
         // Update the current level to the current panel
         level = Singleton<GlobalController>.Instance.CurrentLevel;
         
-        inviteFriendsPanel = (InviteYourFriendsPanel)Singleton<MapSceneController>.Instance.InviteFriendsPanel;
+        inviteFriendsPanel = Singleton<MapSceneController>.Instance.InviteFriendsPanel;
         
         levelData = levelManager.GetLevel(level);
         
@@ -261,7 +261,7 @@ public class LevelIntroPanel : Panel
         for(int i = toShow.Count - 1; i >= 0; i--)
         {
             UserData friend = toShow[i];
-            LevelIntroItem item = (LevelIntroItem)Instantiate(listItemPrefab);
+            LevelIntroItem item = Instantiate(listItemPrefab);
             item.transform.parent = friendsListTransform;
             item.transform.localScale = Vector3.one;
             item.Initialize(userManager);

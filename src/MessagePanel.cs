@@ -181,7 +181,7 @@ public class MessagePanel : Panel
 
         foreach (UserNotification message in messages)
         {
-            MessagePanelItem item = (MessagePanelItem)Instantiate(listItemPrefab);
+            MessagePanelItem item = Instantiate(listItemPrefab);
             item.transform.parent = listTransform;
             item.transform.position = Vector3.zero;
             item.transform.localScale = Vector3.one;
