@@ -573,9 +573,9 @@ public class ActualMap : Panel
         if (!initialized)
             Initialize();
 
-        var mapMusic = soundManager.FindPlaying(AudioType.MenuIntro);
+        var menuIntro = soundManager.FindPlaying(AudioType.MenuIntro);
 
-        if (mapMusic.Count > 0)
+        if (menuIntro.Count > 0)
         {
             soundManager.Stop(AudioType.MenuLoop);
             soundManager.Crossfade(AudioType.MenuIntro, AudioType.MapMusic, 1.5f);
@@ -649,11 +649,11 @@ public class ActualMap : Panel
     private void ScaleContent()
     {
         Transform parent = Content.transform;
-        Bounds bounds1 = TopLayer.CalculateBounds(parent);
-        Bounds bounds2 = BottomLayer.CalculateBounds(parent);
+        Bounds topBounds = TopLayer.CalculateBounds(parent);
+        Bounds bottomBounds = BottomLayer.CalculateBounds(parent);
 
-        boxCollider.size = bounds1.max - bounds2.min;
-        boxCollider.center = (bounds1.max + bounds2.min) * 0.5f;
+        boxCollider.size = topBounds.max - bottomBounds.min;
+        boxCollider.center = (topBounds.max + bottomBounds.min) * 0.5f;
     }
 
     private void ShowFriendOutscoredPanel()

@@ -48,7 +48,7 @@ using System.Collections;
         public float lastPercentage;
         double maxPercentage;
 
-        protected int i;
+        protected int dragCount;
         protected int lastValue;
 
         [SerializeField]
@@ -182,8 +182,6 @@ using System.Collections;
 
         public void MoveVertically(Transform element)
         {
-            float _movementOffset = this.movementOffset;
-
             if (pivot == null)
             {
                 Debug.LogWarning("No pivot: " + element.name);
@@ -206,7 +204,7 @@ using System.Collections;
             double value = (1 - ((pos.y - min.y) / (max.y - min.y)));
             value *= System.Math.Atan(value);
             value = System.Math.Tan(Clamp(value, 0.0f, System.Math.PI / 4));
-            pos.y += (float)value * _movementOffset;
+            pos.y += (float)value * movementOffset;
 
             // valid movement, so only update Y
             element.SetLocalY(pos.y);
@@ -241,7 +239,7 @@ using System.Collections;
 
         protected virtual void OnScrollviewDrag()
         {
-            i++;
+            dragCount++;
         }
 
         protected virtual void OnWillRenderObject()

@@ -41,17 +41,17 @@ public class Fader : MonoBehaviour
 				}
 				else if (objectType == typeof(UISprite))
 				{
-					UISprite guiTextureObject = objectToFade as UISprite;
-					Color newColor = new Color(guiTextureObject.color.r, guiTextureObject.color.g, guiTextureObject.color.b, guiTextureObject.color.a);
+					UISprite spriteObject = objectToFade as UISprite;
+					Color newColor = new Color(spriteObject.color.r, spriteObject.color.g, spriteObject.color.b, spriteObject.color.a);
 					newColor.a = Mathf.Lerp(startAlpha, endAlpha, Ease(t, easeType));
-					guiTextureObject.color = newColor;
+					spriteObject.color = newColor;
 				}
 				else if (objectType == typeof(UITexture))
 				{
-					UITexture guiTextureObject = objectToFade as UITexture;
-					Color newColor = new Color(guiTextureObject.color.r, guiTextureObject.color.g, guiTextureObject.color.b, guiTextureObject.color.a);
+					UITexture textureObject = objectToFade as UITexture;
+					Color newColor = new Color(textureObject.color.r, textureObject.color.g, textureObject.color.b, textureObject.color.a);
 					newColor.a = Mathf.Lerp(startAlpha, endAlpha, Ease(t, easeType)); 
-					guiTextureObject.color = newColor;
+					textureObject.color = newColor;
 				}
 				else
 				{
@@ -96,21 +96,21 @@ public class Fader : MonoBehaviour
 				}
 				else if (objectType == typeof(SpriteRenderer))
 				{
-					SpriteRenderer materialObject = objectToFade as SpriteRenderer;
+					SpriteRenderer rendererObject = objectToFade as SpriteRenderer;
 					Color newColor = Color.Lerp(startColor, endColor, Ease(t, easeType));
-					materialObject.color = newColor;					
+					rendererObject.color = newColor;					
 				}
 				else if (objectType == typeof(GUIText))
 				{
-					GUIText materialObject = objectToFade as GUIText;
+					GUIText textObject = objectToFade as GUIText;
 					Color newColor = Color.Lerp(startColor, endColor, Ease(t, easeType));
-					materialObject.color = newColor;
+					textObject.color = newColor;
 				}
 				else if (objectType == typeof(TextMesh))
 				{
-					TextMesh materialObject = objectToFade as TextMesh;
+					TextMesh meshObject = objectToFade as TextMesh;
 					Color newColor = Color.Lerp(startColor, endColor, Ease(t, easeType));
-					materialObject.color = newColor;
+					meshObject.color = newColor;
 				}
 				else
 				{

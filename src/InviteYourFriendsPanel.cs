@@ -64,24 +64,24 @@ public class InviteYourFriendsPanel : Panel
 
     public void OnAccept()
     {
-        Utils.WebLog(new object[0]);
-        List<UserData> userDatas = new List<UserData>();
+        Utils.WebLog();
+        List<UserData> selectedFriends = new List<UserData>();
         foreach (InviteYourFriendsItem item in this.items)
         {
             if (!item.Selected)
             {
                 continue;
             }
-            userDatas.Add(item.User);
+            selectedFriends.Add(item.User);
         }
-        Utils.WebLog(new object[] { this.minimum, userDatas.Count });
-        if (this.minimum > 0 && userDatas.Count < this.minimum)
+        Utils.WebLog(this.minimum, selectedFriends.Count);
+        if (this.minimum > 0 && selectedFriends.Count < this.minimum)
         {
             return;
         }
-        if (userDatas.Count > 0)
+        if (selectedFriends.Count > 0)
         {
-            this.userManager.InviteFriends(userDatas.ToArray(), this.acceptCallback, this.acceptCallbackObjectName);
+            this.userManager.InviteFriends(selectedFriends.ToArray(), this.acceptCallback, this.acceptCallbackObjectName);
             this.acceptCallback = null;
         }
         this.Hide();
@@ -143,12 +143,12 @@ public class InviteYourFriendsPanel : Panel
     {
         List<UserData> friends = this.userManager.GetFriends(true, 25);
         this.items.Clear();
-        Transform transforms = this.friendsList.transform;
-        transforms.DestroyChildren(true);
+        Transform friendsListTransform = this.friendsList.transform;
+        friendsListTransform.DestroyChildren(true);
         foreach (UserData friend in friends)
         {
             InviteYourFriendsItem inviteYourFriendsItem = UnityEngine.Object.Instantiate(this.listItemPrefab);
-            inviteYourFriendsItem.transform.parent = transforms;
+            inviteYourFriendsItem.transform.parent = friendsListTransform;
             inviteYourFriendsItem.transform.position = Vector3.zero;
             inviteYourFriendsItem.transform.localScale = Vector3.one;
             inviteYourFriendsItem.SetUser(friend);

@@ -107,9 +107,9 @@ public class ItemInfoPanel : Panel
 
     private bool MayActivate()
     {
-        bool flag = this.Item.ActivatableOnMap && Singleton<GlobalController>.Instance.CurrentScene == SceneType.MapScreen;
-        flag |= this.Item.ActivatableIngame && Singleton<GlobalController>.Instance.CurrentScene == SceneType.Main;
-        return flag;
+        bool mayActivate = this.Item.ActivatableOnMap && Singleton<GlobalController>.Instance.CurrentScene == SceneType.MapScreen;
+        mayActivate |= this.Item.ActivatableIngame && Singleton<GlobalController>.Instance.CurrentScene == SceneType.Main;
+        return mayActivate;
     }
 
     public void OnPressActivate()

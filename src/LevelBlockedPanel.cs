@@ -62,20 +62,20 @@ public class LevelBlockedPanel : Panel
 
     public void OnInvitedFriends(string result)
     {
-        bool flag = true;
+        bool invited = true;
         if (result == null || result == string.Empty)
         {
-            flag = false;
+            invited = false;
         }
         else
         {
-            Dictionary<string, object> strs = Facebook.MiniJSON.Json.Deserialize(result) as Dictionary<string, object>;
-            if (strs.ContainsKey("cancelled") || strs.ContainsKey("error_code"))
+            Dictionary<string, object> response = Facebook.MiniJSON.Json.Deserialize(result) as Dictionary<string, object>;
+            if (response.ContainsKey("cancelled") || response.ContainsKey("error_code"))
             {
-                flag = false;
+                invited = false;
             }
         }
-        if (flag)
+        if (invited)
         {
             this.Unlock();
         }

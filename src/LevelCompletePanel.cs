@@ -50,10 +50,9 @@ public class LevelCompletePanel : Panel
     protected override void OnActivate()
     {
         base.OnActivate();
-        Star[] starArray = this.stars;
-        for (int i = 0; i < starArray.Length; i++)
+        foreach (Star star in this.stars)
         {
-            starArray[i].Empty();
+            star.Empty();
         }
     }
 

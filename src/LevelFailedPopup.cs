@@ -15,11 +15,8 @@ public class LevelFailedPopup : Panel
     private void Start()
     {
         this.Initialize();
-        Vector3 vector3 = base.transform.localScale;
-        Transform transforms = base.transform;
-        float relativeAspectRatio = Settings.RelativeAspectRatio * vector3.x * 0.6f;
-        vector3 = base.transform.localScale;
-        transforms.SetLocalScale(relativeAspectRatio, Settings.RelativeAspectRatio * vector3.y * 0.6f, 1f);
+        Vector3 localScale = base.transform.localScale;
+        base.transform.SetLocalScale(Settings.RelativeAspectRatio * localScale.x * 0.6f, Settings.RelativeAspectRatio * localScale.y * 0.6f, 1f);
         this.label.fontSize = 100;
     }
 }

@@ -69,17 +69,17 @@ public class LevelIntroItem : MonoBehaviour
 
     private void ResetButton()
     {
-        Animation component = this.heartButton.GetComponent<Animation>();
-        if (component != null)
+        Animation animation = this.heartButton.GetComponent<Animation>();
+        if (animation != null)
         {
-            component.Stop();
+            animation.Stop();
         }
         this.heartButton.enabled = true;
         this.heartButton.transform.localPosition = Vector3.zero;
-        UISprite uISprite = this.heartButton.GetComponent<UISprite>();
-        Color color = uISprite.color;
+        UISprite sprite = this.heartButton.GetComponent<UISprite>();
+        Color color = sprite.color;
         color.a = 1f;
-        uISprite.color = color;
+        sprite.color = color;
     }
 
     public void SetUser(UserData user)
@@ -95,11 +95,11 @@ public class LevelIntroItem : MonoBehaviour
         this.score.text = user.GetLevelData(this.globalController.CurrentLevel).Score.ToString();
         this.picture.mainTexture = this.User.Picture;
         this.ResetButton();
-        bool flag = this.userManager.IsGiftable(user);
-        UISprite uISprite = this.heartButton.GetComponent<UISprite>();
-        Color color = uISprite.color;
+        bool giftable = this.userManager.IsGiftable(user);
+        UISprite sprite = this.heartButton.GetComponent<UISprite>();
+        Color color = sprite.color;
         color.a = 1f;
-        uISprite.color = color;
+        sprite.color = color;
         if (user.IsCurrentUser)
         {
             this.heartButton.gameObject.SetActive(false);
@@ -107,7 +107,7 @@ public class LevelIntroItem : MonoBehaviour
             this.score.gameObject.SetActive(true);
             return;
         }
-        this.heartButton.gameObject.SetActive(!flag ? false : !user.Invitable);
+        this.heartButton.gameObject.SetActive(giftable && !user.Invitable);
         this.inviteButton.gameObject.SetActive(user.Invitable);
         this.score.gameObject.SetActive(!user.Invitable);
     }

@@ -55,18 +55,18 @@ public class PanelManager : MonoBehaviour {
 
 	void OnLevelWasLoaded (int scene) {
 		SceneType sceneType = Singleton<GlobalController>.Instance.CurrentScene;
-		int copyLayerSprites;
+		int layer;
 		switch (sceneType)
 		{
 			case SceneType.MapScreen:
 			case SceneType.Intro:
-				copyLayerSprites = LayerMask.NameToLayer("UserInterface (2)");
+				layer = LayerMask.NameToLayer("UserInterface (2)");
 				break;
 			default:
-				copyLayerSprites = LayerMask.NameToLayer("Game Effects (1)");
+				layer = LayerMask.NameToLayer("Game Effects (1)");
 			break;
 		}
-		fadePanel.gameObject.layer = copyLayerSprites;
+		fadePanel.gameObject.layer = layer;
 	}
 
 	void OnFadeInFinished () {

@@ -39,13 +39,13 @@ public class RatePanel : Panel
 	private bool ValidateAttempt()
 	{
 		int currentLevel = this.globalController.CurrentLevel;
-		int @int = PlayerPreferenceExtension.GetInt(PlayerPreference.RateAttempt, 0);
-		if (@int == 0)
+		int lastAttempt = PlayerPreferenceExtension.GetInt(PlayerPreference.RateAttempt, 0);
+		if (lastAttempt == 0)
 		{
-			@int = -4;
+			lastAttempt = -4;
 		}
-		int num = @int + 10;
-		return currentLevel.Equals(num);
+		int nextAttempt = lastAttempt + 10;
+		return currentLevel.Equals(nextAttempt);
 	}
 
 	public void RescheduleRate()

@@ -104,8 +104,7 @@ public class SettingsPanel : Panel
 
 	public void OnPressTutorials()
 	{
-		string loadedLevelName = Application.loadedLevelName;
-		switch (loadedLevelName)
+		switch (Application.loadedLevelName)
 		{
 			case "Intro":
 				Singleton<IntroSceneController>.Instance.TutorialPanel.Show(this);

@@ -78,17 +78,15 @@ public class ShopPanel : Panel
 	private void UpdateItems()
 	{
 		this.grid.transform.DestroyChildren(true);
-		ParsePurchasableItem[] array = this.purchasableItems;
-		for (int i = 0; i < array.Length; i++)
+		foreach (ParsePurchasableItem purchasableItem in this.purchasableItems)
 		{
-			ParsePurchasableItem parsePurchasableItem = array[i];
-			if (parsePurchasableItem.UnlockedAtLevel <= this.userManager.CurrentUser.CurrentLevel)
+			if (purchasableItem.UnlockedAtLevel <= this.userManager.CurrentUser.CurrentLevel)
 			{
 				ShopPanelItem shopPanelItem = UnityEngine.Object.Instantiate<ShopPanelItem>(this.itemPrefab);
 				shopPanelItem.transform.parent = this.grid.transform;
 				shopPanelItem.transform.position = Vector3.zero;
 				shopPanelItem.transform.localScale = this.itemPrefab.transform.localScale;
-				shopPanelItem.Initialize(parsePurchasableItem);
+				shopPanelItem.Initialize(purchasableItem);
 			}
 		}
 	}
