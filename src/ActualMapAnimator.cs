@@ -35,11 +35,11 @@ public class ActualMapAnimator : MonoBehaviour
         mainCamera = Camera.main;
         characterAnimationsReference = new Dictionary<int, DialogueSticker>();
         characterAnimations = new Dictionary<int, DialogueSticker>();
-        characterAnimationsReference.Add(6, characterDialogues[0]);
-        characterAnimationsReference.Add(11, characterDialogues[1]);
-        characterAnimationsReference.Add(21, characterDialogues[2]);
-        characterAnimationsReference.Add(31, characterDialogues[3]);
-        characterAnimationsReference.Add(41, characterDialogues[4]);
+        characterAnimationsReference.Add((int)MapAnimationType.Ollie, characterDialogues[0]);
+        characterAnimationsReference.Add((int)MapAnimationType.Hippos, characterDialogues[1]);
+        characterAnimationsReference.Add((int)MapAnimationType.Fang, characterDialogues[2]);
+        characterAnimationsReference.Add((int)MapAnimationType.BabyBuddy, characterDialogues[3]);
+        characterAnimationsReference.Add((int)MapAnimationType.Bear, characterDialogues[4]);
     }
 
     public void AddCharacterAnimation(int level)
