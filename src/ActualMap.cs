@@ -592,7 +592,7 @@ public class ActualMap : Panel
             soundManager.Stop(AudioType.GameMusic);
 
             if (soundManager.FindPlaying(AudioType.MapMusic).Count <= 0)
-                soundManager.Play(AudioType.MapMusic, 1, -1);
+                soundManager.Play(AudioType.MapMusic);
         }
 
         UserData user = userManager.CurrentUser;

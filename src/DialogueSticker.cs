@@ -234,7 +234,7 @@ public class DialogueSticker : MonoBehaviour
         {
             paw.enabled = true;
 
-            MapLayer layer = TransformExtension.FindParent<MapLayer>(paw.transform);
+            MapLayer layer = paw.transform.FindParent<MapLayer>();
             paw.depth = layer.Depth + 1;
 
             if (levelUnlocked)

@@ -120,14 +120,14 @@ public class ItemInfoPanel : Panel
     protected override void OnBeforeHide()
     {
         base.OnBeforeHide();
-        Singleton<SoundManager>.Instance.Play(AudioType.PanelClose, 1f, -1, 0, 1f);
+        Singleton<SoundManager>.Instance.Play(AudioType.PanelClose);
     }
 
     protected override void OnBeforeShow()
     {
         base.OnBeforeShow();
         this.ActivatedItem = false;
-        Singleton<SoundManager>.Instance.Play(AudioType.PanelOpen, 1f, -1, 0, 1f);
+        Singleton<SoundManager>.Instance.Play(AudioType.PanelOpen);
     }
 
     public void OnBuy()
@@ -139,24 +139,24 @@ public class ItemInfoPanel : Panel
             return;
         }
         this.itemPurchased = false;
-        this.confirmationPanel.ItemPurchaseConfirmed += new EventHandler<ItemPurchasedEventArgs>(this.OnBuyConfirmed);
-        this.confirmationPanel.ItemPurchaseConfirmationClosed += new EventHandler(this.OnItemPurchaseConfirmationDialogClosed);
-        this.confirmationPanel.ItemPurchaseCanceled += new EventHandler(this.OnBuyCanceled);
+        this.confirmationPanel.ItemPurchaseConfirmed += this.OnBuyConfirmed;
+        this.confirmationPanel.ItemPurchaseConfirmationClosed += this.OnItemPurchaseConfirmationDialogClosed;
+        this.confirmationPanel.ItemPurchaseCanceled += this.OnBuyCanceled;
         this.confirmationPanel.SetItem(this.Item, this.activateOnPurchase, this.showParentOnActivation);
         this.confirmationPanel.Show(this.Parent);
     }
 
     protected virtual void OnBuyCanceled(object sender, EventArgs args)
     {
-        this.confirmationPanel.ItemPurchaseConfirmed -= new EventHandler<ItemPurchasedEventArgs>(this.OnBuyConfirmed);
-        this.confirmationPanel.ItemPurchaseCanceled -= new EventHandler(this.OnBuyCanceled);
-        this.confirmationPanel.ItemPurchaseConfirmationClosed -= new EventHandler(this.OnItemPurchaseConfirmationDialogClosed);
+        this.confirmationPanel.ItemPurchaseConfirmed -= this.OnBuyConfirmed;
+        this.confirmationPanel.ItemPurchaseCanceled -= this.OnBuyCanceled;
+        this.confirmationPanel.ItemPurchaseConfirmationClosed -= this.OnItemPurchaseConfirmationDialogClosed;
         this.itemPurchased = false;
     }
 
     protected virtual void OnBuyConfirmed(object sender, ItemPurchasedEventArgs args)
     {
-        this.confirmationPanel.ItemPurchaseConfirmed -= new EventHandler<ItemPurchasedEventArgs>(this.OnBuyConfirmed);
+        this.confirmationPanel.ItemPurchaseConfirmed -= this.OnBuyConfirmed;
         if (args.Item != this.Item)
         {
             UnityEngine.Debug.LogWarning("Trying to buy a different item than the one referenced by ItemInfoPanel");
@@ -167,8 +167,8 @@ public class ItemInfoPanel : Panel
 
     protected virtual void OnItemPurchaseConfirmationDialogClosed(object sender, EventArgs args)
     {
-        this.confirmationPanel.ItemPurchaseCanceled -= new EventHandler(this.OnBuyCanceled);
-        this.confirmationPanel.ItemPurchaseConfirmationClosed -= new EventHandler(this.OnItemPurchaseConfirmationDialogClosed);
+        this.confirmationPanel.ItemPurchaseCanceled -= this.OnBuyCanceled;
+        this.confirmationPanel.ItemPurchaseConfirmationClosed -= this.OnItemPurchaseConfirmationDialogClosed;
         if (!this.itemPurchased)
         {
             UnityEngine.Debug.LogWarning("Closed purchase confirmation dialog without purchasing");

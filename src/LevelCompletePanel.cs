@@ -85,7 +85,7 @@ public class LevelCompletePanel : Panel
         }
         this.title.text = string.Format(Localization.Get("LevelX"), this.globalController.CurrentLevel).ToUpper();
         this.score.text = MissionManager.GetPlayerMission(MissionType.Score).Amount.ToString();
-        Singleton<SoundManager>.Instance.Play(AudioType.LevelCompletePanel, 1f, -1, 0, 1f);
+        Singleton<SoundManager>.Instance.Play(AudioType.LevelCompletePanel);
         this.rewardPane.OnBeforeShow();
     }
 
@@ -134,7 +134,7 @@ public class LevelCompletePanel : Panel
             }
             else if (this.stars[i].Fill())
             {
-                Singleton<SoundManager>.Instance.Play(AudioType.StarScore, 1f, i, 0, 1f);
+                Singleton<SoundManager>.Instance.Play(AudioType.StarScore, 1f, i);
             }
             yield return new WaitForSeconds(0.2f);
         }

@@ -26,7 +26,7 @@ public class LevelCompletePopup : Panel
         base.OnActivate();
         this.iconAnimation.clip = this.jumpAnimationMobile;
         this.iconAnimation.Play();
-        Singleton<SoundManager>.Instance.Play(AudioType.BabyBuddyLevelComplete, 1f, -1, 0, 1f);
+        Singleton<SoundManager>.Instance.Play(AudioType.BabyBuddyLevelComplete);
     }
 
     private void Start()

@@ -61,7 +61,7 @@ public class LevelIntroItem : MonoBehaviour
     {
         if (this == null)
         {
-            args.User.UnregisterUserChangedListener(new UserData.UserDataChangedHandler(this.OnUserDataChanged));
+            args.User.UnregisterUserChangedListener(this.OnUserDataChanged);
             return;
         }
         this.UpdateUser(args.User);
@@ -85,7 +85,7 @@ public class LevelIntroItem : MonoBehaviour
     public void SetUser(UserData user)
     {
         this.User = user;
-        user.RegisterUserChangedListener(new UserData.UserDataChangedHandler(this.OnUserDataChanged));
+        user.RegisterUserChangedListener(this.OnUserDataChanged);
         this.UpdateUser(user);
     }
 

@@ -73,22 +73,22 @@ public class PurchaseConfirmationPanel : Panel
 	{
 		this.itemPurchased = false;
 		this.Hide();
-		EventHandlerExtensions.Raise(this.ItemPurchaseCanceled, this);
+		this.ItemPurchaseCanceled.Raise(this);
 	}
 
 	public void OnPressConfirm()
 	{
 		this.preConfirmation.SetActive(false);
 		this.postConfirmation.SetActive(true);
-		EventHandlerExtensions.Raise<ItemPurchasedEventArgs>(this.ItemPurchaseConfirmed, this, new ItemPurchasedEventArgs(this.Item));
+		this.ItemPurchaseConfirmed.Raise(this, new ItemPurchasedEventArgs(this.Item));
 		this.itemPurchased = true;
-		Singleton<SoundManager>.Instance.Play(AudioType.PurchaseConfirmation, 1f, -1, 0.0, 1f);
+		Singleton<SoundManager>.Instance.Play(AudioType.PurchaseConfirmation);
 	}
 
 	public void OnPressOK()
 	{
 		this.HideReopen(!this.activateOnPurchase);
-		EventHandlerExtensions.Raise(this.ItemPurchaseConfirmationClosed, this);
+		this.ItemPurchaseConfirmationClosed.Raise(this);
 	}
 
 	public void SetItem(ParsePurchasableItem item, bool activateOnPurchase = false, bool showParentOnActivation = true)
@@ -103,13 +103,13 @@ public class PurchaseConfirmationPanel : Panel
 	{
 		if (this.activateOnPurchase)
 		{
-			this.preDescription.text = Localization.Get("PurchaseConfirmationPanel.ActivationOnPurchasePre", true);
-			this.postDescription.text = Localization.Get("PurchaseConfirmationPanel.ActivationOnPurchasePost", true);
+			this.preDescription.text = Localization.Get("PurchaseConfirmationPanel.ActivationOnPurchasePre");
+			this.postDescription.text = Localization.Get("PurchaseConfirmationPanel.ActivationOnPurchasePost");
 		}
 		else
 		{
-			this.preDescription.text = Localization.Get("PurchaseConfirmationPanel.ConfirmPurchase", true);
-			this.postDescription.text = Localization.Get("PurchaseConfirmationPanel.PurchaseConfirmed", true);
+			this.preDescription.text = Localization.Get("PurchaseConfirmationPanel.ConfirmPurchase");
+			this.postDescription.text = Localization.Get("PurchaseConfirmationPanel.PurchaseConfirmed");
 		}
 	}
 }

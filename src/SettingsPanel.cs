@@ -51,13 +51,13 @@ public class SettingsPanel : Panel
 	protected override void OnBeforeHide()
 	{
 		base.OnBeforeHide();
-		Singleton<SoundManager>.Instance.Play(AudioType.PanelClose, 1f, -1, 0.0, 1f);
+		Singleton<SoundManager>.Instance.Play(AudioType.PanelClose);
 	}
 
 	protected override void OnBeforeShow()
 	{
 		base.OnBeforeShow();
-		Singleton<SoundManager>.Instance.Play(AudioType.PanelOpen, 1f, -1, 0.0, 1f);
+		Singleton<SoundManager>.Instance.Play(AudioType.PanelOpen);
 	}
 
 	public void OnPressLanguageButton()
@@ -120,8 +120,8 @@ public class SettingsPanel : Panel
 
 	private void Start()
 	{
-		EventDelegate.Add(this.musicSlider.onChange, new EventDelegate.Callback(this.SetBGMVolume));
-		EventDelegate.Add(this.soundsSlider.onChange, new EventDelegate.Callback(this.SetSFXVolume));
+		EventDelegate.Add(this.musicSlider.onChange, this.SetBGMVolume);
+		EventDelegate.Add(this.soundsSlider.onChange, this.SetSFXVolume);
 		this.Initialize();
 	}
 

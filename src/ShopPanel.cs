@@ -29,8 +29,8 @@ public class ShopPanel : Panel
 		}
 		base.Initialize();
 		this.userManager = Singleton<GlobalController>.Instance.UserManager;
-		this.userManager.RegisterCurrentUserChangedListener(new UserManager.CurrentUserChangedHandler(this.OnCurrentUserChanged));
-		this.userManager.CurrentUser.RegisterUserChangedListener(new UserData.UserDataChangedHandler(this.OnUserDataChanged));
+		this.userManager.RegisterCurrentUserChangedListener(this.OnCurrentUserChanged);
+		this.userManager.CurrentUser.RegisterUserChangedListener(this.OnUserDataChanged);
 		Array.Sort<ParsePurchasableItem>(this.purchasableItems, (ParsePurchasableItem x, ParsePurchasableItem y) => x.Price.CompareTo(y.Price));
 	}
 
@@ -42,7 +42,7 @@ public class ShopPanel : Panel
 	protected override void OnBeforeHide()
 	{
 		base.OnBeforeHide();
-		Singleton<SoundManager>.Instance.Play(AudioType.PanelClose, 1f, -1, 0.0, 1f);
+		Singleton<SoundManager>.Instance.Play(AudioType.PanelClose);
 	}
 
 	protected override void OnBeforeShow()
@@ -51,20 +51,20 @@ public class ShopPanel : Panel
 		base.SetScrollbar(this.scrollView);
 		this.UpdateGold();
 		this.UpdateItems();
-		Singleton<SoundManager>.Instance.Play(AudioType.PanelOpen, 1f, -1, 0.0, 1f);
+		Singleton<SoundManager>.Instance.Play(AudioType.PanelOpen);
 	}
 
 	private void OnCurrentUserChanged(object sender, UserDataChangedArgs args)
 	{
 		this.OnUserDataChanged(sender, args);
-		args.User.RegisterUserChangedListener(new UserData.UserDataChangedHandler(this.OnUserDataChanged));
+		args.User.RegisterUserChangedListener(this.OnUserDataChanged);
 	}
 
 	private void OnUserDataChanged(object sender, UserDataChangedArgs args)
 	{
 		if (this == null)
 		{
-			args.User.UnregisterUserChangedListener(new UserData.UserDataChangedHandler(this.OnUserDataChanged));
+			args.User.UnregisterUserChangedListener(this.OnUserDataChanged);
 			return;
 		}
 		this.UpdateGold();
@@ -72,7 +72,7 @@ public class ShopPanel : Panel
 
 	private void UpdateGold()
 	{
-		this.gold.text = string.Format("{0} {1}", Localization.Get("ShopPanel.YouHave", true), this.userManager.CurrentUser.Inventory.Gold);
+		this.gold.text = string.Format("{0} {1}", Localization.Get("ShopPanel.YouHave"), this.userManager.CurrentUser.Inventory.Gold);
 	}
 
 	private void UpdateItems()

@@ -35,12 +35,12 @@ public class ShopPanelItem : MonoBehaviour
 	public void Initialize(ParsePurchasableItem item)
 	{
 		this.item = item;
-		this.title.text = Localization.Get(item.LocalizationKey, true).ToUpper();
+		this.title.text = Localization.Get(item.LocalizationKey).ToUpper();
 		this.price.text = item.Price.ToString();
 		this.sprite.spriteName = item.SpriteName;
 		this.userManager = Singleton<GlobalController>.Instance.UserManager;
-		this.userManager.RegisterCurrentUserChangedListener(new UserManager.CurrentUserChangedHandler(this.OnCurrentUserChanged));
-		this.userManager.CurrentUser.RegisterUserChangedListener(new UserData.UserDataChangedHandler(this.OnUserDataChanged));
+		this.userManager.RegisterCurrentUserChangedListener(this.OnCurrentUserChanged);
+		this.userManager.CurrentUser.RegisterUserChangedListener(this.OnUserDataChanged);
 		MapSceneController mapSceneController = Singleton<MapSceneController>.Instance;
 		this.itemInfoPanel = mapSceneController.ItemInfoPanel;
 		this.shopPanel = mapSceneController.ShopPanel;
@@ -51,18 +51,18 @@ public class ShopPanelItem : MonoBehaviour
 	{
 		if (this == null)
 		{
-			this.userManager.UnregisterCurrentUserChangedListener(new UserManager.CurrentUserChangedHandler(this.OnCurrentUserChanged));
+			this.userManager.UnregisterCurrentUserChangedListener(this.OnCurrentUserChanged);
 			return;
 		}
 		this.OnUserDataChanged(sender, args);
-		args.User.RegisterUserChangedListener(new UserData.UserDataChangedHandler(this.OnUserDataChanged));
+		args.User.RegisterUserChangedListener(this.OnUserDataChanged);
 	}
 
 	private void OnUserDataChanged(object sender, UserDataChangedArgs args)
 	{
 		if (this == null)
 		{
-			args.User.UnregisterUserChangedListener(new UserData.UserDataChangedHandler(this.OnUserDataChanged));
+			args.User.UnregisterUserChangedListener(this.OnUserDataChanged);
 			return;
 		}
 		this.UpdateQuantity();
