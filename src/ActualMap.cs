@@ -101,7 +101,7 @@ public class ActualMap : Panel
 
     private void AdjustCenterForWeb(ref Vector3[] corners)
     {
-        float cornerZOffset = 2f;
+        float topCornerOffset = 2f;
         int userLevel = userManager.CurrentUser.CurrentLevel;
 
         userLevel = Mathf.Clamp(userLevel, 0, Buttons.Length - 1);
@@ -113,11 +113,11 @@ public class ActualMap : Panel
 
         if (userLevel == Buttons.Length - 1)
         {
-            cornerZOffset = 0.5f;
+            topCornerOffset = 0.5f;
         }
 
         corners[0] = new Vector3(corners[0].x, offset, corners[0].z);
-        corners[2] = new Vector3(corners[2].x, offset + cornerZOffset, corners[2].z);
+        corners[2] = new Vector3(corners[2].x, offset + topCornerOffset, corners[2].z);
     }
 
     private void AdjustLayersForWeb()
