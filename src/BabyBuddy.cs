@@ -84,7 +84,7 @@ public class BabyBuddy : ItemBehaviour, IBreakable
 		hatched = false;
     hatching = false;
 		strength = 3;
-		ScoreValue = 1000;
+		ScoreValue = ScoreValues.CrackEgg;
 		RefreshSprite();
 	}
 
@@ -130,7 +130,7 @@ public class BabyBuddy : ItemBehaviour, IBreakable
     {
       strength--;
 
-      Singleton<MissionManager>.Instance.AddScore(1000, MissionType.Score);
+      Singleton<MissionManager>.Instance.AddScore(ScoreValues.CrackEgg, MissionType.Score);
 
       hatching = strength < 1;
 
@@ -198,7 +198,7 @@ public class BabyBuddy : ItemBehaviour, IBreakable
     Item.Play(AnimationType.Idle);
     Singleton<SoundManager>.Instance.Play(AudioType.EggHatch, 1f, -1, 0d, 1f);
 
-    ScoreValue = 9000;
+    ScoreValue = ScoreValues.BabyBuddy;
     RefreshSprite();
   }
 
@@ -228,7 +228,7 @@ public class BabyBuddy : ItemBehaviour, IBreakable
 	{
 		// Adds this score to the current level mission counter for dropping items
 		Singleton<MissionManager>.Instance.AddScore(1, MissionType.ExpelBird);
-		Singleton<MissionManager>.Instance.AddScore(9000, MissionType.Score);
+		Singleton<MissionManager>.Instance.AddScore(ScoreValues.BabyBuddy, MissionType.Score);
 		Singleton<SoundManager>.Instance.Play(AudioType.EggMatch, 1f, -1, 0d, 1f);
 		
 		int currentPlayerBirds = MissionManager.GetPlayerMission(MissionType.ExpelBird).Amount;
@@ -236,7 +236,7 @@ public class BabyBuddy : ItemBehaviour, IBreakable
 		if (currentPlayerBirds < GamePlay.CurrentLevelData.BirdsNeeded)
 		{
 			// More birds are needed, queue a new egg
-			string itemType = 5.ToString();
+			string itemType = ((int)ParsedCellType.BabyBuddy).ToString();
 
 			GamePlay.CurrentLevelData.ItemQueue.AddToFront(new QueuedLevelItem(itemType, RespawnDelay));
 		}

@@ -31,7 +31,7 @@ public class Collectable : ItemBehaviour
 		}
 
 		// Crushing items should grant 1000 points
-		ScoreValue = 1000;
+		ScoreValue = ScoreValues.Collectable;
 		RefreshSprite();
 	}
 
@@ -46,7 +46,7 @@ public class Collectable : ItemBehaviour
 	/// <summary>EP1.0.</summary>
 	public override IEnumerator ProcessMatch()
 	{
-		Singleton<MissionManager>.Instance.AddScore(1000, MissionType.Score);
+		Singleton<MissionManager>.Instance.AddScore(ScoreValues.Collectable, MissionType.Score);
 		Singleton<MissionManager>.Instance.AddScore(1, missionBySubType[this.Item.ContentType.SubType]);
 		Singleton<MissionManager>.Instance.AddScore(1, MissionType.Collect);
 		yield return StartCoroutine(ProcessCommonMatch());

@@ -34,7 +34,7 @@ public class ColorItem : ItemBehaviour
 			this.Item.ContentType = new ContentType(this.Item.ContentType.MainType, previousSubType);
 		}
 
-		ScoreValue = 20;
+		ScoreValue = ScoreValues.Match;
 		RefreshSprite();
 	}
 
@@ -58,7 +58,7 @@ public class ColorItem : ItemBehaviour
 	public override IEnumerator ProcessMatch()
 	{
 		// Do match action
-		Singleton<MissionManager>.Instance.AddScore(20, MissionType.Score);
+		Singleton<MissionManager>.Instance.AddScore(ScoreValues.Match, MissionType.Score);
 		yield return StartCoroutine(ProcessCommonMatch());
 	}
 

@@ -108,7 +108,7 @@ public class Fang : CompositeItem<Fang>
     Item.SetClippingVisible(true);
     Item.SetDraggingEnabled(false);
 
-    ScoreValue = 9000;
+    ScoreValue = ScoreValues.Fang;
     currentState = FangState.Normal;
 		RefreshSprite();
     this.disposed = false;
@@ -191,7 +191,7 @@ public class Fang : CompositeItem<Fang>
 
       disposableGroups.AddExclusive(group);
 
-      Singleton<MissionManager>.Instance.AddScore(9000, MissionType.Score);
+      Singleton<MissionManager>.Instance.AddScore(ScoreValues.Fang, MissionType.Score);
       Singleton<SoundManager>.Instance.Play(AudioType.FangMatch, 1f, -1, 0d, 1f);
       Singleton<MissionManager>.Instance.AddScore(1, MissionType.ExpelLion);
 
@@ -499,7 +499,7 @@ public class Fang : CompositeItem<Fang>
 		if (this.Leader == this && currentPlayerLions < GamePlay.CurrentLevelData.LionsNeeded)
 		{
 			// More lions are needed, queue a new one
-			string itemType = 4.ToString();
+			string itemType = ((int)ParsedCellType.Fang).ToString();
 			
 			GamePlay.CurrentLevelData.ItemQueue.AddToFront(new QueuedLevelItem(itemType, RespawnDelay));
 		}

@@ -707,7 +707,7 @@ public class GamePlay : Singleton<GamePlay>
                 item.DoMatchEffect(lastContentType);
             }
 
-            Singleton<MissionManager>.Instance.AddScore(3000, MissionType.Score);
+            Singleton<MissionManager>.Instance.AddScore(ScoreValues.MoveRemaining, MissionType.Score);
 
             MovesRemaining--;
 

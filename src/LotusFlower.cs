@@ -31,7 +31,7 @@ public class LotusFlower : ItemBehaviour
 	public override void Activate(params string[] parameters)
 	{
 		base.Activate(parameters);
-		ScoreValue = 5000;
+		ScoreValue = ScoreValues.Lotus;
 		RefreshSprite();
 	}
 
@@ -61,7 +61,7 @@ public class LotusFlower : ItemBehaviour
 	public override IEnumerator ProcessMatch()
 	{
 		MissionManager.Instance.AddScore(1, MissionType.ExpelLotus);
-		MissionManager.Instance.AddScore(5000, MissionType.Score);
+		MissionManager.Instance.AddScore(ScoreValues.Lotus, MissionType.Score);
 		SoundManager.Instance.Play(AudioType.LotusMatch, 1f);
 
 		int neededLotuses = GamePlay.CurrentLevelData.LotusesNeeded - StartingAmount;

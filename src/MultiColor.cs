@@ -12,7 +12,7 @@ public class MultiColor : ItemBehaviour
 	public override void Activate(params string[] parameters)
 	{
 		base.Activate(parameters);
-		ScoreValue = 20;
+		ScoreValue = ScoreValues.Match;
 		RefreshSprite();
 	}
 

@@ -42,7 +42,7 @@ public class StraightBomb : ItemBehaviour
 			this.Item.ContentType = new ContentType(this.Item.ContentType.MainType, original);
 		}
 
-		ScoreValue = 20;
+		ScoreValue = ScoreValues.Match;
 	}
 
 	protected override void Awake()

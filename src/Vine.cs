@@ -42,7 +42,7 @@ public class Vine : Resident, IBreakable, IViral {
 	#region Methods
 	public void Break() {
 		if (Active) {
-			Singleton<MissionManager>.Instance.AddScore (3000, MissionType.Score);
+			Singleton<MissionManager>.Instance.AddScore (ScoreValues.Vine, MissionType.Score);
 			Singleton<MissionManager>.Instance.AddScore (1, MissionType.Vine);
 
 			ViralityController<Vine>.ResetCountdown();
