@@ -23,10 +23,10 @@ public class RandomSprite : MonoBehaviour
 	public void RandomizeSprite()
 	{
 		base.GetComponent<UIStretch>().enabled = false;
-		UISprite component = base.GetComponent<UISprite>();
-		component.spriteName = this.spriteNames[UnityEngine.Random.Range(0, this.spriteNames.Length)];
-		component.keepAspectRatio = UIWidget.AspectRatioSource.Free;
-		component.keepAspectRatio = UIWidget.AspectRatioSource.BasedOnWidth;
+		UISprite sprite = base.GetComponent<UISprite>();
+		sprite.spriteName = this.spriteNames[UnityEngine.Random.Range(0, this.spriteNames.Length)];
+		sprite.keepAspectRatio = UIWidget.AspectRatioSource.Free;
+		sprite.keepAspectRatio = UIWidget.AspectRatioSource.BasedOnWidth;
 		base.GetComponent<UIStretch>().enabled = true;
 	}
 }

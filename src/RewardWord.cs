@@ -55,13 +55,12 @@ public class RewardWord : MonoBehaviour
 
 	public void SetOpacity(float opacity)
 	{
-		UISprite[] array = this.letters;
-		for (int i = 0; i < array.Length; i++)
+		for (int i = 0; i < this.letters.Length; i++)
 		{
-			UISprite uISprite = array[i];
-			Color color = uISprite.color;
+			UISprite letter = this.letters[i];
+			Color color = letter.color;
 			color.a = opacity;
-			uISprite.color = color;
+			letter.color = color;
 		}
 	}
 }

@@ -34,10 +34,10 @@ public class RewardWordPanel : Panel
 		}
 		base.Initialize();
 		this.wordByIdentifier = new Dictionary<RewardWordIdentifier, RewardWord>();
-		RewardWord[] componentsInChildren = base.transform.GetComponentsInChildren<RewardWord>(true);
-		for (int i = 0; i < componentsInChildren.Length; i++)
+		RewardWord[] words = base.transform.GetComponentsInChildren<RewardWord>(true);
+		for (int i = 0; i < words.Length; i++)
 		{
-			RewardWord rewardWord = componentsInChildren[i];
+			RewardWord rewardWord = words[i];
 			this.wordByIdentifier[rewardWord.Identifier] = rewardWord;
 			rewardWord.Initialize();
 		}
@@ -79,9 +79,9 @@ public class RewardWordPanel : Panel
 
 	private void Reset()
 	{
-		foreach (RewardWord current in this.wordByIdentifier.Values)
+		foreach (RewardWord word in this.wordByIdentifier.Values)
 		{
-			current.gameObject.SetActive(false);
+			word.gameObject.SetActive(false);
 		}
 		this.backgroundGraphicRoot.gameObject.SetActive(false);
 	}
@@ -109,15 +109,15 @@ public class RewardWordPanel : Panel
 			return;
 		}
 		RewardWordIdentifier identifier = RewardWordIdentifier.None;
-		int num = -2147483648;
-		foreach (RewardWord current in this.wordByIdentifier.Values)
+		int highestComboCount = int.MinValue;
+		foreach (RewardWord word in this.wordByIdentifier.Values)
 		{
-			if (current.ComboCount != 0)
+			if (word.ComboCount != 0)
 			{
-				if (comboCount >= current.ComboCount && current.ComboCount > num)
+				if (comboCount >= word.ComboCount && word.ComboCount > highestComboCount)
 				{
-					num = current.ComboCount;
-					identifier = current.Identifier;
+					highestComboCount = word.ComboCount;
+					identifier = word.Identifier;
 				}
 			}
 		}

@@ -90,7 +90,7 @@ public class StarBar : MonoBehaviour
         // Decide which of the two to use, get the highest value of the two options
         barMaxValue = Mathf.Max(highestMissionTotalAmount, starTargetMax);
 
-        List<float> xPositionRarios = new List<float>();
+        List<float> xPositionRatios = new List<float>();
         List<int> starTargetDefinitions = GamePlay.CurrentLevelData.StarTargets;
 
         // Use Arc Tan as to better simulate real progress (non linear)
@@ -107,7 +107,7 @@ public class StarBar : MonoBehaviour
             // positive targets or mission amounts puts every star at the bar's start.
             var percent = Mathf.InverseLerp(0, barMaxValue, cur);
             percent = Mathf.Tan(percent * arcTanGrowth);
-            xPositionRarios.Add(percent);
+            xPositionRatios.Add(percent);
         }
 
         // Get the local coordinates of the Star Bar progress bar
@@ -123,7 +123,7 @@ public class StarBar : MonoBehaviour
         }
 
         // Calculate the star X local positions locally from ratios.
-        foreach (float ratio in xPositionRarios)
+        foreach (float ratio in xPositionRatios)
         {
             xPositions.Add(Vector3.Lerp(localCorners[0], localCorners[3], ratio));
         }

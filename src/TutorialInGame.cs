@@ -802,26 +802,26 @@ public class TutorialInGame : Panel
         TransformExtension.SetLocalPosition(this.balloonTransform, 0f, 0f, this.balloonTransform.localPosition.z);
     }
 
-    private void SetOrientation(Transform gameobject, Vector3 orientation)
+    private void SetOrientation(Transform element, Vector3 orientation)
     {
-        gameobject.localEulerAngles = new Vector3(orientation.x, orientation.y, orientation.z);
+        element.localEulerAngles = new Vector3(orientation.x, orientation.y, orientation.z);
     }
 
     /// <summary>
     /// Places an element at the play's grid cell plus an offset counted in cells, keeping its own
     /// z. A position with no cell parks it at hiddenPosition.
     /// </summary>
-    private void SetPosition(Transform gameobject, Vector2 position, Vector2 offset)
+    private void SetPosition(Transform element, Vector2 position, Vector2 offset)
     {
         Cell cell = this.grid.GetCell(position);
         if (cell != null)
         {
-            gameobject.position = new Vector3(cell.transform.position.x + offset.x * this.offsetComponent,
-                cell.transform.position.y + offset.y * this.offsetComponent, gameobject.position.z);
+            element.position = new Vector3(cell.transform.position.x + offset.x * this.offsetComponent,
+                cell.transform.position.y + offset.y * this.offsetComponent, element.position.z);
         }
         else
         {
-            gameobject.position = this.hiddenPosition;
+            element.position = this.hiddenPosition;
         }
     }
 
