@@ -340,7 +340,7 @@ public class Cell : MonoBehaviour {
 	private void InitializeScoreText() {
 		scoreTextRoot = Singleton<MainSceneController>.Instance.OverlayTextRoot;
 
-		ScoreText = (MatchScoreText) Instantiate(scorePrefab);
+		ScoreText = Instantiate(scorePrefab);
 		ScoreText.Initialize(this);
 
 		Transform scoreTransform = ScoreText.transform;

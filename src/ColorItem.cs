@@ -85,8 +85,7 @@ public class ColorItem : ItemBehaviour
 
 			if (SubContentTypeExtension.GetWildcardValues(SubContentType.AllColors).Contains(requestedColour))
 			{
-				SubContentType subType = requestedColour;
-				this.ContentTypeOverride = new ContentType(MainContentType.Color, subType);
+				this.ContentTypeOverride = new ContentType(MainContentType.Color, requestedColour);
 			}
 			else
 			{

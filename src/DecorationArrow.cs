@@ -34,7 +34,7 @@ public class DecorationArrow : Decoration
 		                                                         -11f);
 		transform.SetLocalEulerZ((((int)Direction) - 1f) * -45 + 180 );
 		
-		float ratio = (float)Cell.Width / (float)Cell.ReferenceWidth;
+		float ratio = (float)Cell.Width / Cell.ReferenceWidth;
 		transform.SetLocalScale(ratio, ratio, 1f);
 	}
 }

@@ -560,14 +560,14 @@ public class Item : MonoBehaviour
             {
                 foreach (RandomParticleColor particleScript in particleScripts)
                 {
-                    particleScript.SetColors(new Color32[] { (Color32)data.DarkColor, (Color32)data.LightColor });
+                    particleScript.SetColors(new Color32[] { data.DarkColor, data.LightColor });
                 }
                 if (effect.transform.childCount > 0)
                 {
                     GameObject secondaryEffect = effect.transform.GetChild(0).gameObject;
                     if (secondaryEffect && secondaryEffect.GetComponent<RandomParticleColor>() != null)
                     {
-                        secondaryEffect.GetComponent<RandomParticleColor>().SetColors(new Color32[] { (Color32)data.DarkColor });
+                        secondaryEffect.GetComponent<RandomParticleColor>().SetColors(new Color32[] { data.DarkColor });
                     }
                 }
             }

@@ -210,7 +210,7 @@ public class MovesBar : MonoBehaviour
 	        return;
 	    }
 
-	    movesBar.value = Mathf.InverseLerp(0, (float) startingValue, MovesRemaining);
+	    movesBar.value = Mathf.InverseLerp(0, startingValue, MovesRemaining);
 
 	    if (GamePlay.CurrentLevelData.Mode == GameMode.TimeLimit)
 	    {

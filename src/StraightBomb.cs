@@ -101,7 +101,7 @@ public class StraightBomb : ItemBehaviour
 		List<Cell> sorted = new List<Cell>(Item.CurrentCell.Collateral);
 		sorted.Sort(
 		    (x, y) => {
-				var origin = (Vector3) Item.CurrentCell.GridPosition;
+				var origin = Item.CurrentCell.GridPosition;
 				float dist1 = x.GridPosition.CalculateEuclideanDistance(origin);
 				float dist2 = y.GridPosition.CalculateEuclideanDistance(origin);
 				if (dist1 > dist2)
