@@ -151,8 +151,8 @@ public class Fang : CompositeItem<Fang>
 			return false;
 		}
 
-		int southCounter = 0;
-    int northCounter = 0;
+		int eastCounter = 0;
+    int westCounter = 0;
 
     // Check the status of each element. Elements are always sorted from upmost to downmost.
     for (int i = 0; i < this.Elements.Count; i++)
@@ -161,17 +161,17 @@ public class Fang : CompositeItem<Fang>
 
       if (actualCell.IsArrowEdge(CardinalDirection.East))
       {
-        southCounter++;
+        eastCounter++;
       }
 
       if (actualCell.IsArrowEdge(CardinalDirection.West))
       {
-        northCounter++;
+        westCounter++;
       }
     }
 
     // Both ladders are disposable!
-    if (southCounter > 1 || northCounter > 1)
+    if (eastCounter > 1 || westCounter > 1)
     {
       this.disposed = true;
 

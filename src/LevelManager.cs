@@ -255,11 +255,11 @@ public class LevelManager : MonoBehaviour
                 }
                 else
                 {
-                    var itemQueue = new QueuedLevelItem();
-                    itemQueue.Item = elements[0];
-                    itemQueue.MoveDelay = Int32.Parse(elements[1]);
-                    level.ItemQueue.AddToBack(itemQueue);
-                    level.OriginalItemQueue.AddToBack(itemQueue);
+                    var queuedItem = new QueuedLevelItem();
+                    queuedItem.Item = elements[0];
+                    queuedItem.MoveDelay = Int32.Parse(elements[1]);
+                    level.ItemQueue.AddToBack(queuedItem);
+                    level.OriginalItemQueue.AddToBack(queuedItem);
                 }
             }
             row++;
