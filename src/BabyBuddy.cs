@@ -112,7 +112,7 @@ public class BabyBuddy : ItemBehaviour, IBreakable
 
     bool breaking = false;
 
-    for (int i = 1; i <= 8; i++)
+    for (int i = (int)CardinalDirection.North; i <= (int)CardinalDirection.Northwest; i++)
     {
       Cell neighbor = Item.CurrentCell.GetAdjacentNeighbor((CardinalDirection)i, true);
 

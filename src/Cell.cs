@@ -549,7 +549,7 @@ public class Cell : MonoBehaviour {
 	
 	public void CalculateNeighbors() {
 		// Start with value 1 to avoid calculating none directions
-		for (int i = 1; i <= 8; i++)
+		for (int i = (int) CardinalDirection.North; i <= (int) CardinalDirection.Northwest; i++)
 			neighbors[i - 1] = CalculateNeighbor((CardinalDirection) i);
 	}
 
