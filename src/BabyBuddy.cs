@@ -146,7 +146,7 @@ public class BabyBuddy : ItemBehaviour, IBreakable
         RefreshSprite();
       }
 
-      Singleton<SoundManager>.Instance.Play(AudioType.EggCrack, 1f, -1, 0d, 1f);
+      Singleton<SoundManager>.Instance.Play(AudioType.EggCrack);
       Item.Play(AnimationType.Idle);
     }
   }
@@ -196,7 +196,7 @@ public class BabyBuddy : ItemBehaviour, IBreakable
 
     Item.ContentType = new ContentType(MainContentType.BabyBuddy, SubContentType.Typeless);
     Item.Play(AnimationType.Idle);
-    Singleton<SoundManager>.Instance.Play(AudioType.EggHatch, 1f, -1, 0d, 1f);
+    Singleton<SoundManager>.Instance.Play(AudioType.EggHatch);
 
     ScoreValue = ScoreValues.BabyBuddy;
     RefreshSprite();
@@ -229,7 +229,7 @@ public class BabyBuddy : ItemBehaviour, IBreakable
 		// Adds this score to the current level mission counter for dropping items
 		Singleton<MissionManager>.Instance.AddScore(1, MissionType.ExpelBird);
 		Singleton<MissionManager>.Instance.AddScore(ScoreValues.BabyBuddy, MissionType.Score);
-		Singleton<SoundManager>.Instance.Play(AudioType.EggMatch, 1f, -1, 0d, 1f);
+		Singleton<SoundManager>.Instance.Play(AudioType.EggMatch);
 		
 		int currentPlayerBirds = MissionManager.GetPlayerMission(MissionType.ExpelBird).Amount;
 		

@@ -192,7 +192,7 @@ public class Fang : CompositeItem<Fang>
       disposableGroups.AddExclusive(group);
 
       Singleton<MissionManager>.Instance.AddScore(ScoreValues.Fang, MissionType.Score);
-      Singleton<SoundManager>.Instance.Play(AudioType.FangMatch, 1f, -1, 0d, 1f);
+      Singleton<SoundManager>.Instance.Play(AudioType.FangMatch);
       Singleton<MissionManager>.Instance.AddScore(1, MissionType.ExpelLion);
 
       return true;
@@ -249,7 +249,7 @@ public class Fang : CompositeItem<Fang>
     }
 
     RefreshSprite();
-    Singleton<SoundManager>.Instance.Play(AudioType.FangGrow, 1f, -1, 0d, 1f);
+    Singleton<SoundManager>.Instance.Play(AudioType.FangGrow);
   }
 
 

@@ -653,7 +653,7 @@ public class GamePlay : Singleton<GamePlay>
         this.ingameObjectivePanel.Show();
 
         grid.GridSize = new Vector2(CurrentLevelData.Columns, CurrentLevelData.Rows);
-        Singleton<SoundManager>.Instance.Play(AudioType.GameMusic, 1f, -1, 0.0, 1f);
+        Singleton<SoundManager>.Instance.Play(AudioType.GameMusic);
         yield return StartCoroutine(grid.LoadMap(CurrentLevelData.Map));
 
         LotusFlower.StartingAmount = Singleton<Grid>.Instance.GetCellList(new ItemType[] { ItemType.LotusFlower }).Count;
@@ -701,7 +701,7 @@ public class GamePlay : Singleton<GamePlay>
                 item.ContentType = new ContentType(item.ContentType.MainType, item.ContentType.SubType);
                 item.GetBehaviour<StraightBomb>(ItemType.StraightBomb).Orientation = OrientationExtension.GetRandom();
                 item.RefreshSprite();
-                Singleton<SoundManager>.Instance.Play(AudioType.BombCreateEndgame, 1f, -1, 0.0, 1f);
+                Singleton<SoundManager>.Instance.Play(AudioType.BombCreateEndgame);
                 cell.GeneratedItem = true;
                 cell.Matched = true;
                 item.DoMatchEffect(lastContentType);

@@ -102,7 +102,7 @@ public class LevelBlockedPanel : Panel
     {
         if (!this.userManager.CurrentUser.Offline)
         {
-            this.inviteFriendsPanel.Show(this, 3, new Facebook.FacebookDelegate(this.OnInvitedFriends), base.name);
+            this.inviteFriendsPanel.Show(this, 3, this.OnInvitedFriends, base.name);
             return;
         }
         this.connectingPanel.Show(this, true);
