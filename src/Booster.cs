@@ -72,14 +72,13 @@ public class Booster
         this.boosterManager.ActivatedBooster = this;
     }
 
-    /// <summary>Ends the booster's work: the board takes input again.</summary>
+    /// <summary>Ends the booster's work.</summary>
     public void Deactivate()
     {
         if (this.boosterManager.ActivatedBooster == this)
         {
             this.boosterManager.ActivatedBooster = null;
         }
-        InputFlags.BlockedInput = false;
 
         Action callback = this.onDeactivated;
         this.onDeactivated = null;

@@ -115,7 +115,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void APaperKiteRemovesTheLineOfTheSwipe()
+        public void APaperKiteRemovesTheLineOfTheSwipeAndTheBoardTakesTheNextMoveOnceItsCascadeIsOver()
         {
             Grid grid = BoardTests.StartLevel(1);
             BoardTests.PaintWithoutMatches(grid);
@@ -134,13 +134,18 @@ namespace Game.Tests
             Input.touches = new[] { new Touch { phase = TouchPhase.Ended, position = new Vector2(400f, 600f) } };
             Engine.Step();
             Input.touches = new Touch[0];
-            TestGame.RunUntil(() => BoosterManager.Instance.ActivatedBooster == null && !InputFlags.BlockedInput, 1800);
-            TestGame.Run(30);
-
-            Assert.Equal(0, user.Inventory.PaperKite);
-            Assert.DoesNotContain(grid.CellList, c => c.Item.Type == ItemType.PaperKite);
+            TestGame.RunUntil(() => !InputFlags.BlockedInput, 1800);
             // Every colour item of the kite's row is taken along and scores 20.
             Assert.True(MissionManager.GetPlayerMission(MissionType.Score).Amount >= score + 20 * (row.Length - 1));
+
+            // A move as soon as the board takes input: the kite's cascade is over, and the board takes input again.
+            BoardTests.PaintWithoutMatches(grid);
+            BoardTests.Paint(grid.GetCell(2, 0), 3);
+            BoardTests.LineUp(grid, grid.GetCell(2, 0));
+            Assert.Null(BoosterManager.Instance.ActivatedBooster);
+            Assert.True(MainSceneController.Instance.IngameObjectivePanel.IsShowing);
+            Assert.Equal(0, user.Inventory.PaperKite);
+            Assert.DoesNotContain(grid.CellList, c => c.Item.Type == ItemType.PaperKite);
             TestGame.AssertNoExceptions();
         }
 
